@@ -1,0 +1,77 @@
+using Mirror;
+using UnityEngine;
+using UnityEngine.AI;
+
+/// <summary>
+/// Holds which dungeon keys this player has; the server sets them and Mirror syncs them to clients.
+/// </summary>
+public class PlayerDungeoneering : NetworkBehaviour
+{
+    private ChatBehaviour _cB = null;
+
+    [Header("Dungeoneering")]
+    [SyncVar]
+    public bool _hasRubyKey = false;
+    [SyncVar]
+    public bool _hasSapphireKey = false;
+    [SyncVar]
+    public bool _hasEmeraldKey = false;
+
+    private void Awake()
+    {
+        _cB = GetComponent<ChatBehaviour>();
+    }
+
+    /// <summary>
+    /// Runs on the server only; the player is told of the key before the flag is set.
+    /// </summary>
+    [ServerCallback]
+    public void Recieve_DungeonKey(DungeonKey_Type _key)
+    {
+        if (!NetworkServer.active) { return; }
+
+        // An unlisted key type still sends the message but changes no flag.
+        _cB.Target_GameLogicMessaage("You recieved a " + _key + " Key.");
+
+        switch (_key)
+        {
+            case DungeonKey_Type.Ruby:
+                Network_hasRubyKey = true;
+                break;
+
+            case DungeonKey_Type.Sapphire:
+                Network_hasSapphireKey = true;
+                break;
+
+            case DungeonKey_Type.Emerald:
+                Network_hasEmeraldKey = true;
+                break;
+        }
+    }
+
+    /// <summary>
+    /// Mirror of Recieve_DungeonKey; clears the flag and tells the owning client.
+    /// </summary>
+    [ServerCallback]
+    public void Remove_DungeonKey(DungeonKey_Type _key)
+    {
+        if (!NetworkServer.active) { return; }
+
+        _cB.Target_GameLogicMessaage("You lost a " + _key + " Key.");
+
+        switch (_key)
+        {
+            case DungeonKey_Type.Ruby:
+                Network_hasRubyKey = false;
+                break;
+
+            case DungeonKey_Type.Sapphire:
+                Network_hasSapphireKey = false;
+                break;
+
+            case DungeonKey_Type.Emerald:
+                Network_hasEmeraldKey = false;
+                break;
+        }
+    }
+}
