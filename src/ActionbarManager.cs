@@ -44,7 +44,7 @@ public class ActionBarManager : MonoBehaviour
     {
         //We want to only allow the Actionbars to be the actual keys that are designated per the keybindings...
         //When the INPUT_AXIS is GAMEPAD, we don't want the keybindings to display, as that would cause conflict.
-        if (InputControlManager.current.axisType != InputControlManager.INPUT_AXIS.KEYBOARD
+        if (InputControlManager.current.axisType != AnalogAxisType.Axis_Mouse
             && !InputControlManager.current.isGamePad_Actionbar) return;
 
         _actionSlotHotkeys[0].text = InputControlManager.current.actionBar_0.ToString();
@@ -102,9 +102,9 @@ public class ActionBarManager : MonoBehaviour
             // Each later check can grey the icon, so the icon stays default only when every one of
             // them passes.
             if (_pCast._underGlobalCooldown) _skillIcons[i].color = Color.grey;
-            if (_player._currentPlayerAction != PlayerAction.IDLE) _skillIcons[i].color = Color.grey;
+            if (_player._currentPlayerAction != PlayerAction.Idle) _skillIcons[i].color = Color.grey;
             if (_player.GetComponent<PlayerCombat>()._isChargingWeapon) _skillIcons[i].color = Color.grey;
-            if (_player.GetComponent<PlayerMove>()._movementLockType != MOVEMENT_LOCK.NONE) _skillIcons[i].color = Color.grey;
+            if (_player.GetComponent<PlayerMove>()._movementLockType != MovementLockType.None) _skillIcons[i].color = Color.grey;
 
             if (_pCast._skillLoadout[i] != null)
             {

@@ -115,7 +115,7 @@ public class CreepSpawner : NetworkBehaviour
             //Base Creep Stuff
             Creep _baseCreep = _creepObject.GetComponent<Creep>(); //Get the master creep script.
             _baseCreep._scriptCreep = _rngScriptCreep; //Assign the script creep to the master creep script for reference.
-            _baseCreep.Network_creepName = _rngScriptCreep._creepName; //Synchronize the creep's name.
+            _baseCreep._creepName = _rngScriptCreep._creepName; //Synchronize the creep's name.
             _spawnedCreeps.Add(_baseCreep); //Add the creep to the spawnedCreeps list.
 
             // The creep is moved into the spawner's scene before Spawn so it shares that scene's
@@ -146,7 +146,7 @@ public class CreepSpawner : NetworkBehaviour
                 if (_scene.Raycast(_spawnPosition, Vector3.down, out RaycastHit _hitR, Mathf.Infinity, LayerMask.GetMask("Ground"), QueryTriggerInteraction.Ignore))
                 {
                     // Spawn here...
-                    _spawnedCreeps[i].Network_currentCreepCondition = CreepCondition.Respawning;
+                    _spawnedCreeps[i]._currentCreepCondition = CreepCondition.Respawning;
                     // Dead creeps are reused in place: teleported to new ground and re-run through
                     // their spawn logic rather than destroyed and spawned again.
                     _spawnedCreeps[i].transform.position = _hitR.point + Vector3.up * 3.65f; //whatever you place on the end is to avoid the creep being inside the ground.

@@ -251,7 +251,7 @@ public class EquipMenuCell : TabMenuCell
             if (_pInventory._heldItems[n]._isEquipped)
             {
                 // will grab the items equip data
-                for (int i = 0; i < _pEquipment._equips.Count; i++)
+                for (int i = 0; i < _pEquipment._equips.Length; i++)
                 {
                     // a clientside check to compare both inventory & equipment lists
                     if (_pEquipment._equips[i]._heldItem == _pInventory._heldItems[n])

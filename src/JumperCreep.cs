@@ -116,7 +116,7 @@ public class JumperCreep : CreepBehavior
         if (_knockbackBuffer > 0f) return;
 
         //Check for a target first. if no target, then do nothing!
-        if (!_baseCreep.Network_targetedNetObj) return;
+        if (!_baseCreep._targetedNetObj) return;
 
         //If chance to jump attack is zero, then don't even run this code..
         if (_chanceToJumpAtTarget <= 0) return;

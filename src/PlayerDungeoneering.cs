@@ -36,15 +36,15 @@ public class PlayerDungeoneering : NetworkBehaviour
         switch (_key)
         {
             case DungeonKey_Type.Ruby:
-                Network_hasRubyKey = true;
+                _hasRubyKey = true;
                 break;
 
             case DungeonKey_Type.Sapphire:
-                Network_hasSapphireKey = true;
+                _hasSapphireKey = true;
                 break;
 
             case DungeonKey_Type.Emerald:
-                Network_hasEmeraldKey = true;
+                _hasEmeraldKey = true;
                 break;
         }
     }
@@ -62,15 +62,15 @@ public class PlayerDungeoneering : NetworkBehaviour
         switch (_key)
         {
             case DungeonKey_Type.Ruby:
-                Network_hasRubyKey = false;
+                _hasRubyKey = false;
                 break;
 
             case DungeonKey_Type.Sapphire:
-                Network_hasSapphireKey = false;
+                _hasSapphireKey = false;
                 break;
 
             case DungeonKey_Type.Emerald:
-                Network_hasEmeraldKey = false;
+                _hasEmeraldKey = false;
                 break;
         }
     }

@@ -77,7 +77,7 @@ public class PlayerInteract : NetworkBehaviour
         if (_interactableObj.GetComponent<ItemObject>()) 
         { 
             ItemObject item = _interactableObj.GetComponent<ItemObject>(); 
-            if (item._isPickedUp || (item._currencyDropAmount > 0 && item.Network_taggedID != null)) 
+            if (item._isPickedUp || (item._currencyDropAmount > 0 && item._taggedID != null)) 
             { 
                 _interactReticleObject.localScale = Vector3.one * 9.5f; 
                 _interactReticleObject.gameObject.SetActive(false); 
@@ -126,7 +126,7 @@ public class PlayerInteract : NetworkBehaviour
                 if (hitColliders[i].gameObject.TryGetComponent<ItemObject>(out foundItemObj)) //Detected item nearby;
                 {
                     if (!foundItemObj) break;
-                    if (foundItemObj.Network_taggedID && foundItemObj.Network_taggedID != netIdentity) break;
+                    if (foundItemObj._taggedID && foundItemObj._taggedID != netIdentity) break;
 
                     _interactableObj = foundItemObj.transform; //reference point for interact button;
                     if (interactKeyInput == true) //Request to interact;
@@ -206,7 +206,7 @@ public class PlayerInteract : NetworkBehaviour
     [Command] 
     void Cmd_InteractWithPortal(NetworkIdentity _playerID, Portal _portal)
     {
-        _pCombat.Network_currentSheathCondition = WeaponSheathCondition.Sheathed;
+        _pCombat._currentSheathCondition = WeaponSheathCondition.Sheathed;
         _portal.OnInteract(_playerID); 
         _currentCommandBuffer = 2.35f;
     }

@@ -387,7 +387,7 @@ public class PlayerModelAnimManager : MonoBehaviour
         PhysicsScene _physics = gameObject.scene.GetPhysicsScene();
         PlayerMove _pMove = GetComponentInParent<PlayerMove>();
 
-        if (_pMove._movementLockType != PlayerMove.MovementLockType.None) { return; }
+        if (_pMove._movementLockType != MovementLockType.None) { return; }
 
         if (!_pMove.RayGroundCheck()) { return; }
 

@@ -350,7 +350,7 @@ public class PlayerRaceModel : MonoBehaviour
             PlayerVisual _visual = GetComponentInParent<PlayerVisual>();
             // The local player's own actions block the glance, so it does not cut into an attack
             // or other action animation.
-            if (_visual.isLocalPlayer && Player._mainPlayer._currentPlayerAction != PlayerActionState.None)
+            if (_visual.isLocalPlayer && Player._mainPlayer._currentPlayerAction != PlayerAction.Idle)
             {
                 return;
             }

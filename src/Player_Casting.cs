@@ -3,19 +3,6 @@ using UnityEngine;
 using Mirror;
 using TMPro;
 
-/// <summary>
-/// Serializable so Mirror and Unity can carry it in the synced skill list and the casting profile;
-/// each entry points into _skillLibrary by index, so the library order must match on server and
-/// clients.
-/// </summary>
-[System.Serializable]
-public struct SkillStruct {
-    public int _skillLibraryIndex;
-    public int _rank;
-    public int _loadoutIndex;
-    public bool _isAppliedToLoadout;
-}
-
 public partial class PlayerCasting : NetworkBehaviour {
     // PLAYER CASTING - HANDLES SKILLS/ABILITIES/SPELLS THROUGH A COMMON USE TIMER (A GLOBAL COOLDOWN)
     private Player _player = null;
@@ -119,7 +106,7 @@ public partial class PlayerCasting : NetworkBehaviour {
         // The struct is replaced whole because a SyncList only notices assignment of an element,
         // not a change to a field inside a copy.
         _syncSkills[_index] = _skill; // Syncs to ALL Clients
-        _pStats.Network_currentSkillPoints -= 1;
+        _pStats._currentSkillPoints -= 1;
 
         // on server, this will call the OnSkillsUpdated function with the given parameters
     }
@@ -182,7 +169,7 @@ public partial class PlayerCasting : NetworkBehaviour {
             return;
         }
 
-        if (_player.GetComponent<PlayerMove>()._movementLockType != MovementLockType.NoLock) {
+        if (_player.GetComponent<PlayerMove>()._movementLockType != MovementLockType.None) {
             CallErrorPrompt("Stunned");
             return;
         }
@@ -202,7 +189,7 @@ public partial class PlayerCasting : NetworkBehaviour {
             return;
         }
 
-        if (_skillLoadout[_index]._requireTarget && _pTargeting.Network_syncSelectedEntity == null) {
+        if (_skillLoadout[_index]._requireTarget && _pTargeting._syncSelectedEntity == null) {
             CallErrorPrompt("No Target");
             return;
         }
@@ -240,8 +227,8 @@ public partial class PlayerCasting : NetworkBehaviour {
         }
         // Setting Casting here is what makes a second Cmd_InitSkill fail the idle check until the
         // cast finishes or is interrupted.
-        _player.Network_currentPlayerAction = PlayerAction.Casting;
-        _pCombat.Network_currentSheathCondition = WeaponSheathCondition.Sheathed;
+        _player._currentPlayerAction = PlayerAction.Casting;
+        _pCombat._currentSheathCondition = WeaponSheathCondition.Sheathed;
         _skillLoadout[_index].Init_SkillInput(_pStatus);
         Rpc_StartCastChannelEffect(_index);
     }
@@ -336,7 +323,7 @@ public partial class PlayerCasting : NetworkBehaviour {
 
     [ServerCallback]
     public void Server_InterruptCast() {
-        _player.Network_currentPlayerAction = PlayerAction.Idle;
+        _player._currentPlayerAction = PlayerAction.Idle;
         Rpc_Client_InterruptCast();
         Reset_CastConditions();
     }
@@ -353,7 +340,7 @@ public partial class PlayerCasting : NetworkBehaviour {
             return;
         }
 
-        _player.Network_currentPlayerAction = PlayerAction.Idle;
+        _player._currentPlayerAction = PlayerAction.Idle;
         _currentCastSkill.Init_SkillBehavior(_pStatus);
         // The host also gets Rpc_Client_CastSkill, which returns early there, so the effect is
         // played here for the server side.

@@ -69,7 +69,7 @@ public class ScriptableSkill : ScriptableObject
             PlayerTargeting pTarget = obj.GetComponent<PlayerTargeting>();
 
             // A destroyed selected entity tests as false and counts as no target.
-            if (!pTarget.Network_syncSelectedEntity && _requireTarget)
+            if (!pTarget._syncSelectedEntity && _requireTarget)
                 return;
 
             pCast.Cast_Skill(this);
@@ -87,7 +87,7 @@ public class ScriptableSkill : ScriptableObject
         {
             PlayerTargeting pTarget = _obj.GetComponent<PlayerTargeting>();
 
-            if (!pTarget.Network_syncSelectedEntity && _requireTarget)
+            if (!pTarget._syncSelectedEntity && _requireTarget)
                 return;
         }
 

@@ -82,9 +82,9 @@ public abstract class SkillObject : MonoBehaviour
         {
             PlayerTargeting pTarget = _isPlayer.GetComponent<PlayerTargeting>();
 
-            if (pTarget.Network_syncSelectedEntity)
+            if (pTarget._syncSelectedEntity)
             {
-                target = pTarget.Network_syncSelectedEntity.transform;
+                target = pTarget._syncSelectedEntity.transform;
             }
         }
 

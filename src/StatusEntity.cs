@@ -116,7 +116,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         {
             if (Input.GetKeyDown(KeyCode.N))
             {
-                Network_currentHealth = _pStats._statStruct._maxHealth;
+                _currentHealth = _pStats._statStruct._maxHealth;
             }
         }
 
@@ -124,7 +124,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         // Always check
         if (_currentMana <= 0)
         {
-            Network_currentMana = 0;
+            _currentMana = 0;
         }
 
         if (_isPlayer)
@@ -143,7 +143,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
     public void Change_Health(int _value)
     {
         if (!NetworkServer.active) { return; }
-        Network_currentHealth = _value;
+        _currentHealth = _value;
         // Any direct health or mana change restarts the regen delay.
         _canRegenHealth = false;
         _regenHealthBuffer = 0f;
@@ -153,7 +153,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
     public void Change_Mana(int _value)
     {
         if (!NetworkServer.active) { return; }
-        Network_currentMana = _value;
+        _currentMana = _value;
         _canRegenMana = false;
         _regenManaBuffer = 0f;
     }
@@ -371,19 +371,19 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         #region -- Restrict Health
         if (_currentHealth >= _pStats._statStruct._maxHealth)
         {
-            Network_currentHealth = _pStats._statStruct._maxHealth;
+            _currentHealth = _pStats._statStruct._maxHealth;
         }
 
         if (_currentMana >= _pStats._statStruct._maxMana)
         {
-            Network_currentMana = _pStats._statStruct._maxMana;
+            _currentMana = _pStats._statStruct._maxMana;
         }
 
         // While connecting the player is held at full health and mana.
         if (_isPlayer._currentPlayerCondition == PlayerCondition.Connecting)
         {
-            Network_currentHealth = _pStats._statStruct._maxHealth;
-            Network_currentMana = _pStats._statStruct._maxMana;
+            _currentHealth = _pStats._statStruct._maxHealth;
+            _currentMana = _pStats._statStruct._maxMana;
         }
         #endregion
 
@@ -396,7 +396,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
             if (_currentHealth <= 0)
             {
                 _isPlayer.Player_OnDeath();
-                _isPlayer.Network_currentPlayerCondition = PlayerCondition.Dead;
+                _isPlayer._currentPlayerCondition = PlayerCondition.Dead;
             }
         }
 
@@ -428,7 +428,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
 
                 if (_currentManaRegenRate >= _manaRegenRate)
                 {
-                    Network_currentMana = _currentMana + 1;
+                    _currentMana = _currentMana + 1;
                     _currentManaRegenRate = 0f;
                 }
             }
@@ -674,7 +674,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         #endregion
 
         // Starts a short hurt window that blocks further damage through the early return above.
-        _isPlayer.Network_isHurt = true;
+        _isPlayer._isHurt = true;
         _isPlayer._currentHurtBuffer = 0.35f;
     }
     #endregion
@@ -686,12 +686,12 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
     {
         if (_currentHealth > _isCreep._MaxHealth)
         {
-            Network_currentHealth = _isCreep._MaxHealth;
+            _currentHealth = _isCreep._MaxHealth;
         }
 
         if (_currentMana > _isCreep._MaxMana)
         {
-            Network_currentMana = _isCreep._MaxMana;
+            _currentMana = _isCreep._MaxMana;
         }
 
 
@@ -707,8 +707,8 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         if (_isCreep._currentCreepCondition == CreepCondition.Respawning)
         {
             // Reset
-            Network_currentHealth = _isCreep._MaxHealth;
-            Network_currentMana = _isCreep._MaxMana;
+            _currentHealth = _isCreep._MaxHealth;
+            _currentMana = _isCreep._MaxMana;
         }
     }
 
@@ -717,7 +717,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
     {
         if (_isCreep._playerTagged)
         {
-            _isCreep.Network_targetedNetObj = _isCreep._playerTagged.netIdentity;
+            _isCreep._targetedNetObj = _isCreep._playerTagged.netIdentity;
         }
 
         if (_dmgStruct._damageValue <= 0)
@@ -736,7 +736,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
 
         // Health is written before the death check so the check reads the new value; creep health
         // can go below zero here since it is not clamped.
-        Network_currentHealth = _currentHealth - _dmgStruct._damageValue;
+        _currentHealth = _currentHealth - _dmgStruct._damageValue;
         if (_currentHealth <= 0)
         {
             _isCreep.Server_CrossFadeAnim("Death", 0.15f, 2);

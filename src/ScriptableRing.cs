@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "ring_", menuName = "ScriptableObjects/Items/Ring", order = 7)]
+public class ScriptableRing : ScriptableArmor
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "shield_", menuName = "ScriptableObjects/Items/Shield", order = 2)]
+public class ScriptableShield : ScriptableEquipment
+{
+}

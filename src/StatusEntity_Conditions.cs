@@ -1,0 +1,91 @@
+using UnityEngine;
+using Mirror;
+
+public partial class StatusEntity
+{
+    /// <summary>
+    /// Keeps _appliedConditions index-aligned with _syncConditions on every instance. An added name
+    /// becomes a ConditionData (full duration, its effect object) and runs the condition's effect;
+    /// the local player also gets a HUD icon. A removed entry loses its icon and effect object and
+    /// then runs the end effect (after removal, so a stat recalculation no longer counts it).
+    /// </summary>
+    void OnConditionsUpdated(SyncList<string>.Operation _op, int _index, string _oldItem, string _newItem)
+    {
+        switch (_op)
+        {
+            case SyncList<string>.Operation.OP_ADD:
+            case SyncList<string>.Operation.OP_INSERT:
+                Add_AppliedCondition(_index, _newItem);
+                break;
+
+            case SyncList<string>.Operation.OP_SET:
+                Remove_AppliedCondition(_index);
+                Add_AppliedCondition(_index, _newItem);
+                break;
+
+            case SyncList<string>.Operation.OP_REMOVEAT:
+                Remove_AppliedCondition(_index);
+                break;
+
+            case SyncList<string>.Operation.OP_CLEAR:
+                for (int i = _appliedConditions.Count - 1; i >= 0; i--)
+                {
+                    Remove_AppliedCondition(i);
+                }
+                break;
+        }
+    }
+
+    void Add_AppliedCondition(int _index, string _conditionName)
+    {
+        ScriptableCondition _scriptCondition = GameManager._current.LocateCondition(_conditionName);
+        if (!_scriptCondition) { return; }
+
+        ConditionData _condition = new ConditionData
+        {
+            _scriptableCondition = _scriptCondition,
+            _currentDuration = _scriptCondition._duration,
+            _currentRepeatRate = 0f
+        };
+
+        if (_scriptCondition._conditionEffectPrefab)
+        {
+            _condition._conditionEffectObject = Instantiate(_scriptCondition._conditionEffectPrefab, transform.position, Quaternion.identity);
+        }
+
+        _appliedConditions.Insert(Mathf.Min(_index, _appliedConditions.Count), _condition);
+        _scriptCondition.Init_ConditionEffect(this);
+
+        if (_isPlayer && isLocalPlayer && _scriptCondition._displayConditionOnUI && InGameUI._current)
+        {
+            InGameUI._current.Add_ConditionListEntry(_condition);
+        }
+    }
+
+    void Remove_AppliedCondition(int _index)
+    {
+        if (_index < 0 || _index >= _appliedConditions.Count) { return; }
+
+        ConditionData _condition = _appliedConditions[_index];
+        _appliedConditions.RemoveAt(_index);
+
+        if (_condition._conditionEffectObject)
+        {
+            Destroy(_condition._conditionEffectObject);
+        }
+
+        if (_isPlayer && isLocalPlayer && InGameUI._current)
+        {
+            for (int i = InGameUI._current._conditionDataEntires.Count - 1; i >= 0; i--)
+            {
+                ConditionListDataEntry _entry = InGameUI._current._conditionDataEntires[i];
+                if (_entry._conditionData != _condition) { continue; }
+
+                InGameUI._current._conditionDataEntires.RemoveAt(i);
+                Destroy(_entry.gameObject);
+            }
+        }
+
+        _condition._scriptableCondition.End_ConditionEffect(this);
+    }
+}

@@ -1,0 +1,140 @@
+// Stand-in for the Unity engine (UnityEngine): Rigidbody (integrated by Physics.Internal_Simulate) and CharacterController (swept Move).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Rigidbody : Component
+    {
+        static readonly List<Rigidbody> s_all = new List<Rigidbody>();
+        public Rigidbody() { s_all.Add(this); }
+
+        public float mass = 1f;
+        public float drag = 0f;
+        public float angularDrag = 0.05f;
+        public bool useGravity = true;
+        public bool isKinematic = false;
+        public RigidbodyConstraints constraints = RigidbodyConstraints.None;
+
+        Vector3 _velocity, _angularVelocity, _accel, _velChange;
+        bool _sleeping;
+        public Vector3 velocity { get { return _velocity; } set { _velocity = value; } }
+        public Vector3 angularVelocity { get { return _angularVelocity; } set { _angularVelocity = value; } }
+        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+
+        // Forces are applied at the next physics step, as in Unity.
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        {
+            switch (mode)
+            {
+                case ForceMode.Force: _accel += force / mass; break;
+                case ForceMode.Acceleration: _accel += force; break;
+                case ForceMode.Impulse: _velChange += force / mass; break;
+                case ForceMode.VelocityChange: _velChange += force; break;
+            }
+            _sleeping = false;
+        }
+        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
+        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.rotation * force, mode); }
+        public void MovePosition(Vector3 position) { transform.position = position; }
+        public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
+        public void Sleep() { _sleeping = true; _velocity = Vector3.zero; _angularVelocity = Vector3.zero; }
+        public void WakeUp() { _sleeping = false; }
+        public bool IsSleeping() { return _sleeping; }
+
+        internal static List<Rigidbody> Internal_Live()
+        {
+            s_all.RemoveAll(r => r == null);
+            return new List<Rigidbody>(s_all);
+        }
+
+        // One physics step: forces, gravity, drag, constraints, then a sweep against solid colliders.
+        internal void Internal_Step(float dt)
+        {
+            Vector3 accel = _accel, change = _velChange;
+            _accel = Vector3.zero; _velChange = Vector3.zero;
+            if (isKinematic || _sleeping || gameObject == null || !gameObject.activeInHierarchy) return;
+
+            Vector3 v = _velocity + change + accel * dt;
+            if (useGravity) v += Physics.gravity * dt;
+            v *= Math.Max(0f, 1f - drag * dt);
+            if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0f;
+            if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0f;
+            if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0f;
+
+            Vector3 d = v * dt;
+            if (d != Vector3.zero)
+            {
+                bool any = false; Vector3 mn = Vector3.zero, mx = Vector3.zero;
+                foreach (Collider c in Collider.Internal_Live())
+                {
+                    if (c.isTrigger || !ReferenceEquals(c.attachedRigidbody, this)) continue;
+                    PhysShape s = c.Internal_Shape();
+                    mn = any ? Vector3.Min(mn, s.min) : s.min; mx = any ? Vector3.Max(mx, s.max) : s.max; any = true;
+                }
+                if (any)
+                {
+                    int blocked;
+                    d = Physics.Internal_Sweep((mn + mx) * 0.5f, (mx - mn) * 0.5f, d, gameObject.scene,
+                        c => ReferenceEquals(c.attachedRigidbody, this), out blocked);
+                    if ((blocked & 1) != 0) v.x = 0f;
+                    if ((blocked & 2) != 0 && v.y < 0f && useGravity)
+                    {
+                        // Resting on ground: friction (coefficient 0.6, Unity's default material) slows the sliding.
+                        Vector3 flat = new Vector3(v.x, 0f, v.z);
+                        float speed = flat.magnitude, slow = 0.6f * Math.Abs(Physics.gravity.y) * dt;
+                        Vector3 kept = speed > slow ? flat * ((speed - slow) / speed) : Vector3.zero;
+                        v.x = kept.x; v.z = kept.z;
+                    }
+                    if ((blocked & 2) != 0) v.y = 0f;
+                    if ((blocked & 4) != 0) v.z = 0f;
+                }
+                transform.position += d;
+            }
+            _velocity = v;
+        }
+    }
+
+    public class CharacterController : Collider
+    {
+        public Vector3 center = Vector3.zero;
+        public float radius = 0.5f;
+        public float height = 2f;
+        public float slopeLimit = 45f;
+        public float stepOffset = 0.3f;
+        public float skinWidth = 0.08f;
+        public float minMoveDistance = 0.001f;
+        public bool detectCollisions = true;
+
+        public bool isGrounded { get; private set; }
+        public Vector3 velocity { get; private set; }
+        public CollisionFlags collisionFlags { get; private set; }
+
+        internal override PhysShape Internal_Shape() { return Capsule(center, radius, height, 1); }
+
+        // Moves by motion, axis by axis (x, z, then y), stopped by solid colliders outside its own hierarchy, sliding along them.
+        public CollisionFlags Move(Vector3 motion)
+        {
+            if (!enabled || gameObject == null || !gameObject.activeInHierarchy) return CollisionFlags.None;
+            PhysShape s = Internal_Shape();
+            Transform self = transform;
+            int blocked;
+            Vector3 d = Physics.Internal_Sweep(s.c, s.h, motion, gameObject.scene, c => IsUnder(c.transform, self), out blocked);
+            CollisionFlags f = CollisionFlags.None;
+            if ((blocked & 5) != 0) f |= CollisionFlags.Sides;
+            if ((blocked & 2) != 0) f |= motion.y < 0f ? CollisionFlags.Below : CollisionFlags.Above;
+            transform.position += d;
+            collisionFlags = f;
+            isGrounded = (f & CollisionFlags.Below) != 0;
+            velocity = Time.deltaTime > 0f ? d / Time.deltaTime : Vector3.zero;
+            return f;
+        }
+
+        static bool IsUnder(Transform t, Transform root)
+        {
+            for (; t != null; t = t.parent) if (ReferenceEquals(t, root)) return true;
+            return false;
+        }
+    }
+}
