@@ -94,7 +94,7 @@ public static class Placeholders
                 || typeof(Collider).IsAssignableFrom(t) || t == typeof(Rigidbody) || t == typeof(Camera)) return null;
             GameObject go = Child(host, name).gameObject;
             Component c = go.GetComponent(t) ?? go.AddComponent(t);
-            if (c is ParticleSystem) go.AddComponent<AudioSource>();
+            if (c is ParticleSystem) { go.AddComponent<ParticleSystemRenderer>(); go.AddComponent<AudioSource>(); } // an effect draws and sounds
             if (c is Slider s) s.handleRect = (RectTransform)Ui("handle", go.transform, typeof(Image)).transform;
             return c;
         }

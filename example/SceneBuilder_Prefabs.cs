@@ -22,7 +22,7 @@ public static partial class SceneBuilder
         w._race._raceModel = w._raceModel;
 
         // Pooled objects: one hit effect per combat element, one projectile per ranged weapon kind.
-        w._hitEffect = Go("_hitEffect_" + w._element._elementName, root, typeof(ParticleSystem), typeof(AudioSource));
+        w._hitEffect = Go("_hitEffect_" + w._element._elementName, root, typeof(ParticleSystem), typeof(ParticleSystemRenderer), typeof(AudioSource));
         w._arrow = Build_Projectile("_arrowProjectile", root, DamageType.Ranged);
         w._bolt = Build_Projectile("_magicBoltProjectile", root, DamageType.Magic);
         w._bow._weaponProjectiles = new[] { w._arrow, w._arrow, w._arrow };
@@ -136,12 +136,14 @@ public static partial class SceneBuilder
         trigger.AddComponent<PlayerWater>();
 
         Set(move, "_playerController", cc);
+        Set(move, "_baseGravityMultiplier", 10f);
         Set(ground, "_parentConstraint", constraint);
         Set(ground, "_constraintVirtualPosition", Go("_virtualPositioner", p.transform).transform);
 
         equipment._equips = Array(8, i => new EquipData { _equipTag = new[] { "Helm", "Chest", "Leggings", "Cape", "Ring", "Weapon", "Alt Weapon", "Shield" }[i] });
         casting._skillLoadout = new ScriptableSkill[6]; // one a slot of the action bar
         casting._playerCastEffect = Go("_castEffect", p.transform).AddComponent<PlayerCastEffect>();
+        Set(casting._playerCastEffect, "_groundGlyphObject", Mesh("_groundGlyph", casting._playerCastEffect.transform).gameObject);
         visual._footstepEffects = new ParticleSystem[Enum.GetValues(typeof(GroundMaterial)).Length];
         sound._footstepSounds = new AudioClip[visual._footstepEffects.Length];
         sound._generalSounds = new AudioClip[3];

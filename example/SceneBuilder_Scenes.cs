@@ -155,7 +155,8 @@ public static partial class SceneBuilder
 
         GameObject chest = At(Go("_chest", world.transform, typeof(NetworkIdentity)), -10f, 0f, 10f);
         Mesh("_chestMesh", chest.transform);
-        Sphere(chest, 2f, new Vector3(0f, 0.5f, 0f), true);
+        Sphere(chest, 2f, new Vector3(0f, 0.5f, 0f), true); // the trigger
+        Box(chest, new Vector3(1.2f, 1f, 0.8f), new Vector3(0f, 0.5f, 0f)); // the body the interact check finds
         InteractTrigger chestTrigger = chest.AddComponent<InteractTrigger>();
         w._chest = chest.AddComponent<ItemDropEntity>();
         chestTrigger._requireInteractionKey = true;

@@ -99,18 +99,9 @@ public class AtlyssNetworkManager : NetworkManager
 
         _pStats.Apply_StatCalculations();
 
-        // Skills
-        ScriptablePlayerRace _race = GameManager._current.LocateRace(_msg._appearanceProfile._setRaceTag);
-        _pCasting.Init_SkillLibrary(_race, null, null);
-        _pCasting.Target_Client_InitSkillLibrary(_msg._appearanceProfile._setRaceTag, string.Empty, string.Empty);
+        // Skills (library for the race, saved ranks kept, new skills at rank 1)
         _pCasting._playerCastProfile = _msg._skillsProfile ?? new PlayerCasting_SkillsProfile();
-        if (_msg._skillsProfile != null && _msg._skillsProfile._skillStructs != null)
-        {
-            foreach (SkillStruct _skill in _msg._skillsProfile._skillStructs)
-            {
-                _pCasting._syncSkills.Add(_skill);
-            }
-        }
+        _pCasting.Server_InitSkills(_msg._appearanceProfile._setRaceTag, _pCasting._playerCastProfile._skillStructs);
 
         // Inventory (items flagged equipped are equipped by the inventory)
         if (_msg._inventoryProfile != null)
