@@ -116,6 +116,7 @@ public static partial class SceneBuilder
     {
         Button b = Ui(name, parent, typeof(Image)).AddComponent<Button>();
         b.targetGraphic = b.GetComponent<Image>();
+        Placeholders.Fill(b.gameObject.AddComponent<ButtonSound>()); // hover and click sounds
         if (onClick != null) b.onClick.AddListener(onClick);
         return b;
     }
@@ -137,7 +138,7 @@ public static partial class SceneBuilder
     static SkinnedMeshRenderer Skinned(string name, Transform parent, int materials)
     {
         SkinnedMeshRenderer r = Go(name, parent).AddComponent<SkinnedMeshRenderer>();
-        r.sharedMaterials = Array(materials, i => new Material(Shader.Find("Custom/ColorAdjust")) { name = name + "_mat" + i });
+        r.sharedMaterials = Array(materials, i => new Material(Shader.Find("Unlit/ColorAdjust")) { name = name + "_mat" + i });
         return r;
     }
 
@@ -145,7 +146,7 @@ public static partial class SceneBuilder
     {
         GameObject go = Go(name, parent, typeof(MeshFilter));
         MeshRenderer r = go.AddComponent<MeshRenderer>();
-        r.sharedMaterials = new[] { new Material(Shader.Find("Custom/ColorAdjust")) { name = name + "_mat" } };
+        r.sharedMaterials = new[] { new Material(Shader.Find("Unlit/ColorAdjust")) { name = name + "_mat" } };
         return r;
     }
 
@@ -164,6 +165,9 @@ public static partial class SceneBuilder
     /// <summary>Assets and prefab templates (once per engine reset).</summary>
     public static World BuildAssets()
     {
+        // A fresh world (after EngineHost.Reset) starts with no network session left over.
+        if (NetworkServer.active) NetworkServer.Shutdown();
+        if (NetworkClient.active) NetworkClient.Shutdown();
         World w = World = new World();
         w._prefabRoot = new GameObject("_prefabs");
         w._prefabRoot.SetActive(false);

@@ -30,6 +30,10 @@ public static partial class SceneBuilder
         w._meleeType._hitboxScale = new Vector3(1f, 1f, 1f);
         w._meleeType._attackActionBuffer = 0.6f;
         w._meleeType._attackSwingCooldown = 0.45f;
+        // A leap long enough for the jump hitbox's persistent damage to tick more than once.
+        w._meleeType._JumpAttackJumpForce = 10f;
+        w._meleeType._JumpAttackFowardForce = 4f;
+        w._meleeType._JumpAttackJumpGravityMultiply = 4f;
 
         // Items of each kind.
         w._sword = Weapon("Wooden Sword", w._meleeType, 1, new StatStruct { _attack = 4 });

@@ -54,9 +54,20 @@ public static partial class SceneBuilder
         w._conditionIcon = Row<ConditionListDataEntry>("_conditionIcon", root);
         w._characterRow = Row<CharacterSelectListDataEntry>("_characterSelectEntry", root,
             e => e._characterFileSelectButton = Btn("_selectButton", e.transform));
-        w._skillRow = Row<SkillListDataEntry>("_skillListEntry", root);
+        w._skillRow = Row<SkillListDataEntry>("_skillListEntry", root, e =>
+        {
+            Button up = Btn("_skillRankUpButton", e.transform);
+            up.onClick.AddPersistentListener(e, nameof(SkillListDataEntry.Init_UpgradeSkillRank));
+            Set(e, "_skillRankUpButton", up);
+        });
         w._itemRow = Row<ItemListDataEntry>("_itemListEntry", root);
-        w._attributeRow = Row<AttributeListDataEntry>("_attributeListEntry", root);
+        w._attributeRow = Row<AttributeListDataEntry>("_attributeListEntry", root, e =>
+        {
+            e._attributeButton_singlePoint = Btn("_addPointButton", e.transform);
+            e._attributeButton_singlePoint.onClick.AddPersistentListener(e, nameof(AttributeListDataEntry.Init_ApplyAttributePoint));
+            e._attributeButton_removePoint = Btn("_removePointButton", e.transform);
+            e._attributeButton_removePoint.onClick.AddPersistentListener(e, nameof(AttributeListDataEntry.Init_RemoveAttributePoint));
+        });
     }
 
     static GameObject Row<T>(string name, Transform root, Action<T> wire = null) where T : Component
@@ -100,7 +111,7 @@ public static partial class SceneBuilder
         PlayerEquipment equipment = p.AddComponent<PlayerEquipment>();
         PlayerCasting casting = p.AddComponent<PlayerCasting>();
         p.AddComponent<PlayerInteract>();
-        p.AddComponent<PlayerClimbing>();
+        Set(p.AddComponent<PlayerClimbing>(), "_climbSpeed", 22f); // outclimbs PlayerMove's push to the ground
         PlayerGroundConstraint ground = p.AddComponent<PlayerGroundConstraint>();
         p.AddComponent<PlayerDungeoneering>();
         p.AddComponent<PlayerTargeting>();
@@ -137,7 +148,9 @@ public static partial class SceneBuilder
 
         Set(move, "_playerController", cc);
         Set(move, "_baseGravityMultiplier", 10f);
+        Set(move, "dashSpeed", 1.5f); // times the frame's input step
         Set(ground, "_parentConstraint", constraint);
+        Set(ground, "_constraintOffset", 0f); // the marker sits at the player's pivot, which is at the feet here
         Set(ground, "_constraintVirtualPosition", Go("_virtualPositioner", p.transform).transform);
 
         equipment._equips = Array(8, i => new EquipData { _equipTag = new[] { "Helm", "Chest", "Leggings", "Cape", "Ring", "Weapon", "Alt Weapon", "Shield" }[i] });

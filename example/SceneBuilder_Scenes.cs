@@ -114,6 +114,7 @@ public static partial class SceneBuilder
         // Network manager with the player prefab and the spawnable objects.
         GameObject net = Root("_networkManager");
         w._network = net.AddComponent<AtlyssNetworkManager>();
+        net.AddComponent<Smooth.SmoothControllerMirror>(); // registers the smooth sync message handlers
         w._network.playerPrefab = w._playerPrefab;
         w._network.spawnPrefabs.AddRange(new[] { w._creepPrefab, w._itemObject });
         w._network._networkObjectLibrary = new NetworkObjectLibrary { _creepObject = w._creepPrefab, _itemObject = w._itemObject };
@@ -188,6 +189,7 @@ public static partial class SceneBuilder
         Set(w._breakable, "_breakableCollider", Box(breakable, new Vector3(1.5f, 1.5f, 1.5f), new Vector3(0f, 0.75f, 0f)));
 
         w._ladder = Box(Layer(At(Go("_ladder", world.transform), -20f, 0f, 0f), L_Ladder), new Vector3(2f, 12f, 0.6f), new Vector3(0f, 6f, 0f), true);
+        Box(At(Go("_ladderWall", world.transform), -20f, 0f, 0.8f), new Vector3(4f, 12f, 0.8f), new Vector3(0f, 6f, 0f)); // the ladder leans on it
         w._water = Box(Layer(At(Go("_water", world.transform), 20f, 0f, -20f), L_Water), new Vector3(12f, 3f, 12f), new Vector3(0f, 0.5f, 0f), true);
 
         GameObject portal = Layer(At(Go("_portal", world.transform, typeof(NetworkIdentity)), 0f, 0f, -20f), L_Interactable);

@@ -311,8 +311,8 @@ public partial class PlayerCasting : NetworkBehaviour {
         InputControlManager _control = InputControlManager.current;
         bool _interruptInput = Input.GetKeyDown(_control.attack) || Input.GetKeyDown(_control.dash) || Input.GetKeyDown(_control.interact);
         if (_control.axisType == AnalogAxisType.Axis_Mouse && _interruptInput) {
-            Cmd_InitCastInterrupt();
             _initCastInterruptInput = true;
+            Cmd_InitCastInterrupt();
         }
     }
 

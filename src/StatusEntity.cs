@@ -300,7 +300,6 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
                         _condition._scriptableCondition.Init_ConditionEffect(this);
                         _condition._currentRepeatRate = 0f;
                     }
-                    else _condition._currentRepeatRate += Time.deltaTime;
                 }
             }
         }
