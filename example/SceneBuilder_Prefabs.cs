@@ -123,8 +123,8 @@ public static partial class SceneBuilder
         Set(player, "_nicknameText", Ui("_nicknameText", tag.transform).AddComponent<Text>());
 
         // Hitboxes: melee in front, jump attack around; both damage colliders belong to the player.
-        GameObject hit = At(Go("_meleeHitBox", p.transform), 0f, 1f, 1.6f);
-        combat._meleeHitBox = Box(hit, new Vector3(2.5f, 2f, 2.5f), Vector3.zero, true);
+        GameObject hit = At(Go("_meleeHitBox", p.transform), 0f, 1.25f, 1.6f);
+        combat._meleeHitBox = Box(hit, new Vector3(2.5f, 1.5f, 2.5f), Vector3.zero, true);
         GameObject jumpHit = At(Go("_meleeJumpHitBox", p.transform), 0f, 1f, 0f);
         combat._meleeJumpHitBox = Sphere(jumpHit, 2.5f, Vector3.zero, true);
         DamageCollider melee = hit.AddComponent<DamageCollider>();
@@ -289,7 +289,7 @@ public static partial class SceneBuilder
         c.AddComponent<NetworkIdentity>();
         Rigidbody rb = Body(c, false);
         rb.constraints = RigidbodyConstraints.FreezeRotation;
-        Sphere(c, 0.45f, new Vector3(0f, 0.45f, 0f)); // feet, rests on the ground
+        Sphere(c, 0.2f, new Vector3(0f, 0.2f, 0f)); // feet, rests on the ground below the hitboxes' reach
         CapsuleCollider sub = c.AddComponent<CapsuleCollider>();
         sub.center = new Vector3(0f, 0.9f, 0f); sub.radius = 0.6f; sub.height = 1.8f;
         c.AddComponent<StatusEntity>();

@@ -68,11 +68,10 @@ public class CombatTests : GameTest
         Assert.True(creep._creepRB.velocity.y > 0f, "knocked back");
         Step(2);
 
-        // Each creep collider in the hitbox takes one hit of the formula.
+        // The creep takes one hit of the formula.
         int lost = full - Health(creep);
-        int colliders = creep.GetComponents<Collider>().Count(c => c.enabled);
         int b = BaseDamage(P.GetComponent<PlayerStats>()._statStruct._attack, creep._defense);
-        Assert.InRange(lost, colliders * (b - 3), colliders * (b + 3));
+        Assert.InRange(lost, b - 3, b + 3);
         Assert.Same(P, creep._playerTagged);
         Assert.Equal(P.netIdentity, creep._targetedNetObj);
 
@@ -82,7 +81,7 @@ public class CombatTests : GameTest
 
         List<GameObject> shown = Object.FindObjectsOfType<AudioSource>().Select(a => a.gameObject)
             .Where(g => g.name == "_hitEffect_" + W._element._elementName).ToList();
-        Assert.Equal(colliders, shown.Count); // one pooled effect a hit
+        Assert.Single(shown); // one pooled effect a hit
         Assert.All(shown, g => Assert.Equal(creep.transform.position.y + 2.5f, g.transform.position.y, 0.5f));
         Assert.All(shown, g => Assert.Same(W._element._mediumHitSfx, g.GetComponent<AudioSource>().clip));
 

@@ -41,7 +41,7 @@ public class WorldTests : GameTest
         d._scriptableConditions = new ScriptableCondition[0];
         SceneBuilder.Set(d, "_damage", damage);
         SceneBuilder.Set(d, "_isPureDamage", true);
-        hit.transform.position = at + Vector3.up;
+        hit.transform.position = at + Vector3.up * 1.5f;
         hit.SetActive(true);
         Step();
         Object.Destroy(hit);
@@ -107,6 +107,7 @@ public class WorldTests : GameTest
         Assert.False(bar.activeSelf);
 
         Strike(c.transform.position, 5);
+        Assert.Equal(105, c.GetComponent<StatusEntity>()._currentHealth);
         Assert.Same(P, c._playerTagged);
         Assert.Same(P.netIdentity, c._targetedNetObj);
         Assert.True(bar.activeSelf);
