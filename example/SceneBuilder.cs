@@ -107,8 +107,11 @@ public static partial class SceneBuilder
 
     static MenuElement Menu(string name, Transform parent, bool enabled = false)
     {
-        MenuElement m = Ui(name, parent).AddComponent<MenuElement>();
+        MenuElement m = Ui(name, parent, typeof(CanvasGroup)).AddComponent<MenuElement>();
         m.isEnabled = enabled;
+        Set(m, "_canvasGroup", m.GetComponent<CanvasGroup>());
+        Set(m, "lerpType", Enum.Parse(typeof(MenuElement).GetNestedType("LerpType", BindingFlags.NonPublic), "Fade"));
+        Set(m, "lerpSpeed", 10f); // panels fade in and out
         return Placeholders.Fill(m);
     }
 

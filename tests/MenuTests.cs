@@ -312,7 +312,6 @@ public class MenuTests : GameTest
         Type type = typeof(MenuElement).GetNestedType("LerpType", BindingFlags.NonPublic);
         SceneBuilder.Set(m, "lerpType", Enum.ToObject(type, lerpType));
         SceneBuilder.Set(m, "rectValue", new[] { enabled, disabled });
-        SceneBuilder.Set(m, "lerpSpeed", 10f);
     }
 
     [Fact]
@@ -356,9 +355,7 @@ public class MenuTests : GameTest
         Write(1, Bram());
         World w = OpenSelect();
         Button play = Get<Button>(w._select, "_playButton");
-        ButtonSound sound = play.gameObject.AddComponent<ButtonSound>();
-        sound._hoverSoundClip = new AudioClip { name = "hover" };
-        sound._clickSoundClip = new AudioClip { name = "click" };
+        ButtonSound sound = play.GetComponent<ButtonSound>();
         AudioSource source = play.GetComponent<AudioSource>();
         Step();
         Assert.False(source.playOnAwake);
