@@ -30,16 +30,9 @@ public class AtlyssNetworkManager : NetworkManager
         NetworkServer.RegisterHandler<PlayerProfileDataMessage>(OnServerReceiveProfileData);
     }
 
-    /// <summary>
-    /// Players are only made from a profile message, never from the plain add-player request.
-    /// </summary>
-    public override void OnServerAddPlayer(NetworkConnectionToClient conn) { }
-
     [Server]
     private void OnServerReceiveProfileData(NetworkConnectionToClient conn, PlayerProfileDataMessage _msg)
     {
-        if (conn.identity != null) { return; } // Already has a player
-
         GameObject _playerObject = Instantiate(playerPrefab);
         Player _player = _playerObject.GetComponent<Player>();
 
@@ -72,18 +65,15 @@ public class AtlyssNetworkManager : NetworkManager
 
         // Stats
         PlayerStats_Profile _stats = _msg._statsProfile;
-        _pStats._currentLevel = Mathf.Max(1, _stats._currentLevel);
+        _pStats._currentLevel = _stats._currentLevel;
         _pStats._currentExp = _stats._currentExp;
         _pStats._currentAttributePoints = _stats._currentAttributePoints;
         _pStats._currentSkillPoints = _stats._currentSkillPoints;
-        if (_stats._playerAttributes != null)
+        // Saved attributes are kept; PlayerStats fills in any the file does not have.
+        for (int i = 0; i < _stats._playerAttributes.Length; i++)
         {
-            // Saved attributes are kept; PlayerStats fills in any the file does not have.
-            for (int i = 0; i < _stats._playerAttributes.Length; i++)
-            {
-                if (i < _pStats._playerAttributes.Count) { _pStats._playerAttributes[i] = _stats._playerAttributes[i]; }
-                else { _pStats._playerAttributes.Add(_stats._playerAttributes[i]); }
-            }
+            if (i < _pStats._playerAttributes.Count) { _pStats._playerAttributes[i] = _stats._playerAttributes[i]; }
+            else { _pStats._playerAttributes.Add(_stats._playerAttributes[i]); }
         }
     }
 
@@ -100,35 +90,33 @@ public class AtlyssNetworkManager : NetworkManager
         _pStats.Apply_StatCalculations();
 
         // Skills (library for the race, saved ranks kept, new skills at rank 1)
-        _pCasting._playerCastProfile = _msg._skillsProfile ?? new PlayerCasting_SkillsProfile();
+        _pCasting._playerCastProfile = _msg._skillsProfile;
         _pCasting.Server_InitSkills(_msg._appearanceProfile._setRaceTag, _pCasting._playerCastProfile._skillStructs);
 
         // Inventory (items flagged equipped are equipped by the inventory)
-        if (_msg._inventoryProfile != null)
+        // A gear slot left empty at creation is saved as an item without a name.
+        foreach (ItemData _item in _msg._inventoryProfile)
         {
-            foreach (ItemData _item in _msg._inventoryProfile)
-            {
-                if (_item == null || string.IsNullOrEmpty(_item._itemName)) { continue; }
+            if (string.IsNullOrEmpty(_item._itemName)) { continue; }
 
-                _pInventory._syncInventory.Add(new ItemStruct
-                {
-                    _itemName = _item._itemName,
-                    _quantity = _item._quantity,
-                    _maxQuantity = _item._maxQuantity,
-                    _isEquipped = _item._isEquipped,
-                    _isAltWeapon = _item._isAltWeapon,
-                    _attack = _item._attack,
-                    _defense = _item._defense,
-                    _magicAttack = _item._magicAttack,
-                    _rangedAttack = _item._rangedAttack
-                });
-            }
+            _pInventory._syncInventory.Add(new ItemStruct
+            {
+                _itemName = _item._itemName,
+                _quantity = _item._quantity,
+                _maxQuantity = _item._maxQuantity,
+                _isEquipped = _item._isEquipped,
+                _isAltWeapon = _item._isAltWeapon,
+                _attack = _item._attack,
+                _defense = _item._defense,
+                _magicAttack = _item._magicAttack,
+                _rangedAttack = _item._rangedAttack
+            });
         }
     }
 
     /// <summary>
-    /// While Connecting the player is held at full health; once the buffer passes it is Active
-    /// and In_Game, which saves the profile and drops the load screen on its owner.
+    /// Once the buffer passes the player is Active and In_Game, which saves the profile and drops
+    /// the load screen on its owner.
     /// </summary>
     private IEnumerator Init_PlayerActive(Player _player)
     {

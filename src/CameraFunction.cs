@@ -19,13 +19,11 @@ public class CameraFunction : MonoBehaviour
     void Awake()
     {
         _current = this;
-        if (!_mainCamera) { _mainCamera = GetComponentInChildren<Camera>(); }
-        if (!_mainCamera) { _mainCamera = Camera.main; }
     }
 
     void LateUpdate()
     {
-        if (!Player._mainPlayer || !_mainCamera) { return; }
+        if (!Player._mainPlayer) { return; }
 
         Quaternion _rotation = Quaternion.Euler(_RotX, _RotY, 0);
         Vector3 _focus = Player._mainPlayer.transform.position + Vector3.up * _cameraHeight;

@@ -25,10 +25,7 @@ public class CharacterSelectManager : MonoBehaviour
             CharacterSelectListDataEntry _entry = _entryObject.GetComponent<CharacterSelectListDataEntry>();
             _entry._dataID = i;
             _entry._characterFileData = _files[i];
-            if (_entry._characterFileSelectButton)
-            {
-                _entry._characterFileSelectButton.onClick.AddListener(_entry.Select_CharacterData);
-            }
+            _entry._characterFileSelectButton.onClick.AddListener(_entry.Select_CharacterData);
             _characterSelectEntries.Add(_entry);
         }
     }

@@ -11,18 +11,11 @@ public class ChatBehaviour : NetworkBehaviour
     [Header("Chat")]
     [Tooltip("True while the local player types in the chat input.")]
     public bool focusedInChat = false;
-    [SerializeField] private int _maxChatMessages = 50;
     public List<string> _chatMessages = new List<string>();
 
     [TargetRpc]
     public void Target_GameLogicMessaage(string _message)
     {
         _chatMessages.Add(_message);
-
-        // Oldest lines fall off once the log is full.
-        if (_chatMessages.Count > _maxChatMessages)
-        {
-            _chatMessages.RemoveAt(0);
-        }
     }
 }

@@ -36,7 +36,6 @@ public class GameManager : MonoBehaviour
     void Awake()
     {
         _current = this;
-        if (!_statLogics) { _statLogics = GetComponent<StatLogics>(); }
     }
 
     #region Locate Assets
@@ -83,8 +82,6 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void Spawn_FloatingText(string _text, NetworkIdentity _netID, FloatTextColor _color, float _size)
     {
-        if (!_netID || !_floatingTextPrefab) { return; }
-
         GameObject _obj = Instantiate(_floatingTextPrefab);
         SceneManager.MoveGameObjectToScene(_obj, _netID.gameObject.scene);
         _obj.transform.position = _netID.transform.position + Vector3.up * 0.85f;
@@ -96,25 +93,19 @@ public class GameManager : MonoBehaviour
         TMP_ColorGradient _gradient = null;
         switch (_color)
         {
-            case FloatTextColor.Damage: _gradient = Get_Gradient(_value, 0); break;
-            case FloatTextColor.PlayerTakeDamage: _gradient = Get_Gradient(_value, 1); break;
+            case FloatTextColor.Damage: _gradient = _value._floatGradients[0]; break;
+            case FloatTextColor.PlayerTakeDamage: _gradient = _value._floatGradients[1]; break;
             case FloatTextColor.Exp:
-            case FloatTextColor.Heal: _gradient = Get_Gradient(_value, 2); break;
+            case FloatTextColor.Heal: _gradient = _value._floatGradients[2]; break;
         }
 
         TMP_Text _tmp = _obj.GetComponentInChildren<TMP_Text>(true);
-        if (_tmp)
-        {
-            _tmp.text = _text;
-            _tmp.fontSize = _size;
-            _tmp.colorGradientPreset = _gradient;
-        }
+        _tmp.text = _text;
+        _tmp.fontSize = _size;
+        _tmp.colorGradientPreset = _gradient;
 
         Destroy(_obj, _floatingTextLifetime);
     }
-
-    private TMP_ColorGradient Get_Gradient(FloatingValue _value, int _index)
-        => _value._floatGradients != null && _index < _value._floatGradients.Length ? _value._floatGradients[_index] : null;
 
     /// <summary>
     /// Makes an item object (or a currency drop when _currency is above 0) at the position, in the
@@ -126,7 +117,7 @@ public class GameManager : MonoBehaviour
         if (!NetworkServer.active) { return; }
 
         GameObject _obj = Instantiate(AtlyssNetworkManager._current._networkObjectLibrary._itemObject);
-        if (_scene.IsValid()) { SceneManager.MoveGameObjectToScene(_obj, _scene); }
+        SceneManager.MoveGameObjectToScene(_obj, _scene);
         _obj.transform.position = _position;
         _obj.SetActive(true);
 
@@ -141,7 +132,6 @@ public class GameManager : MonoBehaviour
         _itemObj._defenseStat = _item._defense;
         _itemObj._magicAttackStat = _item._magicAttack;
         _itemObj._rangedAttackStat = _item._rangedAttack;
-        _itemObj._foundItem = _currency > 0 ? _currencyItem : LocateItem(_item._itemName);
 
         NetworkServer.Spawn(_obj);
     }

@@ -25,9 +25,4 @@ public class HostConsole : MonoBehaviour
         _consoleElement.isEnabled = _isOpen;
         _focusedInInput = _isOpen && _consoleInputField.isFocused;
     }
-
-    public void Toggle_HostConsole()
-    {
-        _isOpen = !_isOpen;
-    }
 }

@@ -55,10 +55,4 @@ public class InputControlManager : MonoBehaviour
         current = this;
         inputProfile.interactInput = interact.ToString();
     }
-
-    void Update()
-    {
-        // Keeps the shown key name in step with a rebinding.
-        inputProfile.interactInput = interact.ToString();
-    }
 }

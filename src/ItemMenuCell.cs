@@ -19,6 +19,6 @@ public class ItemMenuCell : TabMenuCell
 
         Init_CommandBuffer(_dropCommandBuffer);
 
-        if (_menuCellPromptElement) _menuCellPromptElement.isEnabled = false;
+        _menuCellPromptElement.isEnabled = false;
     }
 }

@@ -26,11 +26,8 @@ public class ItemObject : NetworkBehaviour, IInteractable
 
     void Start()
     {
-        // Clients find the item by its synced name; the server set it when spawning.
-        if (!_foundItem && GameManager._current)
-        {
-            _foundItem = _currencyDropAmount > 0 ? GameManager._current._currencyItem : GameManager._current.LocateItem(_itemName);
-        }
+        // Every copy finds the item by its synced name (a currency drop shows as the currency item).
+        _foundItem = _currencyDropAmount > 0 ? GameManager._current._currencyItem : GameManager._current.LocateItem(_itemName);
 
         if (isServer) { Invoke("Enable_PickUp", _pickUpDelay); }
     }
@@ -46,7 +43,6 @@ public class ItemObject : NetworkBehaviour, IInteractable
     {
         if (!NetworkServer.active) { return; }
 
-        _isPickedUp = true;
         NetworkServer.Destroy(gameObject);
     }
 }

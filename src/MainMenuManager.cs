@@ -10,9 +10,7 @@ public class MainMenuManager : MonoBehaviour
 
     [Header("Main Menu")]
     public MainMenuCondition _mainMenuCondition = MainMenuCondition.MainMenu;
-    /// <summary>
-    /// Indexed by MainMenuCondition; an entry may be left empty.
-    /// </summary>
+    // Indexed by MainMenuCondition.
     [SerializeField] private MenuElement[] _menuElements = new MenuElement[5];
 
     private void Awake()
@@ -31,10 +29,7 @@ public class MainMenuManager : MonoBehaviour
 
         for (int i = 0; i < _menuElements.Length; i++)
         {
-            if (_menuElements[i])
-            {
-                _menuElements[i].isEnabled = i == (int)_condition;
-            }
+            _menuElements[i].isEnabled = i == (int)_condition;
         }
     }
 }

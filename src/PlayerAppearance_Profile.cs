@@ -67,33 +67,4 @@ public class PlayerAppearance_Profile
             _miscHue = _miscHue
         };
     }
-
-    public void Apply_AppearanceStruct(PlayerAppearanceStruct _s)
-    {
-        _setRaceTag = _s._setRaceTag;
-        _setEye = _s._eyeID;
-        _setMouth = _s._mouthID;
-        _setHairStyle = _s._hairStyleID;
-        _setEar = _s._earID;
-        _setTail = _s._tailID;
-        _setMisc = _s._miscID;
-        _displayBoobs = _s._displayBoobs;
-        _voicePitch = _s._voicePitch;
-        _headWidth = _s._headWidth;
-        _muzzleWeight = _s._muzzleWeight;
-        _heightWeight = _s._heightWeight;
-        _widthWeight = _s._widthWeight;
-        _torsoWeight = _s._torsoWeight;
-        _armWeight = _s._armWeight;
-        _boobWeight = _s._boobWeight;
-        _bellyWeight = _s._bellyWeight;
-        _bottomWeight = _s._bottomWeight;
-        _setTexture = _s._textureID;
-        _setSkinColorProfile._hue = _s._bodyColorHue;
-        _setSkinColorProfile._brightness = _s._bodyColorBrightness;
-        _setSkinColorProfile._contrast = _s._bodyColorContrast;
-        _setSkinColorProfile._saturation = _s._bodyColorSaturation;
-        _hairStyleHue = _s._hairStyleHue;
-        _miscHue = _s._miscHue;
-    }
 }

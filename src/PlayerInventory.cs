@@ -20,8 +20,7 @@ public class PlayerInventory : NetworkBehaviour
     public MaxInventorySlotStruct _maxInventoryStruct = new MaxInventorySlotStruct
     {
         _maxInventorySlots = 24,
-        _maxEquipmentSlots = 24,
-        _maxQuestItemSlots = 12
+        _maxEquipmentSlots = 24
     };
     public int _usedInventorySlots = 0;
     public int _usedEquipmentSlots = 0;
@@ -53,11 +52,10 @@ public class PlayerInventory : NetworkBehaviour
         switch (_op)
         {
             case SyncList<ItemStruct>.Operation.OP_ADD:
-            case SyncList<ItemStruct>.Operation.OP_INSERT:
                 ItemData _addedData = new ItemData();
                 Set_ItemData(_addedData, _newItem);
-                _heldItems.Insert(_index, _addedData);
-                _scriptableItems.Insert(_index, GameManager._current.LocateItem(_newItem._itemName));
+                _heldItems.Add(_addedData);
+                _scriptableItems.Add(GameManager._current.LocateItem(_newItem._itemName));
                 if (_newItem._isEquipped) { _pEquipment.Apply_EquipItem(_index); }
                 break;
 
@@ -72,15 +70,6 @@ public class PlayerInventory : NetworkBehaviour
                 if (_heldItems[_index]._isEquipped) { _pEquipment.Apply_UnEquipItem(_index); }
                 _heldItems.RemoveAt(_index);
                 _scriptableItems.RemoveAt(_index);
-                break;
-
-            case SyncList<ItemStruct>.Operation.OP_CLEAR:
-                for (int i = _heldItems.Count - 1; i >= 0; i--)
-                {
-                    if (_heldItems[i]._isEquipped) { _pEquipment.Apply_UnEquipItem(i); }
-                }
-                _heldItems.Clear();
-                _scriptableItems.Clear();
                 break;
         }
 
@@ -109,7 +98,7 @@ public class PlayerInventory : NetworkBehaviour
         _usedEquipmentSlots = 0;
         for (int i = 0; i < _scriptableItems.Count; i++)
         {
-            if (_scriptableItems[i] && _scriptableItems[i]._isEquipmentItem) { _usedEquipmentSlots++; }
+            if (_scriptableItems[i]._isEquipmentItem) { _usedEquipmentSlots++; }
             else { _usedInventorySlots++; }
         }
     }
@@ -117,41 +106,34 @@ public class PlayerInventory : NetworkBehaviour
 
     #region -- Items
     /// <summary>
-    /// Adds an item. A picked-up item arrives unequipped and first fills held stacks of the same
-    /// item up to the asset's stack size; the rest goes into new entries at the end of the list.
-    /// _slotType is the inventory kind (0: general, the only kind here). With _keepFlags (a saved
-    /// item from a profile) the entry is added as it is, equipped flag included, so it is equipped.
+    /// Adds a picked-up item. It first fills held stacks of the same item up to the asset's stack
+    /// size (1 for equipment, so each piece keeps its own stats); the rest goes into new entries at
+    /// the end of the list. The pickup passes 0 and false for the last two arguments; neither
+    /// changes what is added.
     /// </summary>
     [Command]
     public void Cmd_GetItem(ItemStruct _itemStruct, int _slotType, bool _keepFlags)
     {
         ScriptableItem _scriptItem = GameManager._current.LocateItem(_itemStruct._itemName);
-        if (!_scriptItem) { return; }
 
-        int _maxStack = _scriptItem._isEquipmentItem ? 1 : Mathf.Max(1, _scriptItem._maxStackAmount);
-        int _quantity = Mathf.Max(1, _itemStruct._quantity);
+        int _maxStack = _scriptItem._isEquipmentItem ? 1 : _scriptItem._maxStackAmount;
+        int _quantity = _itemStruct._quantity;
 
-        if (!_keepFlags)
+        for (int i = 0; i < _syncInventory.Count && _quantity > 0; i++)
         {
-            _itemStruct._isEquipped = false;
-            _itemStruct._isAltWeapon = false;
+            ItemStruct _held = _syncInventory[i];
+            if (_held._itemName != _itemStruct._itemName || _held._quantity >= _maxStack) { continue; }
 
-            for (int i = 0; i < _syncInventory.Count && _quantity > 0; i++)
-            {
-                ItemStruct _held = _syncInventory[i];
-                if (_held._itemName != _itemStruct._itemName || _held._quantity >= _maxStack) { continue; }
-
-                int _add = Mathf.Min(_maxStack - _held._quantity, _quantity);
-                _held._quantity += _add;
-                _quantity -= _add;
-                _syncInventory[i] = _held;
-            }
+            int _add = Mathf.Min(_maxStack - _held._quantity, _quantity);
+            _held._quantity += _add;
+            _quantity -= _add;
+            _syncInventory[i] = _held;
         }
 
         while (_quantity > 0)
         {
             ItemStruct _newItem = _itemStruct;
-            _newItem._quantity = _keepFlags ? _quantity : Mathf.Min(_quantity, _maxStack);
+            _newItem._quantity = Mathf.Min(_quantity, _maxStack);
             _newItem._maxQuantity = _maxStack;
             _quantity -= _newItem._quantity;
             _syncInventory.Add(_newItem);
@@ -168,12 +150,10 @@ public class PlayerInventory : NetworkBehaviour
         if (_heldItemIndex < 0 || _heldItemIndex >= _syncInventory.Count || _quantity <= 0) { return; }
 
         ItemStruct _held = _syncInventory[_heldItemIndex];
-        _quantity = Mathf.Min(_quantity, Mathf.Max(1, _held._quantity));
+        _quantity = Mathf.Min(_quantity, _held._quantity);
 
         ItemStruct _dropped = _held;
         _dropped._quantity = _quantity;
-        _dropped._isEquipped = false;
-        _dropped._isAltWeapon = false;
 
         if (_held._quantity - _quantity <= 0)
         {

@@ -41,17 +41,11 @@ public class PlayerStats : NetworkBehaviour
         _statusEntity = GetComponent<StatusEntity>();
     }
 
-    void Start()
-    {
-        Apply_StatCalculations();
-    }
-
     #region -- Stat Calculations
     [ServerCallback]
     public void Apply_StatCalculations()
     {
         if (!NetworkServer.active) { return; }
-        if (!GameManager._current) { return; }
 
         StatLogics _statLogics = GameManager._current._statLogics;
         Init_PlayerAttributes(_statLogics);
@@ -67,7 +61,7 @@ public class PlayerStats : NetworkBehaviour
         for (int i = 0; i < _pEquipment._equips.Length; i++)
         {
             EquipData _equip = _pEquipment._equips[i];
-            if (_equip == null || _equip._heldItem == null) { continue; }
+            if (_equip._heldItem == null) { continue; }
             if (_equip._equipTag == "Weapon" && _pCombat._isUsingAltWeapon) { continue; }
             if (_equip._equipTag == "Alt Weapon" && !_pCombat._isUsingAltWeapon) { continue; }
 
@@ -78,7 +72,7 @@ public class PlayerStats : NetworkBehaviour
         }
 
         // Attribute modifiers, each added onto the running total.
-        for (int i = 0; i < _playerAttributes.Count && i < _statLogics._statAttributes.Length; i++)
+        for (int i = 0; i < _statLogics._statAttributes.Length; i++)
         {
             _newStatStruct = _stats;
             _statLogics._statAttributes[i].Apply_AttributeCalculation(this, _playerAttributes[i]._attributeValue, _stats);
@@ -129,7 +123,7 @@ public class PlayerStats : NetworkBehaviour
 
         _currentExp += _value;
 
-        while (_currentLevel < _statLogics._maxMainLevel && _statStruct._maxExp > 0 && _currentExp >= _statStruct._maxExp)
+        while (_currentLevel < _statLogics._maxMainLevel && _currentExp >= _statStruct._maxExp)
         {
             _currentExp -= _statStruct._maxExp;
             _currentLevel++;

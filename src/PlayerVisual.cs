@@ -80,31 +80,23 @@ public class PlayerVisual : NetworkBehaviour
         _raceAnimator = _model.GetComponentInChildren<Animator>();
 
         _raceModelRenderMod = _model.GetComponent<RenderModify>();
-        if (!_raceModelRenderMod) { _raceModelRenderMod = _model.AddComponent<RenderModify>(); }
         _raceModelRotater = _model.GetComponent<ModelRotater>();
-        if (!_raceModelRotater) { _raceModelRotater = _model.AddComponent<ModelRotater>(); }
 
         // The model's event receiver forwards animation events to this player's components.
         PlayerModelAnimManager _animManager = _model.GetComponentInChildren<PlayerModelAnimManager>(true);
-        if (_animManager)
-        {
-            _animManager._player = GetComponent<Player>();
-            _animManager._pCombat = GetComponent<PlayerCombat>();
-            _animManager._pVisual = this;
-            _animManager._pSound = GetComponent<PlayerSound>();
-        }
+        _animManager._player = GetComponent<Player>();
+        _animManager._pCombat = GetComponent<PlayerCombat>();
+        _animManager._pVisual = this;
+        _animManager._pSound = GetComponent<PlayerSound>();
 
         Apply_Appearance();
 
         // Gear equipped before the model existed is shown now.
-        if (_pEquipment && _pEquipment._equips != null)
+        foreach (EquipData _equip in _pEquipment._equips)
         {
-            foreach (EquipData _equip in _pEquipment._equips)
-            {
-                if (_equip == null || !_equip._scriptableEquip) { continue; }
-                if (_equip._scriptableEquip is ScriptableArmor _armor) { _playerRaceModel.Apply_ArmorDisplay(_armor); }
-                else if (_equip._scriptableEquip is ScriptableWeapon _weapon && _equip._heldItem != null && !_equip._heldItem._isAltWeapon) { _playerRaceModel.Apply_WeaponDisplay(_weapon); }
-            }
+            if (_equip == null || !_equip._scriptableEquip) { continue; }
+            if (_equip._scriptableEquip is ScriptableArmor _armor) { _playerRaceModel.Apply_ArmorDisplay(_armor); }
+            else if (_equip._scriptableEquip is ScriptableWeapon _weapon && _equip._heldItem != null && !_equip._heldItem._isAltWeapon) { _playerRaceModel.Apply_WeaponDisplay(_weapon); }
         }
         _raceModelRenderMod.FindRenders();
     }
@@ -147,9 +139,9 @@ public class PlayerVisual : NetworkBehaviour
         _m._setHairStyleHue = _a._hairStyleHue;
         _m._setMiscHue = _a._miscHue;
 
-        // Width scales the armature's X axis and height its Y axis; zero means "not set".
-        if (_m._armatureTransform && _a._widthWeight > 0 && _a._heightWeight > 0) { _m._armatureTransform.localScale = new Vector3(_a._widthWeight, _a._heightWeight, 1); }
-        if (_m._headBoneTransform && _a._headWidth > 0) { _m._headBoneTransform.localScale = new Vector3(_a._headWidth, 1, 1); }
+        // Width scales the armature's X axis and height its Y axis.
+        _m._armatureTransform.localScale = new Vector3(_a._widthWeight, _a._heightWeight, 1);
+        _m._headBoneTransform.localScale = new Vector3(_a._headWidth, 1, 1);
 
         _m.Apply_CharacterDisplay();
     }
@@ -226,8 +218,6 @@ public class PlayerVisual : NetworkBehaviour
     #region Effects
     public void Play_FootstepEffect(int _index)
     {
-        if (_index < 0 || _index >= _footstepEffects.Length || !_footstepEffects[_index]) { return; }
-
         _footstepEffects[_index].Play();
     }
 

@@ -19,10 +19,8 @@ public partial class PlayerCasting
     {
         if (!NetworkServer.active) { return; }
 
-        _skillLibrary.Clear();
         Init_SkillLibrary(GameManager._current.LocateRace(_raceTag), null, null);
 
-        _syncSkills.Clear();
         for (int i = 0; i < _skillLibrary.Count; i++)
         {
             SkillStruct _skill = new SkillStruct
@@ -56,30 +54,15 @@ public partial class PlayerCasting
         switch (_op)
         {
             case SyncList<SkillStruct>.Operation.OP_ADD:
-            case SyncList<SkillStruct>.Operation.OP_INSERT:
-                _playerSkillStructs.Insert(Mathf.Min(_index, _playerSkillStructs.Count), _newItem);
+                _playerSkillStructs.Add(_newItem);
                 break;
 
             case SyncList<SkillStruct>.Operation.OP_SET:
                 _playerSkillStructs[_index] = _newItem;
                 break;
-
-            case SyncList<SkillStruct>.Operation.OP_REMOVEAT:
-                _playerSkillStructs.RemoveAt(_index);
-                break;
-
-            case SyncList<SkillStruct>.Operation.OP_CLEAR:
-                _playerSkillStructs.Clear();
-                break;
         }
 
         Refresh_SkillLoadout();
-        Refresh_SkillListEntries();
-    }
-
-    public override void OnStartLocalPlayer()
-    {
-        base.OnStartLocalPlayer();
         Refresh_SkillListEntries();
     }
 
@@ -94,8 +77,6 @@ public partial class PlayerCasting
         {
             SkillStruct _skill = _playerSkillStructs[i];
             if (!_skill._isAppliedToLoadout) { continue; }
-            if (_skill._loadoutIndex < 0 || _skill._loadoutIndex >= _skillLoadout.Length) { continue; }
-            if (_skill._skillLibraryIndex < 0 || _skill._skillLibraryIndex >= _skillLibrary.Count) { continue; }
 
             _skillLoadout[_skill._loadoutIndex] = _skillLibrary[_skill._skillLibraryIndex];
         }
@@ -105,7 +86,6 @@ public partial class PlayerCasting
     void Refresh_SkillListEntries()
     {
         if (!isLocalPlayer) { return; }
-        if (!TabMenu._current || !TabMenu._current._skillListEntryPrefab) { return; }
 
         // One row per skill struct: add missing rows, drop extra ones.
         while (_skillListEntries.Count < _playerSkillStructs.Count)
@@ -124,9 +104,7 @@ public partial class PlayerCasting
             SkillStruct _skill = _playerSkillStructs[i];
             SkillListDataEntry _entry = _skillListEntries[i];
             _entry._skillStruct = _skill;
-            _entry._dataID = _skill._skillLibraryIndex;
-            _entry._scriptSkill = _skill._skillLibraryIndex >= 0 && _skill._skillLibraryIndex < _skillLibrary.Count
-                ? _skillLibrary[_skill._skillLibraryIndex] : null;
+            _entry._scriptSkill = _skillLibrary[_skill._skillLibraryIndex];
         }
     }
 }

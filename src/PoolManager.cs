@@ -4,8 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A prefab the pool can hand out copies of, requested by name (the entry's name, or the prefab's
-/// name when the entry has none).
+/// A prefab the pool can hand out copies of, requested by the entry's name.
 /// </summary>
 [Serializable]
 public class PooledObjectEntry
@@ -37,21 +36,13 @@ public class PoolManager : MonoBehaviour
     /// </summary>
     public GameObject RequestObject(string _name, float _time)
     {
-        PooledObjectEntry _entry = _pooledPrefabs.Find(e => e != null && e._prefab && (e._objectName == _name || (string.IsNullOrEmpty(e._objectName) && e._prefab.name == _name)));
-        if (_entry == null)
-        {
-            Debug.LogWarning("No pooled object registered as: " + _name);
-            return null;
-        }
+        PooledObjectEntry _entry = _pooledPrefabs.Find(e => e._objectName == _name);
 
         if (!_pools.TryGetValue(_name, out List<GameObject> _pool))
         {
             _pool = new List<GameObject>();
             _pools.Add(_name, _pool);
         }
-        // Destroyed copies leave the pool.
-        _pool.RemoveAll(o => !o);
-
         GameObject _obj = _pool.Find(o => !o.activeSelf);
         if (!_obj)
         {

@@ -15,19 +15,13 @@ public class Portal : NetworkBehaviour, IInteractable
     [Server]
     public void OnInteract(NetworkIdentity _netID)
     {
-        if (!NetworkServer.active || !_isPortalOpen || !_netID) { return; }
+        if (!NetworkServer.active || !_isPortalOpen) { return; }
 
         GameObject _player = _netID.gameObject;
 
         if (!string.IsNullOrEmpty(_scenePortal._subScene))
         {
-            Scene _scene = SceneManager.GetSceneByName(_scenePortal._subScene);
-            if (!_scene.IsValid())
-            {
-                Debug.LogWarning("Portal destination scene is not loaded: " + _scenePortal._subScene);
-                return;
-            }
-            SceneManager.MoveGameObjectToScene(_player, _scene);
+            SceneManager.MoveGameObjectToScene(_player, SceneManager.GetSceneByName(_scenePortal._subScene));
         }
 
         // An enabled CharacterController would overwrite the direct position change.

@@ -52,7 +52,8 @@ public class ProfileDataManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Writes the current file. In game, the main player's live data is taken first.
+    /// Writes the current file. In game, the main player's live data is taken first (its
+    /// appearance is the file's own and does not change).
     /// </summary>
     public void Save_ProfileData()
     {
@@ -74,7 +75,6 @@ public class ProfileDataManager : MonoBehaviour
         PlayerInventory _pInventory = _player.GetComponent<PlayerInventory>();
         PlayerCasting _pCasting = _player.GetComponent<PlayerCasting>();
         PlayerCombat _pCombat = _player.GetComponent<PlayerCombat>();
-        PlayerVisual _pVisual = _player.GetComponent<PlayerVisual>();
 
         _characterFile._nickName = _player._nickname;
         _characterFile._currency = _pInventory._currentCurrency;
@@ -93,10 +93,5 @@ public class ProfileDataManager : MonoBehaviour
 
         _characterFile._skillsProfile = new PlayerCasting_SkillsProfile { _skillStructs = _pCasting._playerSkillStructs.ToArray() };
         _characterFile._inventoryProfile = _pInventory._heldItems.ToArray();
-
-        if (!string.IsNullOrEmpty(_pVisual._playerAppearanceStruct._setRaceTag))
-        {
-            _characterFile._appearanceProfile.Apply_AppearanceStruct(_pVisual._playerAppearanceStruct);
-        }
     }
 }

@@ -16,7 +16,6 @@ public class RaycastPathFinder : MonoBehaviour
     public bool _disablePathing = false;
     public bool _isStoppedAndNearTarget = false;
     [SerializeField] private float _stoppingDistance = 3.5f;
-    [SerializeField] private float _defaultMovementSpeed = 3f;
     [SerializeField] private float _groundCheckDistance = 0.75f;
     private float _disablePathingBuffer = 0f;
 
@@ -48,7 +47,7 @@ public class RaycastPathFinder : MonoBehaviour
 
         _isStoppedAndNearTarget = false;
 
-        if (_disablePathing || !_target || _rb.isKinematic) { return; }
+        if (_disablePathing || !_target) { return; }
 
         Vector3 _toTarget = _target.position - transform.position;
         _toTarget.y = 0f;
@@ -63,7 +62,7 @@ public class RaycastPathFinder : MonoBehaviour
         // Only walks on the ground; in the air the current velocity (jump, knockback) carries on.
         if (!RayGroundCheck()) { return; }
 
-        float _speed = _creep && _creep._scriptCreep ? _creep._scriptCreep._movementSpeed : _defaultMovementSpeed;
+        float _speed = _creep._scriptCreep._movementSpeed;
         Vector3 _dir = _toTarget.normalized;
         _rb.velocity = new Vector3(_dir.x * _speed, _rb.velocity.y, _dir.z * _speed);
         transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(_dir), 12.5f * Time.fixedDeltaTime);

@@ -24,11 +24,6 @@ public class RenderModify : MonoBehaviour
 
     private static readonly int _TINT = Shader.PropertyToID("_ColorTint");
 
-    void Awake()
-    {
-        if (_skinnedObjRenders == null || _skinnedObjRenders.Length == 0) { FindRenders(); }
-    }
-
     void Update()
     {
         // While refreshing, the tint fades back to none; a cleared flag holds the tint.
@@ -74,9 +69,7 @@ public class RenderModify : MonoBehaviour
     private void Tint_Render(Renderer _r)
     {
         if (!_r) { return; }
-        // A renderer without materials gets its blank one, so the tint can still be read back.
-        Material[] _mats = _r.sharedMaterials.Length == 0 ? new Material[] { _r.material } : _r.materials;
-        foreach (Material _mat in _mats)
+        foreach (Material _mat in _r.materials)
         {
             if (_mat) { _mat.SetColor(_TINT, _currentTint); }
         }

@@ -14,32 +14,18 @@ public partial class StatusEntity
         switch (_op)
         {
             case SyncList<string>.Operation.OP_ADD:
-            case SyncList<string>.Operation.OP_INSERT:
-                Add_AppliedCondition(_index, _newItem);
-                break;
-
-            case SyncList<string>.Operation.OP_SET:
-                Remove_AppliedCondition(_index);
-                Add_AppliedCondition(_index, _newItem);
+                Add_AppliedCondition(_newItem);
                 break;
 
             case SyncList<string>.Operation.OP_REMOVEAT:
                 Remove_AppliedCondition(_index);
                 break;
-
-            case SyncList<string>.Operation.OP_CLEAR:
-                for (int i = _appliedConditions.Count - 1; i >= 0; i--)
-                {
-                    Remove_AppliedCondition(i);
-                }
-                break;
         }
     }
 
-    void Add_AppliedCondition(int _index, string _conditionName)
+    void Add_AppliedCondition(string _conditionName)
     {
         ScriptableCondition _scriptCondition = GameManager._current.LocateCondition(_conditionName);
-        if (!_scriptCondition) { return; }
 
         ConditionData _condition = new ConditionData
         {
@@ -53,10 +39,10 @@ public partial class StatusEntity
             _condition._conditionEffectObject = Instantiate(_scriptCondition._conditionEffectPrefab, transform.position, Quaternion.identity);
         }
 
-        _appliedConditions.Insert(Mathf.Min(_index, _appliedConditions.Count), _condition);
+        _appliedConditions.Add(_condition);
         _scriptCondition.Init_ConditionEffect(this);
 
-        if (_isPlayer && isLocalPlayer && _scriptCondition._displayConditionOnUI && InGameUI._current)
+        if (isLocalPlayer && _scriptCondition._displayConditionOnUI)
         {
             InGameUI._current.Add_ConditionListEntry(_condition);
         }
@@ -64,8 +50,6 @@ public partial class StatusEntity
 
     void Remove_AppliedCondition(int _index)
     {
-        if (_index < 0 || _index >= _appliedConditions.Count) { return; }
-
         ConditionData _condition = _appliedConditions[_index];
         _appliedConditions.RemoveAt(_index);
 
@@ -74,7 +58,7 @@ public partial class StatusEntity
             Destroy(_condition._conditionEffectObject);
         }
 
-        if (_isPlayer && isLocalPlayer && InGameUI._current)
+        if (isLocalPlayer)
         {
             for (int i = InGameUI._current._conditionDataEntires.Count - 1; i >= 0; i--)
             {

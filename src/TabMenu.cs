@@ -35,12 +35,7 @@ public class TabMenu : MonoBehaviour
     private void Update()
     {
         Player _mainPlayer = Player._mainPlayer;
-        if (!_mainPlayer)
-        {
-            _isOpen = false;
-            _tabMenuElement.isEnabled = false;
-            return;
-        }
+        if (!_mainPlayer) { return; }
 
         // A cell's cached player components are filled by one update as soon as the player is known.
         foreach (TabMenuCell _cell in _tabMenuCells)
@@ -106,7 +101,7 @@ public class TabMenu : MonoBehaviour
         {
             _equipCell.EquipCell_EquipPrompt(_id);
         }
-        else if (_cell._menuCellPromptElement)
+        else
         {
             _cell._menuCellPromptElement.isEnabled = true;
         }

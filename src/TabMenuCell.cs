@@ -34,7 +34,7 @@ public class TabMenuCell : MonoBehaviour
     {
         foreach (ListDataEntry _entry in _listDataEntries)
         {
-            if (_entry) { Destroy(_entry.gameObject); }
+            Destroy(_entry.gameObject);
         }
         _listDataEntries.Clear();
     }
@@ -55,7 +55,7 @@ public class TabMenuCell : MonoBehaviour
     {
         Clear_ListDataEntries();
 
-        for (int i = 0; i < _pInventory._heldItems.Count && i < _pInventory._scriptableItems.Count; i++)
+        for (int i = 0; i < _pInventory._heldItems.Count; i++)
         {
             ScriptableItem _scriptItem = _pInventory._scriptableItems[i];
             if (!_scriptItem) { continue; }

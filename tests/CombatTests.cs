@@ -27,21 +27,18 @@ public class CombatTests : GameTest
     Animator RaceAnimator => Get<Animator>(P.GetComponent<PlayerVisual>(), "_raceAnimator");
     bool Playing(string clip) => RaceAnimator.GetCurrentAnimatorStateInfo((int)VisualLayerIndex.Visual).IsName(clip);
 
-    /// <summary>The damage formula's base, before its -3..+3 roll and the floor of 1.</summary>
-    static int BaseDamage(int atk, int def) => atk * atk / (int)((atk + def) * 1.32f);
-
+    /// <summary>The damage formula: its base, a -3..+3 roll, a floor of 1.</summary>
     static void AssertFormula(int atk, Creep c, int lost)
     {
-        int b = BaseDamage(atk, c._defense);
+        int b = atk * atk / (int)((atk + c._defense) * 1.32f);
         Assert.InRange(lost, System.Math.Max(1, b - 3), b + 3);
     }
 
     void Equip(ScriptableWeapon weapon)
     {
-        PlayerInventory inv = P.GetComponent<PlayerInventory>();
-        inv.Cmd_GetItem(new ItemStruct { _itemName = weapon._itemName, _quantity = 1 }, 0, false);
+        Give(weapon);
         Step();
-        P.GetComponent<PlayerEquipment>().Cmd_EquipItem(inv._scriptableItems.LastIndexOf(weapon));
+        P.GetComponent<PlayerEquipment>().Cmd_EquipItem(P.GetComponent<PlayerInventory>()._scriptableItems.LastIndexOf(weapon));
         Step(2);
         Assert.Same(weapon, P.GetComponent<PlayerCombat>()._equippedWeapon);
     }
@@ -70,20 +67,20 @@ public class CombatTests : GameTest
 
         // The creep takes one hit of the formula.
         int lost = full - Health(creep);
-        int b = BaseDamage(P.GetComponent<PlayerStats>()._statStruct._attack, creep._defense);
-        Assert.InRange(lost, b - 3, b + 3);
+        AssertFormula(P.GetComponent<PlayerStats>()._statStruct._attack, creep, lost);
         Assert.Same(P, creep._playerTagged);
         Assert.Equal(P.netIdentity, creep._targetedNetObj);
 
         TMP_Text number = Assert.Single(FloatingTexts());
+        FloatingValue value = number.GetComponentInParent<FloatingValue>();
         Assert.Equal(lost.ToString(), number.text);
-        Assert.Same(creep.transform, number.GetComponentInParent<FloatingValue>()._setFollowObject);
+        Assert.Same(value._floatGradients[0], number.colorGradientPreset); // the damage colour
+        Assert.Same(creep.transform, value._setFollowObject);
 
-        List<GameObject> shown = Object.FindObjectsOfType<AudioSource>().Select(a => a.gameObject)
-            .Where(g => g.name == "_hitEffect_" + W._element._elementName).ToList();
-        Assert.Single(shown); // one pooled effect a hit
-        Assert.All(shown, g => Assert.Equal(creep.transform.position.y + 2.5f, g.transform.position.y, 0.5f));
-        Assert.All(shown, g => Assert.Same(W._element._mediumHitSfx, g.GetComponent<AudioSource>().clip));
+        GameObject effect = Assert.Single(Object.FindObjectsOfType<AudioSource>().Select(a => a.gameObject),
+            g => g.name == "_hitEffect_" + W._element._elementName); // one pooled effect a hit
+        Assert.Equal(creep.transform.position.y + 2.5f, effect.transform.position.y, 0.5f);
+        Assert.Same(W._element._mediumHitSfx, effect.GetComponent<AudioSource>().clip);
 
         // The hitbox closes after the weapon type's hitbox time.
         Step(Mathf.CeilToInt(W._meleeType._hitboxTime / Time.deltaTime) + 1);
@@ -212,7 +209,7 @@ public class CombatTests : GameTest
     }
 
     [Fact]
-    public void J11_MagicWeaponChargesWhileHeldAndFiresOnRelease()
+    public void MagicWeaponChargesWhileHeldAndFiresOnRelease()
     {
         EnterGame();
         Equip(W._staff);
@@ -271,10 +268,6 @@ public class CombatTests : GameTest
         Assert.Equal(creep.transform.position.x, value.transform.position.x, 0.5f);
         Step(10);
         Assert.True(value == null, "gone after its lifetime");
-
-        GameManager._current.Spawn_FloatingText("7", id, FloatTextColor.Damage, 9f);
-        value = Object.FindObjectsOfType<FloatingValue>().Single();
-        Assert.Same(value._floatGradients[0], value.GetComponentInChildren<TMP_Text>(true).colorGradientPreset);
     }
 
     [Fact]

@@ -41,6 +41,17 @@ public abstract class GameTest : IDisposable
     protected static void Press(KeyCode key) => Game.Press(key);
     protected static T Get<T>(object obj, string field) => SceneBuilder.Get<T>(obj, field);
 
+    /// <summary>The item into the local player's inventory, with its asset's stats as the creation screen gives them.</summary>
+    protected void Give(ScriptableItem item, int quantity = 1)
+    {
+        StatStruct s = item is ScriptableEquipment e ? e._statArray : default;
+        P.GetComponent<PlayerInventory>().Cmd_GetItem(new ItemStruct
+        {
+            _itemName = item._itemName, _quantity = quantity,
+            _attack = s._attack, _defense = s._defense, _magicAttack = s._magicAttack, _rangedAttack = s._rangedAttack,
+        }, 0, false);
+    }
+
     public virtual void Dispose()
     {
         string errors = string.Join("\n", EngineHost.Errors);

@@ -23,9 +23,6 @@ public class ItemStatTests : GameTest
         return o;
     }
 
-    void Give(ScriptableEquipment item, StatStruct stats)
-        => Inv.Cmd_GetItem(new ItemStruct { _itemName = item._itemName, _quantity = 1, _attack = stats._attack, _defense = stats._defense, _magicAttack = stats._magicAttack }, 0, false);
-
     static ItemListDataEntry Row(TabMenuCell cell, ScriptableItem item)
         => cell._listDataEntries.Cast<ItemListDataEntry>().First(e => e._scriptableItem == item);
 
@@ -206,7 +203,7 @@ public class ItemStatTests : GameTest
         Press(KeyCode.E);
         Assert.Equal("Full Inventory", Game.ErrorPrompt());
         Assert.True(bread != null);
-        bread.OnInteract(null);
+        bread.OnInteract(null); // cleared away, as a pickup does
 
         ItemObject cap = Drop(W._helm);
         Press(KeyCode.E);
@@ -226,8 +223,8 @@ public class ItemStatTests : GameTest
     public void J20_InventoryListAndDrop()
     {
         EnterGame();
-        Inv.Cmd_GetItem(new ItemStruct { _itemName = "Bread", _quantity = 3 }, 0, false);
-        Give(W._ring, W._ring._statArray);
+        Give(W._potion, 3);
+        Give(W._ring);
         Step(2);
         ItemMenuCell cell = W._tabMenu._itemCell;
         Assert.Equal(Inv._heldItems.Count, cell._listDataEntries.Count);
@@ -274,7 +271,7 @@ public class ItemStatTests : GameTest
     {
         EnterGame();
         Stats._currentLevel = 4;
-        Give(W._helm, W._helm._statArray);
+        Give(W._helm);
         Press(KeyCode.Tab);
         Step();
         EquipMenuCell cell = W._tabMenu._equipCell;
@@ -309,7 +306,7 @@ public class ItemStatTests : GameTest
     public void EquipBelowLevelRequirementIsRefused()
     {
         EnterGame();
-        Give(W._helm, W._helm._statArray);
+        Give(W._helm);
         Press(KeyCode.Tab);
         Step();
         int defense = Stats._statStruct._defense;
@@ -327,8 +324,8 @@ public class ItemStatTests : GameTest
     public void EquippingIntoAFullSlotReplacesTheWornItem()
     {
         EnterGame();
-        Give(W._ring, W._ring._statArray);
-        Give(W._ring, new StatStruct { _magicAttack = 5 });
+        Give(W._ring);
+        Inv.Cmd_GetItem(new ItemStruct { _itemName = W._ring._itemName, _quantity = 1, _magicAttack = 5 }, 0, false);
         Press(KeyCode.Tab);
         Step();
         PlayerEquipment eq = P.GetComponent<PlayerEquipment>();
@@ -349,7 +346,7 @@ public class ItemStatTests : GameTest
     public void EquipFilterShowsOnlyTheChosenType()
     {
         EnterGame();
-        Give(W._ring, W._ring._statArray);
+        Give(W._ring);
         Press(KeyCode.Tab);
         Step();
         EquipMenuCell cell = W._tabMenu._equipCell;
@@ -367,7 +364,7 @@ public class ItemStatTests : GameTest
     public void J22_HoverShowsItemTooltipFollowingMouse()
     {
         EnterGame();
-        Inv.Cmd_GetItem(new ItemStruct { _itemName = "Bread", _quantity = 3 }, 0, false);
+        Give(W._potion, 3);
         Step();
         ItemToolTip tip = ToolTipManager._current._itemToolTip;
         MenuElement shown = Get<MenuElement>(tip, "_toolTipMenuElement");
@@ -397,7 +394,7 @@ public class ItemStatTests : GameTest
     public void EquipTooltipShowsRequirementAndStatGain()
     {
         EnterGame();
-        Give(W._helm, W._helm._statArray);
+        Give(W._helm);
         Step();
         EquipToolTip tip = ToolTipManager._current._equipToolTip;
         ExecuteEvents.Execute(Row(W._tabMenu._itemCell, W._helm).gameObject, new PointerEventData(null), ExecuteEvents.pointerEnterHandler);

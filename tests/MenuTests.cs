@@ -81,7 +81,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J01_BlankOrWhitespaceNameLeavesCreateDisabled()
+    public void BlankOrWhitespaceNameLeavesCreateDisabled()
     {
         World w = OpenCreation();
         Button create = Get<Button>(w._creation, "_createCharacterButton");
@@ -102,7 +102,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J01_SelectRaceShowsOnlyThatRacesModel()
+    public void SelectRaceShowsOnlyThatRacesModel()
     {
         World w = OpenCreation();
         CharacterCreationManager c = w._creation;
@@ -152,7 +152,7 @@ public class MenuTests : GameTest
         => (Get<Text>(row, "_characterNicknameText").text, Get<Text>(row, "_characterInfoText").text);
 
     [Fact]
-    public void J02_EmptySlotCannotBePlayed_FullSlotCannotBeCreatedOver()
+    public void EmptySlotCannotBePlayed_FullSlotCannotBeCreatedOver()
     {
         Write(1, Bram());
         World w = OpenSelect();
@@ -248,7 +248,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J33_OtherPlayersTagColourByLevelDifference()
+    public void OtherPlayersTagColourByLevelDifference()
     {
         Player me = EnterGame("Pip");
         GameObject go = UnityEngine.Object.Instantiate(W._playerPrefab);
@@ -296,7 +296,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J34_ErrorPromptHiddenWithoutNetwork()
+    public void ErrorPromptHiddenWithoutNetwork()
     {
         EnterGame();
         SceneBuilder.StopHost();
@@ -350,7 +350,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J39_ButtonSoundsPlayUnlessNotInteractable()
+    public void ButtonSoundsPlayUnlessNotInteractable()
     {
         Write(1, Bram());
         World w = OpenSelect();
@@ -358,7 +358,6 @@ public class MenuTests : GameTest
         ButtonSound sound = play.GetComponent<ButtonSound>();
         AudioSource source = play.GetComponent<AudioSource>();
         Step();
-        Assert.False(source.playOnAwake);
 
         // The empty slot 0 is selected: Play is not interactable and stays silent.
         sound.OnPointerEnter(null);

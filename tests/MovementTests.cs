@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Animations;
 using Xunit;
@@ -36,7 +37,7 @@ public class MovementTests : GameTest
     }
 
     [Fact]
-    public void J04_SpaceJumpsAndLandsOnlyFromTheGround()
+    public void SpaceJumpsAndLandsOnlyFromTheGround()
     {
         EnterGame();
         float ground = P.transform.position.y;
@@ -59,7 +60,7 @@ public class MovementTests : GameTest
     }
 
     [Fact]
-    public void J04_ShiftDashesWithCooldownAndNeedsInput()
+    public void ShiftDashesWithCooldownAndNeedsInput()
     {
         EnterGame();
         Press(KeyCode.LeftShift); // no direction: no dash
@@ -82,7 +83,7 @@ public class MovementTests : GameTest
     }
 
     [Fact]
-    public void J04_FallingBelowTheResetHeightPutsThePlayerBack()
+    public void FallingBelowTheResetHeightPutsThePlayerBack()
     {
         EnterGame();
         P.transform.position = new Vector3(300f, -240f, 0f); // off the ground's edge
@@ -117,7 +118,7 @@ public class MovementTests : GameTest
     }
 
     [Fact]
-    public void J05_SameLadderIsNotGrabbedAgainWithinTheBuffer()
+    public void SameLadderIsNotGrabbedAgainWithinTheBuffer()
     {
         EnterGame();
         PlayerClimbing climb = P.GetComponent<PlayerClimbing>();
@@ -210,10 +211,8 @@ public class MovementTests : GameTest
         Press(KeyCode.Q);
         Step();
         Assert.True(combat._isUsingAltWeapon);
-        PlayerInventory inventory = P.GetComponent<PlayerInventory>();
-        inventory.Cmd_GetItem(new ItemStruct { _itemName = W._bow._itemName, _quantity = 1, _rangedAttack = 4 }, 0, false);
-        int bow = inventory._syncInventory.FindIndex(i => i._itemName == W._bow._itemName);
-        P.GetComponent<PlayerEquipment>().Cmd_EquipItem(bow);
+        Give(W._bow);
+        P.GetComponent<PlayerEquipment>().Cmd_EquipItem(P.GetComponent<PlayerInventory>()._syncInventory.FindIndex(i => i._itemName == W._bow._itemName));
         Step(2);
         Assert.Same(W._bow, combat._foundAltWeaponEquip._scriptableEquip);
         Assert.Same(W._bow, combat._equippedWeapon);
@@ -233,7 +232,7 @@ public class MovementTests : GameTest
     }
 
     [Fact]
-    public void J08_QuickSwapRefusedWhileBusyStunnedOrDead()
+    public void QuickSwapRefusedWhileBusyStunnedOrDead()
     {
         EnterGame();
         PlayerCombat combat = P.GetComponent<PlayerCombat>();
@@ -282,7 +281,7 @@ public class MovementTests : GameTest
     }
 
     [Fact]
-    public void J36_RaceModelBodyPartsArmourAndWeapon()
+    public void RaceModelBodyPartsArmourAndWeapon()
     {
         EnterGame();
         PlayerRaceModel model = P.GetComponent<PlayerVisual>()._playerRaceModel;
@@ -297,14 +296,10 @@ public class MovementTests : GameTest
         Assert.Equal(50f, model._armorBodyMesh.GetBlendShapeWeight(0));
         Assert.True(model._bellyDynamicBone[0].enabled);
         Assert.False(model._assDynamicBones[0].enabled);
-        Assert.True(model._earDisplays[0].transform.parent.gameObject.activeSelf);
-        Assert.False(model._earDisplays[1].transform.parent.gameObject.activeSelf);
-        Assert.True(model._hairStyles[2].gameObject.activeSelf);
-        Assert.False(model._hairStyles[0].gameObject.activeSelf);
-        Assert.True(model._tailDisplays[1].transform.parent.gameObject.activeSelf);
-        Assert.False(model._tailDisplays[0].transform.parent.gameObject.activeSelf);
-        Assert.True(model._miscDisplays[1].gameObject.activeSelf);
-        Assert.False(model._miscDisplays[0].gameObject.activeSelf);
+        Assert.Equal(new[] { true, false }, model._earDisplays.Select(e => e.transform.parent.gameObject.activeSelf));
+        Assert.Equal(new[] { false, false, true }, model._hairStyles.Select(h => h.gameObject.activeSelf));
+        Assert.Equal(new[] { false, true }, model._tailDisplays.Select(t => t.transform.parent.gameObject.activeSelf));
+        Assert.Equal(new[] { false, true }, model._miscDisplays.Select(m => m.gameObject.activeSelf));
 
         int body = W._race._bodyMaterialIndex, lower = W._race._lowerLegMaterialIndex;
         Texture clear = Get<Texture>(model, "_clearTexture");

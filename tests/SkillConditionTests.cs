@@ -242,21 +242,6 @@ public class SkillConditionTests : GameTest
         Step();
         Assert.Equal(3, W._hud._conditionDataEntires.Count);
     }
-
-    [Fact]
-    public void DeathClearsConditions()
-    {
-        EnterGame();
-        foreach (ScriptableCondition c in W._conditions) c.Apply_ConditionToEntity(S);
-        Assert.Equal(3, S._appliedConditions.Count);
-
-        S.Change_Health(0);
-        Step(5);
-        Assert.Equal(PlayerCondition.Dead, P._currentPlayerCondition);
-        Assert.Empty(S._syncConditions);
-        Assert.Empty(S._appliedConditions);
-        Assert.Empty(W._hud._conditionDataEntires);
-    }
     #endregion
 
     #region J15 player takes damage
@@ -311,13 +296,19 @@ public class SkillConditionTests : GameTest
     }
 
     [Fact]
-    public void LethalHitKillsPlayer()
+    public void LethalHitKillsAndClearsConditions()
     {
         EnterGame();
+        foreach (ScriptableCondition c in W._conditions) c.Apply_ConditionToEntity(S);
+        Assert.Equal(3, S._appliedConditions.Count);
+
         Hit(500);
         Assert.Equal(0, S._currentHealth);
-        Step();
+        Step(5);
         Assert.Equal(PlayerCondition.Dead, P._currentPlayerCondition);
+        Assert.Empty(S._syncConditions);
+        Assert.Empty(S._appliedConditions);
+        Assert.Empty(W._hud._conditionDataEntires);
     }
     #endregion
 

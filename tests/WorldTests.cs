@@ -6,14 +6,6 @@ using Xunit;
 
 public class WorldTests : GameTest
 {
-    static void MoveTo(Component c, Vector3 p)
-    {
-        CharacterController cc = c.GetComponent<CharacterController>();
-        if (cc) cc.enabled = false;
-        c.transform.position = p;
-        if (cc) cc.enabled = true;
-    }
-
     static Creep[] Creeps() => Object.FindObjectsOfType<Creep>();
 
     Creep WaitForCreep(ScriptableCreep type = null)
@@ -71,7 +63,7 @@ public class WorldTests : GameTest
         Step(200);
         Assert.Equal(3, Creeps().Length); // capacity holds
 
-        MoveTo(P, new Vector3(-150f, 1f, -150f));
+        P.transform.position = new Vector3(-150f, 1f, -150f);
         Step(10);
         Assert.Empty(Creeps());
     }
@@ -97,7 +89,7 @@ public class WorldTests : GameTest
         Assert.Null(wander.GetComponent<Mirror.NetworkIdentity>());
         Assert.True(Mathf.Abs(wander.position.y) < 0.01f, "a ground point");
 
-        MoveTo(P, c.transform.position + new Vector3(12f, 0f, 0f));
+        P.transform.position = c.transform.position + new Vector3(12f, 0f, 0f);
         Step();
         Text tag = Get<Text>(c, "_creepTagText");
         Step(5);
@@ -116,7 +108,7 @@ public class WorldTests : GameTest
         Assert.True(gap.magnitude < 4f, "chased the player: " + gap.magnitude);
         Assert.True(Vector3.Angle(c.transform.forward, gap) < 20f, "faces the player");
 
-        MoveTo(P, c.transform.position + new Vector3(30f, 0f, 0f));
+        P.transform.position = c.transform.position + new Vector3(30f, 0f, 0f);
         Step(3);
         Assert.False(Get<Transform>(c, "_creepTagPos").gameObject.activeSelf);
     }
@@ -129,7 +121,7 @@ public class WorldTests : GameTest
         EnterGame();
         Set(W._spawner, new[] { W._creep });
         Creep c = WaitForCreep(W._creep);
-        MoveTo(P, c.transform.position + new Vector3(10f, 0f, 0f));
+        P.transform.position = c.transform.position + new Vector3(10f, 0f, 0f);
         Step();
         PlayerStats stats = P.GetComponent<PlayerStats>();
         int exp = stats._currentExp;
@@ -160,7 +152,7 @@ public class WorldTests : GameTest
         EnterGame();
         Set(W._spawner, new[] { W._creep });
         Creep c = WaitForCreep(W._creep);
-        MoveTo(P, c.transform.position + new Vector3(10f, 0f, 0f));
+        P.transform.position = c.transform.position + new Vector3(10f, 0f, 0f);
         Step(80); // past the spawn-in pathing hold
 
         // 10 of 89 health is 11 %: Light force x0.25, Heavy x1.35, both x0.565, lift x0.492.
@@ -175,7 +167,6 @@ public class WorldTests : GameTest
         Strike(c.transform.position, 10, DamageWeight.Heavy, 50f);
         Assert.True(c._creepAnim.GetCurrentAnimatorStateInfo(2).IsName("Hurt"));
         Assert.Equal(50f * 1.35f * 0.565f, Flat(c._creepRB.velocity), 1);
-        c._scriptCreep._basePainStateChance = 20;
     }
 
     static float Flat(Vector3 v) { v.y = 0f; return v.magnitude; }
@@ -187,7 +178,7 @@ public class WorldTests : GameTest
         Set(W._spawner, new[] { W._jumperCreep });
         Creep c = WaitForCreep(W._jumperCreep);
         JumperCreep j = (JumperCreep)c._creepBehavior;
-        MoveTo(P, c.transform.position + new Vector3(6f, 0f, 0f));
+        P.transform.position = c.transform.position + new Vector3(6f, 0f, 0f);
         Step(80);
         Strike(c.transform.position, 1);
         bool windUp = false, leap = false;
@@ -222,18 +213,26 @@ public class WorldTests : GameTest
 
     static int Live(string name) => Object.FindObjectsOfType<Transform>().Count(t => t.name == name);
 
+    /// <summary>A skill object as a skill's prefab holds it (no gravity of the rigidbody's own, no lifetime), inactive.</summary>
+    static RigidbodySkillObject SkillObject(float radius)
+    {
+        GameObject go = new GameObject("_skillObject");
+        go.SetActive(false);
+        go.AddComponent<Rigidbody>().useGravity = false;
+        go.AddComponent<SphereCollider>().radius = radius;
+        RigidbodySkillObject so = go.AddComponent<RigidbodySkillObject>();
+        SceneBuilder.Set(so, "timeToDissipate", 0f);
+        return so;
+    }
+
     [Fact]
     public void J27_SkillObjectFallsCollidesAndSpawns()
     {
         EnterGame();
-        GameObject go = new GameObject("_skillObject");
-        go.SetActive(false);
-        Rigidbody rb = go.AddComponent<Rigidbody>();
-        rb.useGravity = false;
-        SphereCollider col = go.AddComponent<SphereCollider>();
-        col.radius = 0.3f; col.center = new Vector3(0f, 0.29f, 0f);
-        RigidbodySkillObject so = go.AddComponent<RigidbodySkillObject>();
-        SceneBuilder.Set(so, "timeToDissipate", 0f);
+        RigidbodySkillObject so = SkillObject(0.3f);
+        GameObject go = so.gameObject;
+        Rigidbody rb = go.GetComponent<Rigidbody>();
+        go.GetComponent<SphereCollider>().center = new Vector3(0f, 0.29f, 0f);
         so.dissipateOnCollide = true;
         so.objectSpawn_OnCollide = Pooled("_burst");
         SceneBuilder.Set(so, "objectSpawn_interval", Pooled("_spark"));
@@ -260,14 +259,9 @@ public class WorldTests : GameTest
     {
         EnterGame();
         Creep c = WaitForCreep();
-        GameObject go = new GameObject("_skillObject");
-        go.SetActive(false);
-        Rigidbody rb = go.AddComponent<Rigidbody>();
-        rb.useGravity = false;
-        SphereCollider col = go.AddComponent<SphereCollider>();
-        col.isTrigger = true; col.radius = 0.5f;
-        RigidbodySkillObject so = go.AddComponent<RigidbodySkillObject>();
-        SceneBuilder.Set(so, "timeToDissipate", 0f);
+        RigidbodySkillObject so = SkillObject(0.5f);
+        GameObject go = so.gameObject;
+        go.GetComponent<SphereCollider>().isTrigger = true;
         SceneBuilder.Set(so, "lookAtSyncTarget", true);
         SceneBuilder.Set(so, "gravityScale", 0f);
         so._isPlayer = P;
@@ -303,16 +297,16 @@ public class WorldTests : GameTest
         Get<UnityEvent>(t, "_OnTriggerEvent").AddListener(() => on++);
         Get<UnityEvent>(t, "_OffTriggerEvent").AddListener(() => off++);
 
-        MoveTo(P, new Vector3(30f, 1f, 30f));
+        P.transform.position = new Vector3(30f, 1f, 30f);
         Step(5);
         Assert.Equal(1, on);
         Assert.Same(P.netIdentity, t._lastNetID);
-        MoveTo(P, new Vector3(40f, 1f, 30f));
+        P.transform.position = new Vector3(40f, 1f, 30f);
         Step(5);
         Assert.Equal(1, off);
 
         SceneBuilder.Set(t, "_resetTimer", 1);
-        MoveTo(P, new Vector3(30f, 1f, 30f));
+        P.transform.position = new Vector3(30f, 1f, 30f);
         Step(5);
         Assert.Equal(2, on);
         Step(60); // the timer turns it off while the player is still inside
@@ -326,7 +320,7 @@ public class WorldTests : GameTest
     {
         EnterGame();
         Vector3 chest = W._chest.transform.position;
-        MoveTo(P, chest + new Vector3(1.5f, 1f, 0f));
+        P.transform.position = chest + new Vector3(1.5f, 1f, 0f);
         Step(3);
         Text prompt = Get<Text>(W._hud, "_contextPromptText");
         Assert.Equal("INTERACT", prompt.text);
@@ -352,7 +346,7 @@ public class WorldTests : GameTest
         EnterGame();
         DungeonKey key = W._dungeonKey;
         Assert.True(key._keyVisuals[0].activeSelf);
-        MoveTo(P, key.transform.position + Vector3.up);
+        P.transform.position = key.transform.position + Vector3.up;
         Step(5);
         PlayerDungeoneering d = P.GetComponent<PlayerDungeoneering>();
         Assert.True(d._hasRubyKey);
@@ -375,7 +369,7 @@ public class WorldTests : GameTest
     {
         EnterGame();
         Vector3 portal = W._portal.transform.position;
-        MoveTo(P, portal + new Vector3(1.5f, 1f, 0f));
+        P.transform.position = portal + new Vector3(1.5f, 1f, 0f);
         Step(3);
         Assert.Equal("TELEPORT", Get<Text>(W._hud, "_contextPromptText").text);
         PlayerCombat combat = P.GetComponent<PlayerCombat>();
@@ -392,7 +386,7 @@ public class WorldTests : GameTest
         EnterGame();
         W._portal._isPortalOpen = false;
         Vector3 start = W._portal.transform.position + new Vector3(1.5f, 1f, 0f);
-        MoveTo(P, start);
+        P.transform.position = start;
         Step(3);
         Assert.NotEqual("TELEPORT", Get<Text>(W._hud, "_contextPromptText").text);
         Hold(2, KeyCode.E);
@@ -408,7 +402,7 @@ public class WorldTests : GameTest
         GameObject[] visuals = Get<GameObject[]>(b, "_objectVisualObjects");
         ParticleSystem fx = Get<ParticleSystem>(b, "_breakEffect");
         Collider col = Get<Collider>(b, "_breakableCollider");
-        MoveTo(P, b.transform.position + new Vector3(15f, 1f, 0f));
+        P.transform.position = b.transform.position + new Vector3(15f, 1f, 0f);
         for (int hit = 1; hit <= 3; hit++)
         {
             fx.Stop();

@@ -1,4 +1,4 @@
-// Stand-in for Mirror's attributes (SyncVar, Command, ClientRpc, TargetRpc, Server, Client, ServerCallback, ClientCallback); in host mode they only mark.
+// Stand-in for Mirror's attributes (SyncVar, Command, ClientRpc, TargetRpc, Server, ServerCallback, ClientCallback); in host mode they only mark.
 using System;
 
 namespace Mirror
@@ -7,19 +7,16 @@ namespace Mirror
     public class SyncVarAttribute : Attribute { public string hook; }
 
     [AttributeUsage(AttributeTargets.Method)]
-    public class CommandAttribute : Attribute { public int channel = 0; public bool requiresAuthority = true; }
+    public class CommandAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Method)]
-    public class ClientRpcAttribute : Attribute { public int channel = 0; public bool includeOwner = true; }
+    public class ClientRpcAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Method)]
-    public class TargetRpcAttribute : Attribute { public int channel = 0; }
+    public class TargetRpcAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Method)]
     public class ServerAttribute : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Method)]
-    public class ClientAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Method)]
     public class ServerCallbackAttribute : Attribute { }

@@ -30,7 +30,6 @@ namespace Mirror
         public bool isClientOnly => isClient && !isServer;
         public uint netId => netIdentity != null ? netIdentity.netId : 0;
         public NetworkConnectionToClient connectionToClient => netIdentity != null ? netIdentity.connectionToClient : null;
-        public NetworkConnection connectionToServer => netIdentity != null ? netIdentity.connectionToServer : null;
 
         public virtual void OnStartServer() { }
         public virtual void OnStopServer() { }

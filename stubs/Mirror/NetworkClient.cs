@@ -9,9 +9,7 @@ namespace Mirror
     public static class NetworkClient
     {
         public static bool active { get; internal set; }
-        public static bool isConnected { get; internal set; }
         public static bool ready { get; internal set; }
-        public static bool isHostClient => active && NetworkServer.active;
         public static NetworkConnection connection { get; internal set; }
         public static NetworkIdentity localPlayer { get; internal set; }
 
@@ -24,7 +22,6 @@ namespace Mirror
             NetworkServer.SetLocalConnection(toClient);
             connection = new LocalConnectionToServer();
             active = true;
-            isConnected = true;
         }
 
         public static void RegisterHandler<T>(Action<T> handler, bool requireAuthentication = true) where T : struct, NetworkMessage
@@ -32,8 +29,6 @@ namespace Mirror
 
         public static void ReplaceHandler<T>(Action<T> handler, bool requireAuthentication = true) where T : struct, NetworkMessage
             => RegisterHandler(handler, requireAuthentication);
-
-        public static bool UnregisterHandler<T>() where T : struct, NetworkMessage => handlers.Remove(typeof(T));
 
         internal static void Deliver<T>(T message) where T : struct, NetworkMessage
         {
@@ -77,7 +72,7 @@ namespace Mirror
             if (NetworkServer.localConnection != null) NetworkServer.localConnection.isReady = false;
             connection = null;
             localPlayer = null;
-            active = isConnected = ready = false;
+            active = ready = false;
         }
     }
 }

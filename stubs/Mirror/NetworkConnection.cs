@@ -7,8 +7,6 @@ namespace Mirror
     {
         public readonly int connectionId;
         public bool isReady;
-        public bool isAuthenticated = true;
-        public object authenticationData;
         public NetworkIdentity identity { get; internal set; }
         public readonly HashSet<NetworkIdentity> owned = new HashSet<NetworkIdentity>();
 
@@ -23,8 +21,6 @@ namespace Mirror
     public class NetworkConnectionToClient : NetworkConnection
     {
         public NetworkConnectionToClient(int connectionId) : base(connectionId) { }
-
-        public string address => "localhost";
 
         public override void Send<T>(T message, int channelId = 0) => NetworkClient.Deliver(message);
     }

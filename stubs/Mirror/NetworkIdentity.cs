@@ -12,11 +12,7 @@ namespace Mirror
         public bool isClient { get; internal set; }
         public bool isLocalPlayer { get; internal set; }
         public bool isOwned { get; internal set; }
-        public bool hasAuthority => isOwned;
-        public bool isServerOnly => isServer && !isClient;
-        public bool isClientOnly => isClient && !isServer;
         public NetworkConnectionToClient connectionToClient { get; internal set; }
-        public NetworkConnection connectionToServer { get; internal set; }
 
         /// <summary>The NetworkBehaviours of this object and its children, taken at spawn.</summary>
         public NetworkBehaviour[] NetworkBehaviours { get; internal set; } = new NetworkBehaviour[0];
@@ -28,7 +24,6 @@ namespace Mirror
             netId = 0;
             isServer = isClient = isLocalPlayer = isOwned = false;
             connectionToClient = null;
-            connectionToServer = null;
         }
 
         // As in Mirror: destroying a spawned object unspawns it on the server.

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Mirror
 {
-    public enum NetworkManagerMode { Offline, ServerOnly, ClientOnly, Host }
+    public enum NetworkManagerMode { Offline, Host }
 
     public class NetworkManager : MonoBehaviour
     {
@@ -13,8 +13,6 @@ namespace Mirror
 
         [Header("Configuration")]
         public bool dontDestroyOnLoad = true;
-        public string networkAddress = "localhost";
-        public int maxConnections = 100;
 
         [Header("Player Object")]
         public GameObject playerPrefab;
@@ -23,7 +21,6 @@ namespace Mirror
 
         public NetworkManagerMode mode { get; private set; }
         public bool isNetworkActive => NetworkServer.active || NetworkClient.active;
-        public int numPlayers => NetworkServer.connections.Values.Count(c => c.identity != null);
 
         public virtual void Awake()
         {
@@ -48,7 +45,7 @@ namespace Mirror
         {
             if (NetworkServer.active || NetworkClient.active) { Debug.LogWarning("Server or Client already started."); return; }
             mode = NetworkManagerMode.Host;
-            NetworkServer.Listen(maxConnections);
+            NetworkServer.Listen();
             NetworkServer.ReplaceHandler<ReadyMessage>(OnServerReadyMessageInternal);
             NetworkServer.ReplaceHandler<AddPlayerMessage>(OnServerAddPlayerInternal);
             NetworkClient.ConnectHost();
@@ -74,7 +71,6 @@ namespace Mirror
             OnClientDisconnect();
             OnStopClient();
             NetworkClient.Shutdown();
-            if (mode == NetworkManagerMode.ClientOnly) mode = NetworkManagerMode.Offline;
         }
 
         public void StopServer()

@@ -9,7 +9,6 @@ namespace Mirror
     public static class NetworkServer
     {
         public static bool active { get; internal set; }
-        public static int maxConnections;
         public static LocalConnectionToClient localConnection { get; private set; }
         public static readonly Dictionary<int, NetworkConnectionToClient> connections = new Dictionary<int, NetworkConnectionToClient>();
         public static readonly Dictionary<uint, NetworkIdentity> spawned = new Dictionary<uint, NetworkIdentity>();
@@ -19,9 +18,8 @@ namespace Mirror
         static ulong nextSceneId = 1;
 
         /// <summary>Starts the server; SyncVar hooks are checked at each EngineHost.EndOfFrame from now on.</summary>
-        public static void Listen(int maxConns)
+        public static void Listen()
         {
-            maxConnections = maxConns;
             active = true;
             RegisterHandler<ReadyMessage>((conn, msg) => SetClientReady(conn));
             EngineHost.EndOfFrame -= SyncVarTracker.Check;
@@ -41,23 +39,12 @@ namespace Mirror
         public static void ReplaceHandler<T>(Action<NetworkConnectionToClient, T> handler, bool requireAuthentication = true) where T : struct, NetworkMessage
             => RegisterHandler(handler, requireAuthentication);
 
-        public static bool UnregisterHandler<T>() where T : struct, NetworkMessage => handlers.Remove(typeof(T));
-
         internal static void Deliver<T>(NetworkConnectionToClient conn, T message) where T : struct, NetworkMessage
         {
             if (!active) { Debug.LogError($"Send {typeof(T).Name}: the server is not active."); return; }
             if (handlers.TryGetValue(typeof(T), out var handler)) handler(conn, message);
             else Debug.LogWarning($"Unknown message {typeof(T).Name} on the server: no handler registered.");
         }
-
-        public static void SendToAll<T>(T message, int channelId = 0, bool sendToReadyOnly = false) where T : struct, NetworkMessage
-        {
-            foreach (NetworkConnectionToClient conn in connections.Values.ToList())
-                if (!sendToReadyOnly || conn.isReady) conn.Send(message, channelId);
-        }
-
-        public static void SendToReady<T>(T message, int channelId = 0) where T : struct, NetworkMessage
-            => SendToAll(message, channelId, true);
 
         // ---- ready / players ----
         /// <summary>Marks the connection ready; the local client then starts (OnStartClient...) every object spawned so far.</summary>
@@ -115,12 +102,6 @@ namespace Mirror
             if (NetworkClient.active && localConnection != null && localConnection.isReady) StartClientSide(id);
         }
 
-        public static void Spawn(GameObject obj, GameObject ownerPlayer)
-        {
-            NetworkIdentity owner = ownerPlayer != null ? ownerPlayer.GetComponent<NetworkIdentity>() : null;
-            Spawn(obj, owner != null ? owner.connectionToClient : null);
-        }
-
         /// <summary>Spawns every active NetworkIdentity not yet spawned (scene objects; prefab templates sit under an inactive parent).</summary>
         public static bool SpawnObjects()
         {
@@ -137,7 +118,6 @@ namespace Mirror
         internal static void StartClientSide(NetworkIdentity id)
         {
             id.isClient = true;
-            id.connectionToServer = NetworkClient.connection;
             id.isOwned = id.connectionToClient != null && id.connectionToClient == localConnection;
             id.isLocalPlayer = NetworkClient.localPlayer == id;
             if (id.isLocalPlayer && NetworkClient.connection != null) NetworkClient.connection.identity = id;
@@ -154,7 +134,6 @@ namespace Mirror
             foreach (NetworkBehaviour b in id.NetworkBehaviours) b.OnStopClient();
             if (NetworkClient.connection != null && ReferenceEquals(NetworkClient.connection.identity, id)) NetworkClient.connection.identity = null;
             id.isClient = id.isOwned = id.isLocalPlayer = false;
-            id.connectionToServer = null;
         }
 
         /// <summary>Stops the object on client and server (OnStopClient, OnStopServer) and resets its identity; keeps the object.</summary>

@@ -4,6 +4,5 @@ namespace Mirror
     public static class NetworkTime
     {
         public static double rtt => 0;
-        public static double time => UnityEngine.Time.time;
     }
 }

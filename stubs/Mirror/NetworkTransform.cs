@@ -10,9 +10,6 @@ namespace Mirror
         Transform Target => target != null ? target : transform;
 
         [ClientRpc]
-        public void RpcTeleport(Vector3 destination) { Target.position = destination; }
-
-        [ClientRpc]
         public void RpcTeleport(Vector3 destination, Quaternion rotation)
         {
             Target.position = destination;

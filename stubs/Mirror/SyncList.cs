@@ -42,8 +42,6 @@ namespace Mirror
             Changed(Operation.OP_ADD, objects.Count - 1, default, item);
         }
 
-        public void AddRange(IEnumerable<T> range) { foreach (T item in range) Add(item); }
-
         public void Insert(int index, T item)
         {
             objects.Insert(index, item);
@@ -79,12 +77,8 @@ namespace Mirror
         }
 
         public int FindIndex(Predicate<T> match) => objects.FindIndex(match);
-        public T Find(Predicate<T> match) => objects.Find(match);
-        public List<T> FindAll(Predicate<T> match) => objects.FindAll(match);
         public bool Contains(T item) => IndexOf(item) >= 0;
         public void CopyTo(T[] array, int index) => objects.CopyTo(array, index);
-
-        public List<T>.Enumerator GetEnumerator() => objects.GetEnumerator();
         IEnumerator<T> IEnumerable<T>.GetEnumerator() => objects.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => objects.GetEnumerator();
     }

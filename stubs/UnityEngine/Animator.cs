@@ -21,7 +21,6 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public float length = 1f;
-        public float frameRate = 60f;
         public bool isLooping;
         List<AnimationEvent> _events = new List<AnimationEvent>();
         public AnimationEvent[] events
@@ -29,7 +28,6 @@ namespace UnityEngine
             get { return _events.ToArray(); }
             set { _events = new List<AnimationEvent>(value ?? new AnimationEvent[0]); _events.Sort((a, b) => a.time.CompareTo(b.time)); }
         }
-        public void AddEvent(AnimationEvent evt) { _events.Add(evt); _events.Sort((a, b) => a.time.CompareTo(b.time)); }
         internal List<AnimationEvent> Internal_Events { get { return _events; } }
     }
 
@@ -42,16 +40,8 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        internal string m_Name, m_Layer; internal float m_Time, m_Length; internal bool m_Loop;
+        internal string m_Name, m_Layer;
         public bool IsName(string name) { return m_Name != null && (name == m_Name || name == m_Layer + "." + m_Name); }
-        public float normalizedTime { get { return m_Length > 0f ? m_Time / m_Length : 0f; } }
-        public float length { get { return m_Length; } }
-        public bool loop { get { return m_Loop; } }
-        public float speed { get { return 1f; } }
-        public float speedMultiplier { get { return 1f; } }
-        public int shortNameHash { get { return Animator.StringToHash(m_Name ?? ""); } }
-        public int fullPathHash { get { return Animator.StringToHash(m_Layer + "." + m_Name); } }
-        public int nameHash { get { return fullPathHash; } }
     }
 
     public class Animator : Behaviour
@@ -59,20 +49,16 @@ namespace UnityEngine
         static readonly List<Animator> s_all = new List<Animator>();
         public Animator() { s_all.Add(this); }
 
-        sealed class Layer { public string state = ""; public float time; public float weight = 1f; public int version; }
+        sealed class Layer { public string state = ""; public float time; public int version; }
 
         [SerializeField] RuntimeAnimatorController m_Controller;
-        public bool applyRootMotion;
         float _speed = 1f;
         bool _init;
         readonly List<Layer> _layers = new List<Layer>();
         readonly Dictionary<int, bool> _bools = new Dictionary<int, bool>();
-        readonly Dictionary<int, float> _floats = new Dictionary<int, float>();
-        readonly Dictionary<int, int> _ints = new Dictionary<int, int>();
 
         public RuntimeAnimatorController runtimeAnimatorController { get { return m_Controller; } set { m_Controller = value; _init = false; } }
         public float speed { get { return _speed; } set { _speed = value; } }
-        public int layerCount { get { Init(); return _layers.Count; } }
 
         void Init()
         {
@@ -111,52 +97,16 @@ namespace UnityEngine
             float off = float.IsNegativeInfinity(normalizedTimeOffset) ? 0f : normalizedTimeOffset;
             GoTo(stateName, layer, off * Length(FindClip(stateName)));
         }
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f, float normalizedTransitionTime = 0f)
-        {
-            GoTo(stateName, layer, fixedTimeOffset);
-        }
-        // Without a normalizedTime, playing the state already playing keeps its time.
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
-        {
-            if (float.IsNegativeInfinity(normalizedTime))
-            {
-                if (GetLayer(layer).state == stateName) return;
-                normalizedTime = 0f;
-            }
-            GoTo(stateName, layer, normalizedTime * Length(FindClip(stateName)));
-        }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             Layer l = GetLayer(layerIndex);
-            AnimationClip clip = FindClip(l.state);
-            return new AnimatorStateInfo
-            {
-                m_Name = l.state, m_Layer = layerIndex == 0 ? "Base Layer" : "Layer " + layerIndex,
-                m_Time = l.time, m_Length = Length(clip), m_Loop = clip != null && clip.isLooping
-            };
+            return new AnimatorStateInfo { m_Name = l.state, m_Layer = layerIndex == 0 ? "Base Layer" : "Layer " + layerIndex };
         }
-        public bool IsInTransition(int layerIndex) { return false; }
-        public void SetLayerWeight(int layerIndex, float weight) { GetLayer(layerIndex).weight = weight; }
-        public float GetLayerWeight(int layerIndex) { return GetLayer(layerIndex).weight; }
-        public void Rebind() { _init = false; _bools.Clear(); _floats.Clear(); _ints.Clear(); }
 
         public void SetBool(string name, bool value) { _bools[StringToHash(name)] = value; }
-        public void SetBool(int id, bool value) { _bools[id] = value; }
         public bool GetBool(string name) { return GetBool(StringToHash(name)); }
         public bool GetBool(int id) { bool v; return _bools.TryGetValue(id, out v) && v; }
-        public void SetTrigger(string name) { _bools[StringToHash(name)] = true; }
-        public void SetTrigger(int id) { _bools[id] = true; }
-        public void ResetTrigger(string name) { _bools[StringToHash(name)] = false; }
-        public void ResetTrigger(int id) { _bools[id] = false; }
-        public void SetFloat(string name, float value) { _floats[StringToHash(name)] = value; }
-        public void SetFloat(int id, float value) { _floats[id] = value; }
-        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
-        public float GetFloat(int id) { float v; return _floats.TryGetValue(id, out v) ? v : 0f; }
-        public void SetInteger(string name, int value) { _ints[StringToHash(name)] = value; }
-        public void SetInteger(int id, int value) { _ints[id] = value; }
-        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-        public int GetInteger(int id) { int v; return _ints.TryGetValue(id, out v) ? v : 0; }
 
         // CRC32 of the UTF-8 name, as Unity's hashes.
         public static int StringToHash(string name)

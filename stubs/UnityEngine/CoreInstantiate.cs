@@ -11,14 +11,10 @@ namespace UnityEngine
     {
         public static Object Instantiate(Object original) => CoreClone.Clone(original, null, false, false, null);
         public static Object Instantiate(Object original, Transform parent) => CoreClone.Clone(original, parent, true, false, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => CoreClone.Clone(original, parent, true, instantiateInWorldSpace, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => CoreClone.Clone(original, null, false, false, new KeyValuePair<Vector3, Quaternion>(position, rotation));
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => CoreClone.Clone(original, parent, true, false, new KeyValuePair<Vector3, Quaternion>(position, rotation));
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
     }
 
     internal static class CoreClone
@@ -57,7 +53,7 @@ namespace UnityEngine
         static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map, List<KeyValuePair<Component, Component>> pairs)
         {
             var go = new GameObject(src.m_Name, src.m_Transform.GetType());
-            go.m_Tag = src.m_Tag; go.m_Layer = src.m_Layer; go.m_ActiveSelf = src.m_ActiveSelf; go.hideFlags = src.hideFlags; go.isStatic = src.isStatic;
+            go.m_Tag = src.m_Tag; go.m_Layer = src.m_Layer; go.m_ActiveSelf = src.m_ActiveSelf;
             map[src] = go;
             Transform st = src.m_Transform, dt = go.m_Transform;
             map[st] = dt;
@@ -68,7 +64,6 @@ namespace UnityEngine
                 if (c is Transform || c.m_Destroyed) continue;
                 Component n = CoreWorld.CreateComponentRaw(go, c.GetType());
                 if (c is Behaviour b) ((Behaviour)n).m_Enabled = b.m_Enabled;
-                n.hideFlags = c.hideFlags;
                 map[c] = n;
                 pairs.Add(new KeyValuePair<Component, Component>(c, n));
             }

@@ -9,8 +9,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool m_Awoken, m_OnEnableCalled, m_Started, m_StartQueued;
-        public bool useGUILayout { get; set; } = true;
-        public bool runInEditMode { get; set; }
 
         public Coroutine StartCoroutine(IEnumerator routine) => CoreWorld.StartCoroutine(this, routine, null);
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
@@ -22,15 +20,12 @@ namespace UnityEngine
             return r is IEnumerator e ? CoreWorld.StartCoroutine(this, e, methodName) : null;
         }
         public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in CoreWorld.s_Coroutines) if (c.m_Owner == this && c.m_Root == routine) c.Stop(); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null && routine.m_Owner == this) routine.Stop(); }
         public void StopCoroutine(string methodName) { foreach (Coroutine c in CoreWorld.s_Coroutines) if (c.m_Owner == this && c.m_MethodName == methodName) c.Stop(); }
         public void StopAllCoroutines() => CoreWorld.StopCoroutines(this);
 
         public void Invoke(string methodName, float time) => CoreWorld.s_Invokes.Add(new CoreWorld.InvokeEntry { owner = this, name = methodName, due = Time.s_Time + time, rate = -1 });
         public void InvokeRepeating(string methodName, float time, float repeatRate) => CoreWorld.s_Invokes.Add(new CoreWorld.InvokeEntry { owner = this, name = methodName, due = Time.s_Time + time, rate = repeatRate });
-        public void CancelInvoke() { foreach (var e in CoreWorld.s_Invokes) if (e.owner == this) e.cancelled = true; }
         public void CancelInvoke(string methodName) { foreach (var e in CoreWorld.s_Invokes) if (e.owner == this && e.name == methodName) e.cancelled = true; }
-        public bool IsInvoking() { foreach (var e in CoreWorld.s_Invokes) if (e.owner == this && !e.cancelled) return true; return false; }
         public bool IsInvoking(string methodName) { foreach (var e in CoreWorld.s_Invokes) if (e.owner == this && !e.cancelled && e.name == methodName) return true; return false; }
         public static void print(object message) => Debug.Log(message);
     }
@@ -96,76 +91,27 @@ namespace UnityEngine
     public sealed class WaitForFixedUpdate : YieldInstruction { }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
-    }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        double m_Until = -1;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_Until < 0) m_Until = Time.s_Unscaled + waitTime;
-                if (Time.s_Unscaled + 1e-5 < m_Until) return true;
-                m_Until = -1; return false;
-            }
-        }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_P; public WaitUntil(Func<bool> predicate) { m_P = predicate; }
-        public override bool keepWaiting => !m_P();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_P; public WaitWhile(Func<bool> predicate) { m_P = predicate; }
-        public override bool keepWaiting => m_P();
-    }
-
     public static class Time
     {
         internal const float kFrame = 0.02f;
-        internal static double s_Time, s_Unscaled;
+        internal static double s_Time;
         internal static int s_Frame;
-        public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = kFrame;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static float deltaTime => inFixedTimeStep ? fixedDeltaTime * timeScale : kFrame * timeScale;
+        public static float fixedDeltaTime => kFrame;
+        public static float deltaTime => inFixedTimeStep ? fixedDeltaTime : kFrame;
         public static float unscaledDeltaTime => kFrame;
-        public static float smoothDeltaTime => deltaTime;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
         public static float time => (float)s_Time;
-        public static double timeAsDouble => s_Time;
-        public static float fixedTime => (float)s_Time;
-        public static float unscaledTime => (float)s_Unscaled;
-        public static float fixedUnscaledTime => (float)s_Unscaled;
-        public static float realtimeSinceStartup => (float)s_Unscaled;
-        public static double realtimeSinceStartupAsDouble => s_Unscaled;
-        public static float timeSinceLevelLoad => (float)s_Time;
         public static int frameCount => s_Frame;
-        public static int captureFramerate { get; set; }
         public static bool inFixedTimeStep { get; internal set; }
-        internal static void Reset() { s_Time = 0; s_Unscaled = 0; s_Frame = 0; timeScale = 1f; fixedDeltaTime = kFrame; inFixedTimeStep = false; }
+        internal static void Reset() { s_Time = 0; s_Frame = 0; inFixedTimeStep = false; }
     }
 
     /// <summary>The host's part of the stand-in: advances frames and sets input. Not part of Unity's API.</summary>
     public static class EngineHost
     {
         public static event Action EndOfFrame;
-        /// <summary>Called by SceneManager.LoadScene/LoadSceneAsync with the new scene (made active while it runs) so the host can build it.</summary>
-        public static Action<SceneManagement.Scene> SceneBuilder;
         /// <summary>Messages of Debug.LogError/LogException since the last Reset.</summary>
         public static readonly List<string> Errors = new List<string>();
         /// <summary>When true, Debug.Log/LogWarning are written to standard error (errors always are).</summary>
-        public static bool Verbose;
-        public static bool QuitRequested { get; internal set; }
         /// <summary>Other stand-in parts may add their own reset here (kept across resets).</summary>
         internal static event Action Internal_OnReset;
 
@@ -173,16 +119,12 @@ namespace UnityEngine
         public static void Step(int frames) { for (int i = 0; i < frames; i++) CoreWorld.Frame(); }
         public static void SetKey(KeyCode key, bool held) => Input.SetKey(key, held);
         public static void SetMousePosition(Vector3 p) => Input.s_Mouse = p;
-        public static void SetAxis(string axisName, float value) => Input.s_Axes[axisName] = value;
         public static void Reset()
         {
             CoreWorld.ResetWorld();
             Time.Reset();
             Input.Reset();
             Random.InitState(0);
-            Cursor.lockState = CursorLockMode.None; Cursor.visible = true;
-            Application.targetFrameRate = -1;
-            QuitRequested = false;
             CoreScenes.ResetScenes();
             Internal_OnReset?.Invoke();
             Errors.Clear();
@@ -264,12 +206,6 @@ namespace UnityEngine
             go.m_Components.Add(c);
             if (c is MonoBehaviour mb) s_Behaviours.Add(mb);
             return c;
-        }
-        internal static IEnumerable<GameObject> Hierarchy(GameObject go)
-        {
-            yield return go;
-            foreach (Transform ch in go.m_Transform.m_Children.ToArray())
-                foreach (GameObject g in Hierarchy(ch.m_GameObject)) yield return g;
         }
         internal static void Activate(GameObject go)
         {
@@ -434,8 +370,7 @@ namespace UnityEngine
         internal static void Frame()
         {
             Time.s_Frame++;
-            Time.s_Time += Time.kFrame * (double)Time.timeScale;
-            Time.s_Unscaled += Time.kFrame;
+            Time.s_Time += Time.kFrame;
 
             var starts = s_PendingStart.ToArray();
             s_PendingStart.Clear();

@@ -12,40 +12,9 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
         public const int AllLayers = -1;
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
-        public static PhysicsScene defaultPhysicsScene { get { return default(PhysicsScene); } }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         { return default(PhysicsScene).Raycast(origin, direction, maxDistance, layerMask, queryTriggerInteraction); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        { return default(PhysicsScene).Raycast(origin, direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction); }
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        { return Raycast(ray.origin, ray.direction, maxDistance, layerMask, queryTriggerInteraction); }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        { return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction); }
-
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            var all = new List<RaycastHit>();
-            RaycastHit best;
-            Internal_Cast(false, default(Scene), origin, direction, 0f, maxDistance, layerMask, queryTriggerInteraction, all, out best);
-            return all.ToArray();
-        }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        { return RaycastAll(ray.origin, ray.direction, maxDistance, layerMask, queryTriggerInteraction); }
-
-        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        { return default(PhysicsScene).SphereCast(origin, radius, direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction); }
-        public static bool SphereCast(Ray ray, float radius, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        { RaycastHit h; return SphereCast(ray.origin, radius, ray.direction, out h, maxDistance, layerMask, queryTriggerInteraction); }
-        public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        { return SphereCast(ray.origin, radius, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction); }
-
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        { return Internal_Overlap(false, default(Scene), position, radius, layerMask, queryTriggerInteraction).ToArray(); }
-        public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        { return default(PhysicsScene).OverlapSphere(position, radius, results, layerMask, queryTriggerInteraction); }
-        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        { return Internal_Overlap(false, default(Scene), position, radius, layerMask, queryTriggerInteraction).Count > 0; }
 
         // ---- queries -------------------------------------------------------------------------------------------
 
@@ -253,20 +222,10 @@ namespace UnityEngine
     {
         internal bool m_OneScene; internal Scene m_Scene;
 
-        public bool IsValid() { return true; }
-
         public bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = Physics.DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         { RaycastHit h; return Physics.Internal_Cast(m_OneScene, m_Scene, origin, direction, 0f, maxDistance, layerMask, queryTriggerInteraction, null, out h); }
         public bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = Physics.DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         { return Physics.Internal_Cast(m_OneScene, m_Scene, origin, direction, 0f, maxDistance, layerMask, queryTriggerInteraction, null, out hitInfo); }
-        public int Raycast(Vector3 origin, Vector3 direction, RaycastHit[] raycastHits, float maxDistance = float.PositiveInfinity, int layerMask = Physics.DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            var all = new List<RaycastHit>(); RaycastHit h;
-            Physics.Internal_Cast(m_OneScene, m_Scene, origin, direction, 0f, maxDistance, layerMask, queryTriggerInteraction, all, out h);
-            int n = Math.Min(all.Count, raycastHits.Length);
-            for (int i = 0; i < n; i++) raycastHits[i] = all[i];
-            return n;
-        }
         public bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = Physics.DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         { return Physics.Internal_Cast(m_OneScene, m_Scene, origin, direction, radius, maxDistance, layerMask, queryTriggerInteraction, null, out hitInfo); }
         public int OverlapSphere(Vector3 position, float radius, Collider[] results, int layerMask = Physics.AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)

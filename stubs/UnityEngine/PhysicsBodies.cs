@@ -11,17 +11,12 @@ namespace UnityEngine
 
         public float mass = 1f;
         public float drag = 0f;
-        public float angularDrag = 0.05f;
         public bool useGravity = true;
         public bool isKinematic = false;
         public RigidbodyConstraints constraints = RigidbodyConstraints.None;
 
-        Vector3 _velocity, _angularVelocity, _accel, _velChange;
-        bool _sleeping;
+        Vector3 _velocity, _accel, _velChange;
         public Vector3 velocity { get { return _velocity; } set { _velocity = value; } }
-        public Vector3 angularVelocity { get { return _angularVelocity; } set { _angularVelocity = value; } }
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
         // Forces are applied at the next physics step, as in Unity.
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
@@ -33,15 +28,8 @@ namespace UnityEngine
                 case ForceMode.Impulse: _velChange += force / mass; break;
                 case ForceMode.VelocityChange: _velChange += force; break;
             }
-            _sleeping = false;
         }
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
         public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.rotation * force, mode); }
-        public void MovePosition(Vector3 position) { transform.position = position; }
-        public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
-        public void Sleep() { _sleeping = true; _velocity = Vector3.zero; _angularVelocity = Vector3.zero; }
-        public void WakeUp() { _sleeping = false; }
-        public bool IsSleeping() { return _sleeping; }
 
         internal static List<Rigidbody> Internal_Live()
         {
@@ -54,7 +42,7 @@ namespace UnityEngine
         {
             Vector3 accel = _accel, change = _velChange;
             _accel = Vector3.zero; _velChange = Vector3.zero;
-            if (isKinematic || _sleeping || gameObject == null || !gameObject.activeInHierarchy) return;
+            if (isKinematic || gameObject == null || !gameObject.activeInHierarchy) return;
 
             Vector3 v = _velocity + change + accel * dt;
             if (useGravity) v += Physics.gravity * dt;
@@ -103,12 +91,8 @@ namespace UnityEngine
         public float height = 2f;
         public float slopeLimit = 45f;
         public float stepOffset = 0.3f;
-        public float skinWidth = 0.08f;
-        public float minMoveDistance = 0.001f;
-        public bool detectCollisions = true;
 
         public bool isGrounded { get; private set; }
-        public Vector3 velocity { get; private set; }
         public CollisionFlags collisionFlags { get; private set; }
 
         internal override PhysShape Internal_Shape() { return Capsule(center, radius, height, 1); }
@@ -127,7 +111,6 @@ namespace UnityEngine
             transform.position += d;
             collisionFlags = f;
             isGrounded = (f & CollisionFlags.Below) != 0;
-            velocity = Time.deltaTime > 0f ? d / Time.deltaTime : Vector3.zero;
             return f;
         }
 

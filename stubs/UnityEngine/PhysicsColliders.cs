@@ -21,7 +21,6 @@ namespace UnityEngine
         public bool isTrigger;
 
         public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
-        public Bounds bounds { get { PhysShape s = Internal_Shape(); return new Bounds(s.c, s.h * 2f); } }
 
         // Live colliders: not destroyed, enabled, on an active object (registry of every collider ever created).
         internal static List<Collider> Internal_Live()
@@ -86,12 +85,5 @@ namespace UnityEngine
         public float height = 2f;
         public int direction = 1; // 0 X, 1 Y, 2 Z
         internal override PhysShape Internal_Shape() { return Capsule(center, radius, height, direction); }
-    }
-
-    // Treated as a unit box scaled by the transform (the mesh itself is not read).
-    public class MeshCollider : Collider
-    {
-        public Mesh sharedMesh;
-        public bool convex;
     }
 }

@@ -1,26 +1,21 @@
-// Stand-in for the Unity engine (UnityEngine): renderers, meshes, materials, shaders, textures, sprites, lights and cameras; they hold their values, nothing is drawn.
+// Stand-in for the Unity engine (UnityEngine): renderers, meshes, materials, shaders, textures, sprites and cameras; they hold their values, nothing is drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+    // The game imports this namespace without using a type of it; a namespace exists in the built assembly only with a type.
+    public enum ShadowCastingMode { }
 }
 
 namespace UnityEngine
 {
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-    public enum LightType { Spot, Directional, Point, Area }
+    public enum FilterMode { Point, Bilinear }
 
     // Editor drawing: nothing is drawn.
     public static class Gizmos
     {
         public static Color color = Color.white;
         public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 
     public class Shader : Object
@@ -53,32 +48,16 @@ namespace UnityEngine
             foreach (var kv in source._props) _props[kv.Key] = kv.Value;
         }
         public Shader shader { get => m_Shader; set => m_Shader = value; }
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         T Get<T>(int id, T dflt) => _props.TryGetValue(id, out object v) && v is T t ? t : dflt;
         public void SetFloat(int id, float v) => _props[id] = v;
-        public void SetFloat(string n, float v) => SetFloat(Shader.PropertyToID(n), v);
         public float GetFloat(int id) => Get(id, 0f);
-        public float GetFloat(string n) => GetFloat(Shader.PropertyToID(n));
-        public void SetInt(int id, int v) => _props[id] = (float)v;
-        public void SetInt(string n, int v) => SetInt(Shader.PropertyToID(n), v);
-        public int GetInt(int id) => (int)GetFloat(id);
-        public int GetInt(string n) => GetInt(Shader.PropertyToID(n));
         public void SetColor(int id, Color v) => _props[id] = v;
         public void SetColor(string n, Color v) => SetColor(Shader.PropertyToID(n), v);
-        public Color GetColor(int id) => Get(id, Color.white);
-        public Color GetColor(string n) => GetColor(Shader.PropertyToID(n));
-        public void SetVector(int id, Vector4 v) => _props[id] = v;
-        public void SetVector(string n, Vector4 v) => SetVector(Shader.PropertyToID(n), v);
-        public Vector4 GetVector(int id) => Get(id, default(Vector4));
-        public Vector4 GetVector(string n) => GetVector(Shader.PropertyToID(n));
         public void SetTexture(int id, Texture v) => _props[id] = v;
         public void SetTexture(string n, Texture v) => SetTexture(Shader.PropertyToID(n), v);
         public Texture GetTexture(int id) => Get<Texture>(id, null);
         public Texture GetTexture(string n) => GetTexture(Shader.PropertyToID(n));
-        // The stand-in's shaders have every property.
-        public bool HasProperty(int id) => true;
-        public bool HasProperty(string n) => true;
     }
 
     public class Texture : Object
@@ -86,7 +65,6 @@ namespace UnityEngine
         public int width, height;
         public int anisoLevel = 1;
         public FilterMode filterMode = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
     }
 
     public class Texture2D : Texture
@@ -95,21 +73,13 @@ namespace UnityEngine
         public Texture2D(int w, int h) { width = w; height = h; }
     }
 
-    public class Sprite : Object
-    {
-        public Texture2D texture;
-    }
+    public class Sprite : Object { }
 
-    public class Mesh : Object
-    {
-        public int blendShapeCount;
-        public int vertexCount;
-    }
+    public class Mesh : Object { }
 
     public class MeshFilter : Component
     {
         [SerializeField] private Mesh m_Mesh;
-        public Mesh sharedMesh { get => m_Mesh; set => m_Mesh = value; }
         public Mesh mesh { get => m_Mesh; set => m_Mesh = value; }
     }
 
@@ -119,9 +89,6 @@ namespace UnityEngine
         [SerializeField] private Material[] m_Materials = new Material[0];
         private bool[] _instanced = new bool[0];
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public Rendering.ShadowCastingMode shadowCastingMode = Rendering.ShadowCastingMode.On;
-        public bool receiveShadows = true;
-        public int sortingOrder;
 
         // Per-renderer copy of slot i on first access, as Unity's renderer.material(s) does.
         Material Instance(int i)
@@ -130,11 +97,6 @@ namespace UnityEngine
             if (!_instanced[i] && m_Materials[i] != null) m_Materials[i] = new Material(m_Materials[i]) { name = m_Materials[i].name + " (Instance)" };
             _instanced[i] = true;
             return m_Materials[i];
-        }
-        public Material sharedMaterial
-        {
-            get => m_Materials.Length > 0 ? m_Materials[0] : null;
-            set { SetSlot0(value, false); }
         }
         public Material[] sharedMaterials
         {
@@ -164,9 +126,6 @@ namespace UnityEngine
 
     public class SkinnedMeshRenderer : Renderer
     {
-        public Mesh sharedMesh;
-        public Transform[] bones = new Transform[0];
-        public Transform rootBone;
         [SerializeField] private float[] m_BlendShapeWeights = new float[0];
         public float GetBlendShapeWeight(int index) => index < m_BlendShapeWeights.Length ? m_BlendShapeWeights[index] : 0f;
         public void SetBlendShapeWeight(int index, float value)
@@ -176,49 +135,5 @@ namespace UnityEngine
         }
     }
 
-    public class Light : Behaviour
-    {
-        public LightType type = LightType.Point;
-        public float intensity = 1f;
-        public Color color = Color.white;
-        public float range = 10f;
-    }
-
-    public class Camera : Behaviour
-    {
-        public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
-        public bool orthographic;
-        public float orthographicSize = 5f;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public Color backgroundColor = Color.black;
-        public int cullingMask = -1;
-        public float depth;
-
-        // First active, enabled camera tagged MainCamera.
-        public static Camera main
-        {
-            get
-            {
-                foreach (Camera c in Object.FindObjectsOfType<Camera>())
-                    if (c.isActiveAndEnabled && c.CompareTag("MainCamera")) return c;
-                return null;
-            }
-        }
-        // Perspective projection with the screen's size: x, y in pixels, z the depth in front of the camera.
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            Vector3 v = Quaternion.Inverse(transform.rotation) * (p - transform.position);
-            float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * v.z, w = h * Screen.width / Screen.height;
-            if (v.z == 0f) return new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f);
-            return new Vector3((v.x / w * 0.5f + 0.5f) * Screen.width, (v.y / h * 0.5f + 0.5f) * Screen.height, v.z);
-        }
-        public Vector3 ScreenToWorldPoint(Vector3 s)
-        {
-            float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * s.z, w = h * Screen.width / Screen.height;
-            Vector3 v = new Vector3((s.x / Screen.width - 0.5f) * 2f * w, (s.y / Screen.height - 0.5f) * 2f * h, s.z);
-            return transform.position + transform.rotation * v;
-        }
-    }
+    public class Camera : Behaviour { }
 }
