@@ -114,6 +114,27 @@ public class SkillConditionTests : GameTest
     }
 
     [Fact]
+    public void TargetKeyLocksTheNearestCreepInFrontForATargetedSkill()
+    {
+        EnterGame();
+        PlayerTargeting targeting = P.GetComponent<PlayerTargeting>();
+        Creep creep = Object.FindObjectsOfType<Creep>()[0];
+        creep.transform.position = P.transform.position - P.transform.forward * 1.5f;
+        Press(KeyCode.T);
+        Assert.Null(targeting._syncSelectedEntity); // behind the player
+
+        creep.transform.position = P.transform.position + P.transform.forward * 1.5f;
+        Press(KeyCode.T);
+        Assert.Same(creep.GetComponent<StatusEntity>(), targeting._syncSelectedEntity);
+        Press(KeyCode.Alpha2);
+        Step(60);
+        Assert.Contains("Casted Hex.", Game.Chat());
+
+        Press(KeyCode.T);
+        Assert.Null(targeting._syncSelectedEntity);
+    }
+
+    [Fact]
     public void ActionBarShowsHotkeysCostsAndIcons()
     {
         EnterGame();
