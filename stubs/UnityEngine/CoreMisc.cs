@@ -43,7 +43,7 @@ namespace UnityEngine
 
     public static class Debug
     {
-                public static void Log(object message) { }
+        public static void Log(object message) { }
         public static void LogWarning(object message) { }
         public static void LogError(object message) { string s = message?.ToString() ?? "Null"; EngineHost.Errors.Add(s); Console.Error.WriteLine("Error: " + s); }
         public static void LogException(Exception e) { EngineHost.Errors.Add(e.ToString()); Console.Error.WriteLine("Exception: " + e); }
