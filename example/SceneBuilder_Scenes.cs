@@ -232,7 +232,7 @@ public static partial class SceneBuilder
         w._tabMenu._skillListContent = Ui("_skillContent", tab).transform;
         string[] slots = { "Helm", "Chest", "Leggings", "Cape", "Ring", "Weapon", "Alt Weapon", "Shield" };
         Set(equip, "_equipSlots", Array(slots.Length, i => new EquipMenuCell_EquipSlot { _equipSlot_ID = i, _equipSlot_tag = slots[i] }));
-        Set(equip, "_equipFilterButtons", Array(8, i => Btn("_filterButton_" + i, equip.transform)));
+        Set(equip, "_equipFilterButtons", Array(8, i => Btn("_filterButton_" + i, equip.transform, () => equip.Set_EquipListFilter(i))));
         Set(equip, "_weaponSlotDisplay", Menu("_weaponSlotDisplay", equip.transform, true));
         Set(equip, "_altWeaponSlotDisplay", Menu("_altWeaponSlotDisplay", equip.transform));
         Set(stats, "_applyAttributePointsButton", Btn("_applyAttributePoints", stats.transform, stats.Apply_AttributePoints));

@@ -351,11 +351,12 @@ public class ItemStatTests : GameTest
         Step();
         EquipMenuCell cell = W._tabMenu._equipCell;
         Assert.DoesNotContain(cell._listDataEntries, e => ((ItemListDataEntry)e)._scriptableItem == W._potion);
-        cell.Set_EquipListFilter(7); // Ring
+        Button[] filters = Get<Button[]>(cell, "_equipFilterButtons");
+        SceneBuilder.Click(filters[7]); // Ring
         Step();
         Assert.All(cell._listDataEntries, e => Assert.Equal(((ItemListDataEntry)e)._scriptableItem == W._ring, e.gameObject.activeSelf));
-        Assert.False(Get<Button[]>(cell, "_equipFilterButtons")[7].interactable);
-        cell.Set_EquipListFilter(0);
+        Assert.False(filters[7].interactable);
+        SceneBuilder.Click(filters[0]);
         Step();
         Assert.All(cell._listDataEntries, e => Assert.True(e.gameObject.activeSelf));
     }
