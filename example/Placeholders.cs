@@ -37,7 +37,7 @@ public static class Placeholders
     {
         for (; t != null && t != typeof(object) && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType) // the game's own fields
             foreach (FieldInfo f in t.GetFields(All | BindingFlags.DeclaredOnly))
-                if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+                if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
                     yield return f;
     }
 
