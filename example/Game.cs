@@ -9,8 +9,6 @@ using UnityEngine.UI;
 /// </summary>
 public static class Game
 {
-    public static void Step(int frames = 1) => EngineHost.Step(frames);
-
     /// <summary>Holds the keys down for the frames, then lets them go.</summary>
     public static void Hold(int frames, params KeyCode[] keys)
     {

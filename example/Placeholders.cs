@@ -20,11 +20,7 @@ public static class Placeholders
     const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
     /// <summary>Fills a component (placeholders on new children) or an asset (blank assets only).</summary>
-    public static T Fill<T>(T o) where T : UnityEngine.Object
-    {
-        FillObject(o, (o as Component) ? ((Component)(object)o).gameObject : null, 0);
-        return o;
-    }
+    public static void Fill(UnityEngine.Object o) => FillObject(o, o is Component c ? c.gameObject : null, 0);
 
     /// <summary>Fills every game behaviour in the hierarchy (not the engine's own parts).</summary>
     public static void FillAll(GameObject go)

@@ -1,13 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using UnityEngine.Animations;
-using UnityEngine.SceneManagement;
-using Mirror;
-using TMPro;
 
 /// <summary>
 /// The host's part: what the editor's assets, prefabs and scene files would hold. Builds the assets,
@@ -20,8 +15,11 @@ public static partial class SceneBuilder
     public static World World { get; private set; }
 
     // Layers (the stand-in's table).
-    const int L_Water = 4, L_UI = 5, L_Ground = 8, L_Interactable = 9, L_PlayerObject = 10, L_CreepObject = 11,
+    const int L_Water = 4, L_Ground = 8, L_Interactable = 9, L_PlayerObject = 10, L_CreepObject = 11,
         L_Ladder = 12, L_PlayerTrigger = 13;
+
+    // The equip slots, as the player's equips and the equip menu's slots are tagged.
+    static readonly string[] EquipTags = { "Helm", "Chest", "Leggings", "Cape", "Ring", "Weapon", "Alt Weapon", "Shield" };
 
     #region Helpers
     const BindingFlags AnyField = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -112,14 +110,14 @@ public static partial class SceneBuilder
         Set(m, "_canvasGroup", m.GetComponent<CanvasGroup>());
         Set(m, "lerpType", Enum.Parse(typeof(MenuElement).GetNestedType("LerpType", BindingFlags.NonPublic), "Fade"));
         Set(m, "lerpSpeed", 10f); // panels fade in and out
-        return Placeholders.Fill(m);
+        return m;
     }
 
     static Button Btn(string name, Transform parent, UnityAction onClick = null)
     {
         Button b = Ui(name, parent, typeof(Image)).AddComponent<Button>();
         b.targetGraphic = b.GetComponent<Image>();
-        Placeholders.Fill(b.gameObject.AddComponent<ButtonSound>()); // hover and click sounds
+        b.gameObject.AddComponent<ButtonSound>(); // hover and click sounds
         if (onClick != null) b.onClick.AddListener(onClick);
         return b;
     }
@@ -168,9 +166,6 @@ public static partial class SceneBuilder
     /// <summary>Assets and prefab templates (once per engine reset).</summary>
     public static World BuildAssets()
     {
-        // A fresh world (after EngineHost.Reset) starts with no network session left over.
-        if (NetworkServer.active) NetworkServer.Shutdown();
-        if (NetworkClient.active) NetworkClient.Shutdown();
         World w = World = new World();
         w._prefabRoot = new GameObject("_prefabs");
         w._prefabRoot.SetActive(false);
@@ -189,16 +184,16 @@ public static partial class SceneBuilder
     public static World BuildField() => Build_Field(Current());
 
     /// <summary>
-    /// Plays a character as the program does: main menu, a character made in the slot through the
+    /// Plays a character as the program does: main menu, a character made in the first slot through the
     /// creation handlers when the slot is empty, the slot selected, the field built, then Play
     /// (host mode). Steps until the local player is in game.
     /// </summary>
-    public static Player EnterGame(string nickname = "Tester", int slot = 0)
+    public static Player EnterGame(string nickname = "Tester")
     {
         World w = BuildMainMenu();
         EngineHost.Step();
         w._mainMenu.Set_MenuCondition(MainMenuCondition.CharacterSelect);
-        Click(w._select._characterSelectEntries[slot]._characterFileSelectButton);
+        Click(w._select._characterSelectEntries[0]._characterFileSelectButton);
         EngineHost.Step();
         if (w._profiles._characterFile._isEmptySlot)
         {
@@ -207,7 +202,7 @@ public static partial class SceneBuilder
             Get<InputField>(w._creation, "_characterNameInputField").text = nickname;
             EngineHost.Step();
             Click(Get<Button>(w._creation, "_createCharacterButton"));
-            Click(w._select._characterSelectEntries[slot]._characterFileSelectButton);
+            Click(w._select._characterSelectEntries[0]._characterFileSelectButton);
             EngineHost.Step();
         }
         BuildField();

@@ -27,7 +27,8 @@ public static partial class SceneBuilder
         w._rangedType = WeaponType("Bow", WeaponCombatType.Ranged, DamageWeight.Light, 1);
         w._magicType = WeaponType("Staff", WeaponCombatType.Magic, DamageWeight.Light, 2);
         w._meleeType._allowShield = true;
-        w._meleeType._hitboxScale = new Vector3(1f, 1f, 1f);
+        // Swing timing fitted to the model's 0.55 s swing clips (the defaults outlast them): the next
+        // swing may start before a clip ends, so a held attack runs the combo.
         w._meleeType._attackActionBuffer = 0.6f;
         w._meleeType._attackSwingCooldown = 0.45f;
         // A leap long enough for the jump hitbox's persistent damage to tick more than once.
@@ -39,7 +40,6 @@ public static partial class SceneBuilder
         w._sword = Weapon("Wooden Sword", w._meleeType, 1, new StatStruct { _attack = 4 });
         w._bow = Weapon("Crude Bow", w._rangedType, 1, new StatStruct { _rangedAttack = 4 });
         w._staff = Weapon("Oak Staff", w._magicType, 1, new StatStruct { _magicAttack = 4 });
-        w._staff._chargeInterval = 0.4f;
         w._chestpiece = Item(Asset<ScriptableChestpiece>("chest_leatherVest"), "Leather Vest", ItemRarity.Common, 8);
         w._chestpiece._statArray = new StatStruct { _defense = 2 };
         w._chestpiece._shoulderPadDisplayType = ScriptableChestpiece.ShoulderPadDisplayType.Both;
@@ -88,14 +88,13 @@ public static partial class SceneBuilder
         w._race._startingLeggings = new[] { w._leggings };
         w._race._startingItems = new ScriptableItem[] { w._potion };
         w._race._headMaterialIndex = 0; w._race._bodyMaterialIndex = 1; w._race._upperLegMaterialIndex = 2; w._race._lowerLegMaterialIndex = 3;
-        Placeholders.Fill(w._race);
 
         // Creep types (their model prefabs are linked once the prefabs exist).
-        w._creep = Creep("Slime", 1, 1f);
-        w._jumperCreep = Creep("Hopper", 2, 1.2f);
+        w._creep = Creep("Slime", 1, 1f, w._potion);
+        w._jumperCreep = Creep("Hopper", 2, 1.2f, w._potion);
         w._jumperCreep._basePainStateChance = 40;
 
-        foreach (ScriptableObject a in new ScriptableObject[] { w._element, w._gainTable, w._meleeType, w._rangedType, w._magicType, w._regen, w._fortify, w._slow, w._mendSkill, w._hexSkill })
+        foreach (ScriptableObject a in new ScriptableObject[] { w._element, w._gainTable, w._meleeType, w._rangedType, w._magicType, w._regen, w._fortify, w._slow, w._mendSkill, w._hexSkill, w._race, w._creep, w._jumperCreep })
             Placeholders.Fill(a);
         foreach (ScriptableObject a in w._items) Placeholders.Fill(a);
         foreach (ScriptableObject a in w._attributes) Placeholders.Fill(a);
@@ -165,12 +164,11 @@ public static partial class SceneBuilder
         s._castTime = castTime;
         s._coolDown = 2f;
         s._manaCost = manaCost;
-        s._skillObjectOutputs = new SkillObject[0];
         s._conditionOutputs = conditions;
         return s;
     }
 
-    static ScriptableCreep Creep(string name, int level, float health)
+    static ScriptableCreep Creep(string name, int level, float health, ScriptableItem drop)
     {
         ScriptableCreep c = Asset<ScriptableCreep>("creep_" + name);
         c._creepName = name;
@@ -183,8 +181,7 @@ public static partial class SceneBuilder
         c._wanderingRadius = 8f;
         c._medianCurrencyDrop = 5;
         c._currencyDropRange = 2;
-        c._itemDrops = new ItemDrop[0];
-        Placeholders.Fill(c);
+        c._itemDrops = new[] { new ItemDrop { _item = drop, _dropWeight = 50, _dropQuantity = 1 } };
         return c;
     }
 }

@@ -15,9 +15,6 @@ public static partial class SceneBuilder
     static void Build_Prefabs(World w)
     {
         Transform root = w._prefabRoot.transform;
-        w._playerController = Build_PlayerController(w);
-        w._creepController = Build_CreepController();
-
         w._raceModel = Build_RaceModel(w, root);
         w._race._raceModel = w._raceModel;
 
@@ -29,12 +26,9 @@ public static partial class SceneBuilder
         w._staff._weaponProjectiles = new[] { w._bolt, w._bolt, w._bolt };
 
         w._playerPrefab = Build_Player(w, root);
-        w._creepModel = Build_CreepModel(w, "_creepModel_slime", root, false);
-        w._jumperModel = Build_CreepModel(w, "_creepModel_hopper", root, true);
-        w._creep._creepObject = w._creepModel;
-        w._jumperCreep._creepObject = w._jumperModel;
-        w._creep._itemDrops = new[] { new ItemDrop { _item = w._potion, _dropWeight = 50, _dropQuantity = 1 } };
-        w._jumperCreep._itemDrops = new[] { new ItemDrop { _item = w._potion, _dropWeight = 50, _dropQuantity = 1 } };
+        RuntimeAnimatorController creepController = Build_CreepController();
+        w._creep._creepObject = Build_CreepModel(creepController, "_creepModel_slime", root, false);
+        w._jumperCreep._creepObject = Build_CreepModel(creepController, "_creepModel_hopper", root, true);
         w._creepPrefab = Build_Creep(w, root);
 
         // Item object lying in the world (Interactable layer, found by the player's overlap check).
@@ -87,7 +81,6 @@ public static partial class SceneBuilder
         DamageCollider d = p.AddComponent<DamageCollider>();
         d._dmgType = type;
         d._dmgWeight = DamageWeight.Light;
-        d._scriptableConditions = new ScriptableCondition[0];
         Placeholders.FillAll(p);
         return p;
     }
@@ -133,7 +126,6 @@ public static partial class SceneBuilder
         {
             d._parentObject = p;
             d._dmgType = DamageType.Melee;
-            d._scriptableConditions = new ScriptableCondition[0];
         }
         Set(combat, "_meleeDamageCollider", melee);
         Set(combat, "_meleeJumpDamageCollider", jump);
@@ -147,13 +139,13 @@ public static partial class SceneBuilder
         trigger.AddComponent<PlayerWater>();
 
         Set(move, "_playerController", cc);
-        Set(move, "_baseGravityMultiplier", 10f);
+        Set(move, "_baseGravityMultiplier", 10f); // no default: at 0 air time never builds and the player never falls
         Set(move, "dashSpeed", 1.5f); // times the frame's input step
         Set(ground, "_parentConstraint", constraint);
         Set(ground, "_constraintOffset", 0f); // the marker sits at the player's pivot, which is at the feet here
         Set(ground, "_constraintVirtualPosition", Go("_virtualPositioner", p.transform).transform);
 
-        equipment._equips = Array(8, i => new EquipData { _equipTag = new[] { "Helm", "Chest", "Leggings", "Cape", "Ring", "Weapon", "Alt Weapon", "Shield" }[i] });
+        equipment._equips = Array(EquipTags.Length, i => new EquipData { _equipTag = EquipTags[i] });
         casting._skillLoadout = new ScriptableSkill[6]; // one a slot of the action bar
         casting._playerCastEffect = Go("_castEffect", p.transform).AddComponent<PlayerCastEffect>();
         Set(casting._playerCastEffect, "_groundGlyphObject", Mesh("_groundGlyph", casting._playerCastEffect.transform).gameObject);
@@ -171,7 +163,7 @@ public static partial class SceneBuilder
     {
         GameObject m = Go("_raceModel_" + w._race._raceName, root);
         Animator animator = m.AddComponent<Animator>();
-        animator.runtimeAnimatorController = w._playerController;
+        animator.runtimeAnimatorController = Build_PlayerController(w);
         PlayerRaceModel race = m.AddComponent<PlayerRaceModel>();
         PlayerModelAnimManager anim = m.AddComponent<PlayerModelAnimManager>();
         RenderModify render = m.AddComponent<RenderModify>();
@@ -307,10 +299,10 @@ public static partial class SceneBuilder
         return c;
     }
 
-    static GameObject Build_CreepModel(World w, string name, Transform root, bool jumper)
+    static GameObject Build_CreepModel(RuntimeAnimatorController controller, string name, Transform root, bool jumper)
     {
         GameObject m = Go(name, root);
-        m.AddComponent<Animator>().runtimeAnimatorController = w._creepController;
+        m.AddComponent<Animator>().runtimeAnimatorController = controller;
         Skinned("body", m.transform, 1);
         if (!jumper) { m.AddComponent<CombatCreep>(); return m; }
 
@@ -319,7 +311,6 @@ public static partial class SceneBuilder
         DamageCollider damage = m.AddComponent<DamageCollider>();
         damage._parentObject = m;
         damage._dmgType = DamageType.Melee;
-        damage._scriptableConditions = new ScriptableCondition[0];
         Set(damage, "_damage", 6);
         Set(behavior, "_creepJumpAttackCollider", attack);
         Set(behavior, "_chanceToJumpAtTarget", 35);

@@ -24,7 +24,7 @@ public static partial class SceneBuilder
     #region Main menu
     static World Build_MainMenu(World w)
     {
-        w._mainMenuScene = Open("mainMenu");
+        Open("mainMenu");
 
         GameObject profile = Root("_profileDataManager");
         w._profiles = profile.AddComponent<ProfileDataManager>();
@@ -90,8 +90,7 @@ public static partial class SceneBuilder
         // Game logic: the asset lists and the stat rules.
         GameObject game = Root("_gameManager");
         StatLogics logic = game.AddComponent<StatLogics>();
-        w._gameManager = game.AddComponent<GameManager>();
-        GameManager gm = w._gameManager;
+        GameManager gm = game.AddComponent<GameManager>();
         gm._statLogics = logic;
         gm._scriptableItems = w._items;
         gm._scriptableConditions = w._conditions;
@@ -141,7 +140,7 @@ public static partial class SceneBuilder
         // The world: ground, map, spawner, chest, key, breakable, ladder, water, portal, platform.
         GameObject world = Root("_world");
         GameObject ground = Layer(Go("_ground", world.transform, typeof(GroundType)), L_Ground);
-        w._ground = Box(ground, new Vector3(400f, 1f, 400f), new Vector3(0f, -0.5f, 0f));
+        Box(ground, new Vector3(400f, 1f, 400f), new Vector3(0f, -0.5f, 0f));
         MapInstance map = Go("_mapInstance", world.transform).AddComponent<MapInstance>();
         map._mapName = "Greenfield";
         map._zoneType = ZoneType.Field;
@@ -188,9 +187,9 @@ public static partial class SceneBuilder
         Set(w._breakable, "_objectVisualObjects", Array(4, i => Mesh("_crateVisual_" + i, breakable.transform).gameObject));
         Set(w._breakable, "_breakableCollider", Box(breakable, new Vector3(1.5f, 1.5f, 1.5f), new Vector3(0f, 0.75f, 0f)));
 
-        w._ladder = Box(Layer(At(Go("_ladder", world.transform), -20f, 0f, 0f), L_Ladder), new Vector3(2f, 12f, 0.6f), new Vector3(0f, 6f, 0f), true);
+        Box(Layer(At(Go("_ladder", world.transform), -20f, 0f, 0f), L_Ladder), new Vector3(2f, 12f, 0.6f), new Vector3(0f, 6f, 0f), true);
         Box(At(Go("_ladderWall", world.transform), -20f, 0f, 0.8f), new Vector3(4f, 12f, 0.8f), new Vector3(0f, 6f, 0f)); // the ladder leans on it
-        w._water = Box(Layer(At(Go("_water", world.transform), 20f, 0f, -20f), L_Water), new Vector3(12f, 3f, 12f), new Vector3(0f, 0.5f, 0f), true);
+        Box(Layer(At(Go("_water", world.transform), 20f, 0f, -20f), L_Water), new Vector3(12f, 3f, 12f), new Vector3(0f, 0.5f, 0f), true);
 
         GameObject portal = Layer(At(Go("_portal", world.transform, typeof(NetworkIdentity)), 0f, 0f, -20f), L_Interactable);
         Sphere(portal, 1f, new Vector3(0f, 1f, 0f));
@@ -230,8 +229,7 @@ public static partial class SceneBuilder
         w._tabMenu._itemCell = items;
         w._tabMenu._skillListEntryPrefab = w._skillRow;
         w._tabMenu._skillListContent = Ui("_skillContent", tab).transform;
-        string[] slots = { "Helm", "Chest", "Leggings", "Cape", "Ring", "Weapon", "Alt Weapon", "Shield" };
-        Set(equip, "_equipSlots", Array(slots.Length, i => new EquipMenuCell_EquipSlot { _equipSlot_ID = i, _equipSlot_tag = slots[i] }));
+        Set(equip, "_equipSlots", Array(EquipTags.Length, i => new EquipMenuCell_EquipSlot { _equipSlot_ID = i, _equipSlot_tag = EquipTags[i] }));
         Set(equip, "_equipFilterButtons", Array(8, i => Btn("_filterButton_" + i, equip.transform, () => equip.Set_EquipListFilter(i))));
         Set(equip, "_weaponSlotDisplay", Menu("_weaponSlotDisplay", equip.transform, true));
         Set(equip, "_altWeaponSlotDisplay", Menu("_altWeaponSlotDisplay", equip.transform));

@@ -32,12 +32,10 @@ public class World
 
     [Header("Prefab templates (under an inactive root)")]
     public GameObject _prefabRoot;
-    public GameObject _playerPrefab, _raceModel, _creepPrefab, _creepModel, _jumperModel, _itemObject, _floatingText,
+    public GameObject _playerPrefab, _raceModel, _creepPrefab, _itemObject, _floatingText,
         _hitEffect, _arrow, _bolt, _conditionIcon, _characterRow, _skillRow, _itemRow, _attributeRow;
-    public RuntimeAnimatorController _playerController, _creepController;
 
     [Header("Main menu")]
-    public Scene _mainMenuScene;
     public ProfileDataManager _profiles;
     public MainMenuManager _mainMenu;
     public CharacterCreationManager _creation;
@@ -45,18 +43,14 @@ public class World
 
     [Header("Field")]
     public Scene _fieldScene;
-    public GameManager _gameManager;
     public AtlyssNetworkManager _network;
     public Camera _camera;
     public InGameUI _hud;
     public TabMenu _tabMenu;
-    public Collider _ground;
     public CreepSpawner _spawner;
     public ItemDropEntity _chest;
     public DungeonKey _dungeonKey;
     public BreakableObject _breakable;
-    public Collider _ladder, _water, _platform;
+    public Collider _platform;
     public Portal _portal;
-
-    public Player _player => Player._mainPlayer;
 }
