@@ -3,6 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 /// <summary>
 /// The host's part: what the editor's assets, prefabs and scene files would hold. Builds the assets,
@@ -210,14 +211,12 @@ public static partial class SceneBuilder
         return WaitForPlayer();
     }
 
-    /// <summary>A click on a button: its handlers run when it is active and interactable.</summary>
-    public static void Click(Button button) => button.OnPointerClick(null);
-
-    /// <summary>Starts the host through the network manager (the character file must be selected).</summary>
-    public static Player StartHost()
+    /// <summary>A click on a button, sent as the event system sends it: to every click handler on the button's object
+    /// (the button, its ButtonSound) that is active and enabled when the click comes; the button runs onClick when interactable.</summary>
+    public static void Click(Button button)
     {
-        World._network.StartHost();
-        return WaitForPlayer();
+        IPointerClickHandler[] handlers = System.Array.FindAll(button.gameObject.GetComponents<IPointerClickHandler>(), h => !(h is Behaviour b) || b.isActiveAndEnabled);
+        foreach (IPointerClickHandler h in handlers) h.OnPointerClick(null);
     }
 
     static Player WaitForPlayer()

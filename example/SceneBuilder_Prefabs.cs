@@ -188,6 +188,7 @@ public static partial class SceneBuilder
         race._robeSkirtObject = race._robeSkirtMesh.gameObject;
         race._robeSkirtObject.SetActive(false);
         race._helms = new EquipDisplayArray { _displayArray = Array(2, i => Mesh("helm_" + i, head).gameObject) };
+        foreach (GameObject helm in race._helms._displayArray) helm.SetActive(false); // shown when a helm is worn
         race._shoulderPadRenders = Array(2, i => Mesh("shoulderPad_" + i, armature).GetComponent<MeshFilter>());
         race._boobDynamicBones = Array(2, i => Go("boobBone_" + i, armature).AddComponent<DynamicBone>());
         race._assDynamicBones = Array(2, i => Go("assBone_" + i, armature).AddComponent<DynamicBone>());
@@ -270,10 +271,18 @@ public static partial class SceneBuilder
         {
             Clip("Idle", 1f, true), Clip("Move", 0.8f, true), Clip("Empty", 1f, false), Clip("Hurt", 0.4f, false),
             Clip("Hurt_Heavy", 0.6f, false), Clip("hurt_small", 0.4f, false), Clip("hurt_big", 0.6f, false), Clip("Death", 1f, false),
-            Clip("InitJumpAttack", 0.45f, false, Ev(0.4f, "Behavior_OnAttack")), Clip("JumpAttack", 0.85f, false),
+            Clip("InitJumpAttack", 0.45f, false, Ev(0.4f, "Behavior_OnAttack")), Build_JumpAttackClip(),
         },
         layerDefaultStates = new[] { "Idle", "Empty", "Empty" }
     };
+
+    /// <summary>The leap keys the jumper's attack collider on, and off again before the clip ends.</summary>
+    static AnimationClip Build_JumpAttackClip()
+    {
+        AnimationClip c = Clip("JumpAttack", 0.85f, false);
+        c.SetCurve("", typeof(SphereCollider), "m_Enabled", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.05f, 1f), new Keyframe(0.7f, 0f)));
+        return c;
+    }
 
     static GameObject Build_Creep(World w, Transform root)
     {
@@ -314,6 +323,8 @@ public static partial class SceneBuilder
         Set(damage, "_damage", 6);
         Set(behavior, "_creepJumpAttackCollider", attack);
         Set(behavior, "_chanceToJumpAtTarget", 35);
+        Set(behavior, "_jumpAtTargetForce", 5f); // a low leap that meets a player at its stopping distance
+        Set(behavior, "_jumpAtTargetForwardForce", 8f);
         Set(behavior, "_jumpAtTargetCooldown_time", 2f);
         Set(behavior, "_jumpAtTargetCooldown_range", 1.5f);
         Placeholders.FillAll(m);

@@ -115,7 +115,6 @@ public static partial class SceneBuilder
         w._network = net.AddComponent<AtlyssNetworkManager>();
         net.AddComponent<Smooth.SmoothControllerMirror>(); // registers the smooth sync message handlers
         w._network.playerPrefab = w._playerPrefab;
-        w._network.spawnPrefabs.AddRange(new[] { w._creepPrefab, w._itemObject });
         w._network._networkObjectLibrary = new NetworkObjectLibrary { _creepObject = w._creepPrefab, _itemObject = w._itemObject };
 
         GameObject managers = Root("_managers");
@@ -155,8 +154,9 @@ public static partial class SceneBuilder
 
         GameObject chest = At(Go("_chest", world.transform, typeof(NetworkIdentity)), -10f, 0f, 10f);
         Mesh("_chestMesh", chest.transform);
-        Sphere(chest, 2f, new Vector3(0f, 0.5f, 0f), true); // the trigger
+        // The body first: a one-time use turns the first collider off, so drops above it can be reached.
         Box(chest, new Vector3(1.2f, 1f, 0.8f), new Vector3(0f, 0.5f, 0f)); // the body the interact check finds
+        Sphere(chest, 2f, new Vector3(0f, 0.5f, 0f), true); // the trigger
         InteractTrigger chestTrigger = chest.AddComponent<InteractTrigger>();
         w._chest = chest.AddComponent<ItemDropEntity>();
         chestTrigger._requireInteractionKey = true;
@@ -184,7 +184,9 @@ public static partial class SceneBuilder
         Body(breakable, true);
         w._breakable = breakable.AddComponent<BreakableObject>();
         Set(w._breakable, "_maxHits", 3);
-        Set(w._breakable, "_objectVisualObjects", Array(4, i => Mesh("_crateVisual_" + i, breakable.transform).gameObject));
+        GameObject[] crateVisuals = Array(4, i => Mesh("_crateVisual_" + i, breakable.transform).gameObject);
+        for (int i = 1; i < crateVisuals.Length; i++) crateVisuals[i].SetActive(false); // shown one per hit
+        Set(w._breakable, "_objectVisualObjects", crateVisuals);
         Set(w._breakable, "_breakableCollider", Box(breakable, new Vector3(1.5f, 1.5f, 1.5f), new Vector3(0f, 0.75f, 0f)));
 
         Box(Layer(At(Go("_ladder", world.transform), -20f, 0f, 0f), L_Ladder), new Vector3(2f, 12f, 0.6f), new Vector3(0f, 6f, 0f), true);

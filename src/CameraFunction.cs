@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Third person camera that orbits the main player at a yaw (_RotY) and pitch (_RotX).
+/// Third person camera that orbits the main player at a yaw (_RotY), looking 20 degrees down.
 /// </summary>
 public class CameraFunction : MonoBehaviour
 {
@@ -10,7 +10,6 @@ public class CameraFunction : MonoBehaviour
     [Header("Camera")]
     public Camera _mainCamera = null;
     public float _RotY = 0f;
-    public float _RotX = 20f;
     [SerializeField] private float _cameraDistance = 14.5f;
     [SerializeField] private float _cameraHeight = 2.5f;
     [SerializeField] private float _followSpeed = 12.5f;
@@ -25,7 +24,7 @@ public class CameraFunction : MonoBehaviour
     {
         if (!Player._mainPlayer) { return; }
 
-        Quaternion _rotation = Quaternion.Euler(_RotX, _RotY, 0);
+        Quaternion _rotation = Quaternion.Euler(20f, _RotY, 0);
         Vector3 _focus = Player._mainPlayer.transform.position + Vector3.up * _cameraHeight;
 
         // The focus point eases toward the player; the camera sits behind it along the rotation.

@@ -439,6 +439,7 @@ public class Creep : NetworkBehaviour
             _statusEntity._currentMana = _maxMana;
             _pathFindCtrl._target = null;
             _creepRB.isKinematic = false;
+            _creepSubCollider.enabled = true;
             // Pathing is held off for 1.35 seconds after spawn, which lines up with the spawn-in
             // visual effect.
             _pathFindCtrl.Disable_Pathfinding(1.35f);

@@ -384,6 +384,7 @@ public class DamageCollider : MonoBehaviour
             _damageWeight = _dmgWeight,
             _appliedForce = _damageForce,
             _ignoreIFrames = _ignoreIFrames,
+            _passedLevel = _isParentPlayer ? _isParentPlayer._currentLevel : _isParentCreep ? _isParentCreep._creepLevel : 0,
             _dir = _dir
         };
 

@@ -49,6 +49,10 @@ public class RaycastPathFinder : MonoBehaviour
 
         if (_disablePathing || !_target) { return; }
 
+        // Only walks or stops on the ground; in the air or leaving it (a jump, a knockback's lift)
+        // the current velocity carries on.
+        if (!RayGroundCheck() || _rb.velocity.y > 0f) { return; }
+
         Vector3 _toTarget = _target.position - transform.position;
         _toTarget.y = 0f;
 
@@ -58,9 +62,6 @@ public class RaycastPathFinder : MonoBehaviour
             _rb.velocity = new Vector3(0f, _rb.velocity.y, 0f);
             return;
         }
-
-        // Only walks on the ground; in the air the current velocity (jump, knockback) carries on.
-        if (!RayGroundCheck()) { return; }
 
         float _speed = _creep._scriptCreep._movementSpeed;
         Vector3 _dir = _toTarget.normalized;

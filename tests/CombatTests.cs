@@ -83,7 +83,7 @@ public class CombatTests : GameTest
         Assert.Same(W._element._mediumHitSfx, effect.GetComponent<AudioSource>().clip);
 
         // The hitbox closes after the weapon type's hitbox time.
-        Step(Mathf.CeilToInt(W._meleeType._hitboxTime / Time.deltaTime) + 1);
+        Step((int)System.Math.Ceiling(W._meleeType._hitboxTime / Time.deltaTime) + 1);
         Assert.False(combat._meleeHitBox.enabled);
     }
 
@@ -160,7 +160,7 @@ public class CombatTests : GameTest
         }
         Assert.True(landedAt > 0, "landed");
         Assert.True(hits.Count >= 2, "persistent damage hits: " + string.Join(",", hits));
-        int gap = Mathf.FloorToInt(W._meleeType._persistantDamageRate / 0.85f / Time.deltaTime);
+        int gap = (int)System.Math.Floor(W._meleeType._persistantDamageRate / 0.85f / Time.deltaTime);
         for (int i = 1; i < hits.Count; i++) Assert.True(hits[i] - hits[i - 1] >= gap, "hits at " + string.Join(",", hits));
 
         // Landing closes the hitbox and soft-locks movement for 0.4 s.
@@ -218,7 +218,7 @@ public class CombatTests : GameTest
         ParticleSystem[] charge = P.GetComponentInChildren<PlayerModelAnimManager>()._scepterChargeEffects;
         Creep creep = SpawnCreep(Ahead(8f));
         int full = Health(creep);
-        int interval = Mathf.CeilToInt(W._staff._chargeInterval / Time.deltaTime);
+        int interval = (int)System.Math.Ceiling(W._staff._chargeInterval / Time.deltaTime);
 
         EngineHost.SetKey(KeyCode.Mouse0, true);
         Step(2);

@@ -36,6 +36,16 @@ public abstract class GameTest : IDisposable
     /// <summary>Main menu, a character made in slot 0, selected, field built, host started.</summary>
     protected Player EnterGame(string nickname = "Tester") => SceneBuilder.EnterGame(nickname);
 
+    /// <summary>Starts the host through the network manager (the character file must be selected); steps until the local player is in game.</summary>
+    protected Player StartHost()
+    {
+        W._network.StartHost();
+        for (int i = 0; i < 200 && !(P && P._currentGameCondition == GameCondition.In_Game); i++)
+            Step();
+        Step(80); // the HUD's login buffer (1.45 s)
+        return P;
+    }
+
     protected static void Step(int frames = 1) => EngineHost.Step(frames);
     protected static void Hold(int frames, params KeyCode[] keys) => Game.Hold(frames, keys);
     protected static void Press(KeyCode key) => Game.Press(key);

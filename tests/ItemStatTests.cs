@@ -1,7 +1,6 @@
 using System.Linq;
 using Mirror;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -371,7 +370,7 @@ public class ItemStatTests : GameTest
         MenuElement shown = Get<MenuElement>(tip, "_toolTipMenuElement");
         ItemListDataEntry bread = Row(W._tabMenu._itemCell, W._potion);
 
-        ExecuteEvents.Execute(bread.gameObject, new PointerEventData(null), ExecuteEvents.pointerEnterHandler);
+        bread.OnPointerEnter(null);
         EngineHost.SetMousePosition(new Vector3(320f, 180f, 0f));
         Step();
         Assert.True(shown.isEnabled);
@@ -385,7 +384,7 @@ public class ItemStatTests : GameTest
         Step();
         Assert.Equal(new Vector3(100f, 50f, 0f), tip.transform.position);
 
-        ExecuteEvents.Execute(bread.gameObject, new PointerEventData(null), ExecuteEvents.pointerExitHandler);
+        bread.OnPointerExit(null);
         Step();
         Assert.False(shown.isEnabled);
         Assert.Null(tip._scriptItem);
@@ -398,7 +397,7 @@ public class ItemStatTests : GameTest
         Give(W._helm);
         Step();
         EquipToolTip tip = ToolTipManager._current._equipToolTip;
-        ExecuteEvents.Execute(Row(W._tabMenu._itemCell, W._helm).gameObject, new PointerEventData(null), ExecuteEvents.pointerEnterHandler);
+        Row(W._tabMenu._itemCell, W._helm).OnPointerEnter(null);
         Step();
         Assert.True(Get<MenuElement>(tip, "_toolTipMenuElement").isEnabled);
         Assert.Equal("Iron Cap", tip._toolTipName.text);
@@ -411,7 +410,7 @@ public class ItemStatTests : GameTest
         Assert.Equal("Requires Level 4", Get<Text>(tip, "_equipLevelRequirement").text);
 
         // Against the worn chestpiece (2 DEF): the same value is plain.
-        ExecuteEvents.Execute(Row(W._tabMenu._itemCell, W._chestpiece).gameObject, new PointerEventData(null), ExecuteEvents.pointerEnterHandler);
+        Row(W._tabMenu._itemCell, W._chestpiece).OnPointerEnter(null);
         Step();
         Assert.Equal("+2 DEF \n", Get<Text>(tip, "_equipStatsDisplay").text);
         Assert.False(Get<Text>(tip, "_equipLevelRequirement").gameObject.activeSelf);

@@ -361,14 +361,16 @@ public class MenuTests : GameTest
 
         // The empty slot 0 is selected: Play is not interactable and stays silent.
         sound.OnPointerEnter(null);
-        sound.OnPointerClick(null);
+        SceneBuilder.Click(play);
         Assert.Equal(0, source.playCount);
 
         SceneBuilder.Click(w._select._characterSelectEntries[1]._characterFileSelectButton);
         Step();
         sound.OnPointerEnter(null);
         Assert.Equal((sound._hoverSoundClip, 1f), (source.lastClip, source.lastVolumeScale));
-        sound.OnPointerClick(null);
+        // The click reaches every click handler on the button's object, its ButtonSound too.
+        SceneBuilder.BuildField(); // Play starts the game in the field
+        SceneBuilder.Click(play);
         Assert.Equal((sound._clickSoundClip, 0.45f), (source.lastClip, source.lastVolumeScale));
         Assert.Equal(2, source.playCount);
     }
@@ -385,16 +387,14 @@ public class MenuTests : GameTest
         Step(3);
         Assert.False(SmoothControllerMirror.isHandlerRegistered);
 
-        Player p = SceneBuilder.StartHost();
+        Player p = StartHost();
         Assert.True(SmoothControllerMirror.isHandlerRegistered);
-        NetworkClient.Send(new NetworkStateMirror { netID = p.netId, position = new Vector3(5f, 1f, 5f), rotation = Quaternion.identity });
-        Assert.Equal(new Vector3(5f, 1f, 5f), p.transform.position);
 
         // Registered once: a handler put in its place afterwards is not overwritten.
         int received = 0;
         NetworkServer.ReplaceHandler<NetworkStateMirror>((conn, msg) => received++);
         Step(5);
-        NetworkClient.Send(new NetworkStateMirror { netID = p.netId });
+        NetworkClient.Send(new NetworkStateMirror());
         Assert.Equal(1, received);
 
         SceneBuilder.StopHost();

@@ -212,7 +212,7 @@ public class MovementTests : GameTest
         Step();
         Assert.True(combat._isUsingAltWeapon);
         Give(W._bow);
-        P.GetComponent<PlayerEquipment>().Cmd_EquipItem(P.GetComponent<PlayerInventory>()._syncInventory.FindIndex(i => i._itemName == W._bow._itemName));
+        P.GetComponent<PlayerEquipment>().Cmd_EquipItem(P.GetComponent<PlayerInventory>()._heldItems.FindIndex(i => i._itemName == W._bow._itemName));
         Step(2);
         Assert.Same(W._bow, combat._foundAltWeaponEquip._scriptableEquip);
         Assert.Same(W._bow, combat._equippedWeapon);
@@ -303,6 +303,7 @@ public class MovementTests : GameTest
 
         int body = W._race._bodyMaterialIndex, lower = W._race._lowerLegMaterialIndex;
         Texture clear = Get<Texture>(model, "_clearTexture");
+        Assert.DoesNotContain(model._helms._displayArray, h => h.activeSelf); // no helm worn
         model.Apply_ArmorDisplay(W._helm);
         Assert.True(model._helms._displayArray[W._helm._helmIndex].activeSelf);
         model.Remove_ArmorDisplay(W._helm);

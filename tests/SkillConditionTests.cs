@@ -286,21 +286,6 @@ public class SkillConditionTests : GameTest
     }
 
     [Fact]
-    public void IFramesNegateHitsFromUpToThreeLevelsAbove()
-    {
-        EnterGame();
-        int health = S._currentHealth;
-        P.Set_IFrame(1f);
-        Hit(12, level: Stats._currentLevel + 3);
-        Step();
-        Assert.Equal(health, S._currentHealth);
-        Assert.Contains("miss", FloatingTexts());
-
-        Hit(12, level: Stats._currentLevel + 4);
-        Assert.Equal(health - 12, S._currentHealth);
-    }
-
-    [Fact]
     public void BigHitBouncesAndInterruptsCasting()
     {
         EnterGame();

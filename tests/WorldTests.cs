@@ -144,6 +144,8 @@ public class WorldTests : GameTest
         Assert.Equal(CreepCondition.Idle, c._currentCreepCondition);
         Assert.Equal(c._MaxHealth, c.GetComponent<StatusEntity>()._currentHealth);
         Assert.True(Flat(c.transform.position - W._spawner.transform.position) <= 8.01f);
+        Strike(c.transform.position, 5);
+        Assert.Equal(c._MaxHealth - 5, c.GetComponent<StatusEntity>()._currentHealth);
     }
 
     [Fact]
@@ -197,10 +199,36 @@ public class WorldTests : GameTest
         Assert.True(windUp && leap);
         Assert.True(c._creepRB.velocity.y > 0f, "leaps up");
         Assert.True(Get<float>(j, "_currentCooldownRate") >= 2f);
+        StatusEntity player = P.GetComponent<StatusEntity>();
+        int health = player._currentHealth;
+        float gap = Flat(P.transform.position - c.transform.position);
         Step(50);
+        Assert.True(Flat(P.transform.position - c.transform.position) < gap - 1f, "leaps at the player");
+        Assert.True(player._currentHealth < health, "the leap hits the player");
         Assert.False(Get<bool>(j, "_isJumpAttacking"));
         Assert.True(c._creepSubCollider.enabled);
         Assert.True(c._creepAnim.GetCurrentAnimatorStateInfo(1).IsName("Empty"));
+    }
+
+    [Fact]
+    public void IFramesNegateCreepHitsFromUpToThreeLevelsAbove()
+    {
+        EnterGame();
+        Set(W._spawner, new[] { W._jumperCreep });
+        Creep c = WaitForCreep(W._jumperCreep);
+        SphereCollider attack = Get<SphereCollider>(c._creepBehavior, "_creepJumpAttackCollider");
+        StatusEntity player = P.GetComponent<StatusEntity>();
+        int health = player._currentHealth, level = P.GetComponent<PlayerStats>()._currentLevel;
+        P.transform.position = c.transform.position + new Vector3(1f, 0f, 0f);
+        P.Set_IFrame(1f);
+
+        c._creepLevel = level + 3;
+        attack.enabled = true; Step(); attack.enabled = false; Step();
+        Assert.Equal(health, player._currentHealth);
+
+        c._creepLevel = level + 4;
+        attack.enabled = true; Step();
+        Assert.True(player._currentHealth < health, "a source 4 levels above lands");
     }
 
     GameObject Pooled(string name)
@@ -334,10 +362,14 @@ public class WorldTests : GameTest
         Assert.All(drops, d => Assert.Same(P.netIdentity, d._taggedID));
         Assert.All(drops.Where(d => d._currencyDropAmount > 0), d => Assert.InRange(d._currencyDropAmount, 7, 12));
 
-        Hold(2, KeyCode.E);
+        PlayerInventory inv = P.GetComponent<PlayerInventory>();
+        int held = inv._syncInventory.Count;
+        Hold(2, KeyCode.E); // used up: E now reaches a drop over the chest
         Step(60);
-        Assert.Equal(drops.Length, Object.FindObjectsOfType<ItemObject>().Length);
         Assert.True(W._chest.GetComponent<InteractTrigger>()._wasInteractedWith);
+        Assert.Equal(drops.Length - 1, Object.FindObjectsOfType<ItemObject>().Length);
+        ItemObject taken = drops.Single(d => d == null);
+        Assert.Contains(inv._syncInventory.Skip(held), i => i._itemName == taken._itemName);
     }
 
     [Fact]
@@ -403,6 +435,7 @@ public class WorldTests : GameTest
         ParticleSystem fx = Get<ParticleSystem>(b, "_breakEffect");
         Collider col = Get<Collider>(b, "_breakableCollider");
         P.transform.position = b.transform.position + new Vector3(15f, 1f, 0f);
+        Assert.Equal(new[] { true, false, false, false }, visuals.Select(v => v.activeSelf));
         for (int hit = 1; hit <= 3; hit++)
         {
             fx.Stop();

@@ -36,8 +36,5 @@ namespace Mirror
         public virtual void OnStartClient() { }
         public virtual void OnStopClient() { }
         public virtual void OnStartAuthority() { }
-        public virtual void OnStopAuthority() { }
-        public virtual void OnStartLocalPlayer() { }
-        public virtual void OnStopLocalPlayer() { }
     }
 }

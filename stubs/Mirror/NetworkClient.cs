@@ -1,4 +1,4 @@
-// Stand-in for Mirror's NetworkClient in host mode: the local client, its handlers, Ready/AddPlayer, Send delivered at once to the server.
+// Stand-in for Mirror's NetworkClient in host mode: the local client, its handlers, Ready, Send delivered at once to the server.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -40,26 +40,15 @@ namespace Mirror
         /// <summary>Delivers the message at once to the server's handler with the local connection.</summary>
         public static void Send<T>(T message, int channelId = 0) where T : struct, NetworkMessage
         {
-            if (connection == null) { Debug.LogError("NetworkClient Send with no connection"); return; }
+            if (connection == null) { Debug.LogError("Send: the client is not connected"); return; }
             connection.Send(message, channelId);
         }
 
         public static bool Ready()
         {
-            if (ready) { Debug.LogError("NetworkClient is already ready. It shouldn't be called twice."); return false; }
-            if (connection == null) { Debug.LogError("Ready() called with invalid connection object: conn=null"); return false; }
             ready = true;
             connection.isReady = true;
             connection.Send(new ReadyMessage());
-            return true;
-        }
-
-        public static bool AddPlayer()
-        {
-            if (connection == null) { Debug.LogError("AddPlayer requires a valid NetworkClient.connection."); return false; }
-            if (!ready) { Debug.LogError("AddPlayer requires a ready NetworkClient."); return false; }
-            if (connection.identity != null) { Debug.LogError("NetworkClient.AddPlayer: a PlayerController was already added."); return false; }
-            connection.Send(new AddPlayerMessage());
             return true;
         }
 

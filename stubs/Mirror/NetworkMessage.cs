@@ -1,9 +1,7 @@
-// Stand-in for Mirror's NetworkMessage marker and the built-in Ready/AddPlayer messages.
+// Stand-in for Mirror's NetworkMessage marker and the built-in Ready message.
 namespace Mirror
 {
     public interface NetworkMessage { }
 
     public struct ReadyMessage : NetworkMessage { }
-
-    public struct AddPlayerMessage : NetworkMessage { }
 }

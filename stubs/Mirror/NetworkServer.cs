@@ -10,7 +10,6 @@ namespace Mirror
     {
         public static bool active { get; internal set; }
         public static LocalConnectionToClient localConnection { get; private set; }
-        public static readonly Dictionary<int, NetworkConnectionToClient> connections = new Dictionary<int, NetworkConnectionToClient>();
         public static readonly Dictionary<uint, NetworkIdentity> spawned = new Dictionary<uint, NetworkIdentity>();
 
         static readonly Dictionary<Type, Action<NetworkConnectionToClient, object>> handlers = new Dictionary<Type, Action<NetworkConnectionToClient, object>>();
@@ -26,11 +25,7 @@ namespace Mirror
             EngineHost.EndOfFrame += SyncVarTracker.Check;
         }
 
-        internal static void SetLocalConnection(LocalConnectionToClient conn)
-        {
-            localConnection = conn;
-            connections[conn.connectionId] = conn;
-        }
+        internal static void SetLocalConnection(LocalConnectionToClient conn) => localConnection = conn;
 
         // ---- messages ----
         public static void RegisterHandler<T>(Action<NetworkConnectionToClient, T> handler, bool requireAuthentication = true) where T : struct, NetworkMessage
@@ -59,11 +54,6 @@ namespace Mirror
         public static bool AddPlayerForConnection(NetworkConnectionToClient conn, GameObject player)
         {
             NetworkIdentity id = IdentityOf(player);
-            if (conn.identity != null)
-            {
-                Debug.Log("AddPlayer: player object already exists");
-                return false;
-            }
             conn.identity = id;
             if (conn == localConnection) NetworkClient.localPlayer = id;
             SetClientReady(conn);
@@ -82,11 +72,6 @@ namespace Mirror
         // ---- spawning ----
         public static void Spawn(GameObject obj, NetworkConnection ownerConnection = null)
         {
-            if (!active)
-            {
-                Debug.LogError($"SpawnObject for {obj}, NetworkServer is not active. Cannot spawn objects without an active server.");
-                return;
-            }
             NetworkIdentity id = IdentityOf(obj);
             if (id.netId != 0 && spawned.ContainsKey(id.netId)) return; // already spawned
 
@@ -123,14 +108,11 @@ namespace Mirror
             if (id.isLocalPlayer && NetworkClient.connection != null) NetworkClient.connection.identity = id;
             foreach (NetworkBehaviour b in id.NetworkBehaviours) b.OnStartClient();
             if (id.isOwned) foreach (NetworkBehaviour b in id.NetworkBehaviours) b.OnStartAuthority();
-            if (id.isLocalPlayer) foreach (NetworkBehaviour b in id.NetworkBehaviours) b.OnStartLocalPlayer();
         }
 
         internal static void StopClientSide(NetworkIdentity id)
         {
             if (!id.isClient) return;
-            if (id.isLocalPlayer) foreach (NetworkBehaviour b in id.NetworkBehaviours) b.OnStopLocalPlayer();
-            if (id.isOwned) foreach (NetworkBehaviour b in id.NetworkBehaviours) b.OnStopAuthority();
             foreach (NetworkBehaviour b in id.NetworkBehaviours) b.OnStopClient();
             if (NetworkClient.connection != null && ReferenceEquals(NetworkClient.connection.identity, id)) NetworkClient.connection.identity = null;
             id.isClient = id.isOwned = id.isLocalPlayer = false;
@@ -188,7 +170,6 @@ namespace Mirror
             foreach (NetworkIdentity id in spawned.Values.ToList())
                 if (id != null) DestroyObject(id, id.sceneId == 0);
             spawned.Clear();
-            connections.Clear();
             handlers.Clear();
             localConnection = null;
             active = false;

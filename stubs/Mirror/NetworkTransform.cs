@@ -5,15 +5,11 @@ namespace Mirror
 {
     public class NetworkTransform : NetworkBehaviour
     {
-        public Transform target;
-
-        Transform Target => target != null ? target : transform;
-
         [ClientRpc]
         public void RpcTeleport(Vector3 destination, Quaternion rotation)
         {
-            Target.position = destination;
-            Target.rotation = rotation;
+            transform.position = destination;
+            transform.rotation = rotation;
         }
     }
 }

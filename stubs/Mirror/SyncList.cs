@@ -1,5 +1,4 @@
 // Stand-in for Mirror's SyncList<T>: a list whose changes raise Callback at once (host mode: server and client share it).
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -14,10 +13,7 @@ namespace Mirror
         public event SyncListChanged Callback;
 
         readonly List<T> objects = new List<T>();
-        readonly IEqualityComparer<T> comparer;
-
-        public SyncList() : this(EqualityComparer<T>.Default) { }
-        public SyncList(IEqualityComparer<T> comparer) { this.comparer = comparer ?? EqualityComparer<T>.Default; }
+        readonly IEqualityComparer<T> comparer = EqualityComparer<T>.Default;
 
         void Changed(Operation op, int index, T oldItem, T newItem) => Callback?.Invoke(op, index, oldItem, newItem);
 
@@ -76,7 +72,6 @@ namespace Mirror
             return -1;
         }
 
-        public int FindIndex(Predicate<T> match) => objects.FindIndex(match);
         public bool Contains(T item) => IndexOf(item) >= 0;
         public void CopyTo(T[] array, int index) => objects.CopyTo(array, index);
         IEnumerator<T> IEnumerable<T>.GetEnumerator() => objects.GetEnumerator();

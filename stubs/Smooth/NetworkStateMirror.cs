@@ -1,13 +1,7 @@
-// Stand-in for Smooth Sync's NetworkStateMirror: the message carrying one object's synced transform state.
+// Stand-in for Smooth Sync's NetworkStateMirror: the message that carries an object's synced state (empty here: nothing in the game sends one).
 using Mirror;
-using UnityEngine;
 
 namespace Smooth
 {
-    public struct NetworkStateMirror : NetworkMessage
-    {
-        public uint netID;
-        public Vector3 position;
-        public Quaternion rotation;
-    }
+    public struct NetworkStateMirror : NetworkMessage { }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Smooth Sync's SmoothSyncMirror: its message handlers apply a received state to the spawned object's transform (no interpolation).
+// Stand-in for Smooth Sync's SmoothSyncMirror: the message handlers the game registers; nothing in the game sends the state, so they do nothing.
 using Mirror;
 
 namespace Smooth
@@ -6,16 +6,9 @@ namespace Smooth
     public class SmoothSyncMirror : NetworkBehaviour
     {
         /// <summary>Server handler: the owner's state arrives from a client.</summary>
-        public static void HandleSync(NetworkConnectionToClient conn, NetworkStateMirror msg) => Apply(msg);
+        public static void HandleSync(NetworkConnectionToClient conn, NetworkStateMirror msg) { }
 
         /// <summary>Client handler: the state arrives from the server.</summary>
-        public static void HandleSync(NetworkStateMirror msg) => Apply(msg);
-
-        static void Apply(NetworkStateMirror msg)
-        {
-            if (!NetworkServer.spawned.TryGetValue(msg.netID, out NetworkIdentity id) || id == null) return;
-            id.transform.position = msg.position;
-            id.transform.rotation = msg.rotation;
-        }
+        public static void HandleSync(NetworkStateMirror msg) { }
     }
 }

@@ -7,9 +7,6 @@ namespace TMPro
     public class TMP_ColorGradient : ScriptableObject
     {
         public Color topLeft = Color.white, topRight = Color.white, bottomLeft = Color.white, bottomRight = Color.white;
-        public TMP_ColorGradient() { }
-        public TMP_ColorGradient(Color color) { topLeft = topRight = bottomLeft = bottomRight = color; }
-        public TMP_ColorGradient(Color color0, Color color1, Color color2, Color color3) { topLeft = color0; topRight = color1; bottomLeft = color2; bottomRight = color3; }
     }
 
     public class TMP_Text : MaskableGraphic

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine): Animator with a current state per layer, parameters, and clip events sent to its GameObject.
+// Stand-in for the Unity engine (UnityEngine): Animator with a current state per layer, parameters, clip events sent to its GameObject,
+// and clip curves that key a component's enabled flag.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -13,8 +14,26 @@ namespace UnityEngine
         public float time;
         public float floatParameter;
         public int intParameter;
-        public string stringParameter = "";
-        public Object objectReferenceParameter;
+    }
+
+    public struct Keyframe
+    {
+        public float time, value;
+        public Keyframe(float time, float value) { this.time = time; this.value = value; }
+    }
+
+    public class AnimationCurve
+    {
+        readonly Keyframe[] _keys;
+        public AnimationCurve(params Keyframe[] keys) { _keys = (Keyframe[])keys.Clone(); System.Array.Sort(_keys, (a, b) => a.time.CompareTo(b.time)); }
+
+        // A flag curve steps: the value of the last key at or before the time (the first key's before it).
+        internal float Internal_Step(float time)
+        {
+            float v = _keys.Length > 0 ? _keys[0].value : 0f;
+            foreach (Keyframe k in _keys) if (k.time <= time) v = k.value;
+            return v;
+        }
     }
 
     // Built by the host: name (= state name), length in seconds, looping, events.
@@ -29,6 +48,14 @@ namespace UnityEngine
             set { _events = new List<AnimationEvent>(value ?? new AnimationEvent[0]); _events.Sort((a, b) => a.time.CompareTo(b.time)); }
         }
         internal List<AnimationEvent> Internal_Events { get { return _events; } }
+
+        // Only "m_Enabled" is keyed: the component of the type on the object at the path below the animator ("" is its own).
+        internal readonly List<(string path, Type type, AnimationCurve curve)> Internal_Curves = new List<(string path, Type type, AnimationCurve curve)>();
+        public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
+        {
+            if (propertyName != "m_Enabled") throw new NotSupportedException("the stand-in keys m_Enabled only: " + propertyName);
+            Internal_Curves.Add((relativePath ?? "", type, curve));
+        }
     }
 
     // Built by the host: the clips (a state plays the clip of the same name) and optionally each layer's default state.
@@ -141,6 +168,7 @@ namespace UnityEngine
                 float t0 = l.time, t1 = t0 + step, len = Length(clip);
                 l.time = t1;
                 if (clip == null || step <= 0f) continue;
+                ApplyCurves(clip, clip.isLooping ? t1 % len : Math.Min(t1, len));
                 int version = l.version;
                 List<AnimationEvent> evs = new List<AnimationEvent>(clip.Internal_Events);
                 int lastLoop = clip.isLooping ? (int)Math.Floor(t1 / len) : 0;
@@ -156,6 +184,20 @@ namespace UnityEngine
                         }
                     }
                 nextLayer:;
+            }
+        }
+
+        void ApplyCurves(AnimationClip clip, float time)
+        {
+            foreach (var (path, type, curve) in clip.Internal_Curves)
+            {
+                GameObject target = gameObject;
+                foreach (string name in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+                    target = target?.transform.m_Children.Find(ch => ch.name == name)?.gameObject;
+                Component c = target != null ? target.GetComponent(type) : null;
+                bool on = curve.Internal_Step(time) != 0f;
+                if (c is Behaviour b) b.enabled = on;
+                else if (c is Collider col) col.enabled = on;
             }
         }
 
@@ -181,9 +223,7 @@ namespace UnityEngine
                     if (pt == typeof(float)) arg = e.floatParameter;
                     else if (pt == typeof(int)) arg = e.intParameter;
                     else if (pt.IsEnum) arg = Enum.ToObject(pt, e.intParameter);
-                    else if (pt == typeof(string)) arg = e.stringParameter;
                     else if (pt == typeof(AnimationEvent)) arg = e;
-                    else if (typeof(Object).IsAssignableFrom(pt)) arg = pt.IsInstanceOfType(e.objectReferenceParameter) ? e.objectReferenceParameter : null;
                     else continue;
                     args = new[] { arg };
                 }

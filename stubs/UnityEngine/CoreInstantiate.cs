@@ -58,7 +58,6 @@ namespace UnityEngine
             Transform st = src.m_Transform, dt = go.m_Transform;
             map[st] = dt;
             dt.m_LocalPosition = st.m_LocalPosition; dt.m_LocalRotation = st.m_LocalRotation; dt.m_LocalScale = st.m_LocalScale;
-            if (st is RectTransform sr && dt is RectTransform dr) { dr.anchorMin = sr.anchorMin; dr.anchorMax = sr.anchorMax; dr.pivot = sr.pivot; dr.sizeDelta = sr.sizeDelta; }
             foreach (Component c in src.m_Components)
             {
                 if (c is Transform || c.m_Destroyed) continue;

@@ -34,62 +34,33 @@ namespace UnityEngine
 
     public sealed class Coroutine : YieldInstruction
     {
-        internal enum Wait { Frame, Seconds, Fixed, EndOfFrame, Other }
+        internal enum Wait { Frame, Seconds }
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Root;
         internal string m_MethodName;
-        internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal bool m_Done;
         internal Wait m_Wait;
-        internal int m_YieldFrame, m_YieldSeq;
+        internal int m_YieldFrame;
         internal double m_ResumeTime;
-        internal Coroutine m_WaitingOn;
-        internal List<Coroutine> m_Waiters;
 
         internal void Stop() { m_Done = true; }
-        internal void Finish()
-        {
-            m_Done = true;
-            if (m_Waiters == null) return;
-            var w = m_Waiters; m_Waiters = null;
-            foreach (Coroutine c in w) if (!c.m_Done && c.OwnerRunning) c.Advance();
-        }
         internal bool OwnerRunning => !m_Owner.m_Destroyed && m_Owner.m_GameObject.activeInHierarchy;
 
         internal void Advance()
         {
-            m_WaitingOn = null;
-            while (true)
-            {
-                if (m_Done) return;
-                if (m_Stack.Count == 0) { Finish(); return; }
-                IEnumerator top = m_Stack.Peek();
-                bool moved;
-                try { moved = top.MoveNext(); }
-                catch (Exception e) { Debug.LogException(e); Finish(); return; }
-                if (m_Done) return;
-                if (!moved) { m_Stack.Pop(); continue; }
-                object cur = top.Current;
-                m_YieldFrame = Time.frameCount;
-                switch (cur)
-                {
-                    case null: m_Wait = Wait.Frame; return;
-                    case WaitForSeconds ws: m_Wait = Wait.Seconds; m_ResumeTime = Time.s_Time + ws.m_Seconds; return;
-                    case WaitForFixedUpdate _: m_Wait = Wait.Fixed; m_YieldSeq = CoreWorld.s_FixedSeq; return;
-                    case WaitForEndOfFrame _: m_Wait = Wait.EndOfFrame; m_YieldSeq = CoreWorld.s_EofSeq; return;
-                    case Coroutine co:
-                        if (co.m_Done) continue;
-                        m_Wait = Wait.Other; m_WaitingOn = co; (co.m_Waiters ??= new List<Coroutine>()).Add(this); return;
-                    case IEnumerator inner: m_Stack.Push(inner); continue;
-                    default: m_Wait = Wait.Frame; return;
-                }
-            }
+            if (m_Done) return;
+            bool moved;
+            try { moved = m_Root.MoveNext(); }
+            catch (Exception e) { Debug.LogException(e); m_Done = true; return; }
+            if (m_Done) return;
+            if (!moved) { m_Done = true; return; }
+            m_YieldFrame = Time.frameCount;
+            if (m_Root.Current is WaitForSeconds ws) { m_Wait = Wait.Seconds; m_ResumeTime = Time.s_Time + ws.m_Seconds; }
+            else m_Wait = Wait.Frame;
         }
     }
 
     public sealed class WaitForSeconds : YieldInstruction { internal float m_Seconds; public WaitForSeconds(float seconds) { m_Seconds = seconds; } }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public static class Time
     {
@@ -143,7 +114,6 @@ namespace UnityEngine
         internal static readonly List<KeyValuePair<Object, double>> s_TimedDestroy = new List<KeyValuePair<Object, double>>();
         internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         internal static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
-        internal static int s_FixedSeq, s_EofSeq;
 
         // ---- messages by name ----
         static readonly Dictionary<Type, Dictionary<string, MethodInfo[]>> s_Methods = new Dictionary<Type, Dictionary<string, MethodInfo[]>>();
@@ -315,7 +285,6 @@ namespace UnityEngine
                 return null;
             }
             var c = new Coroutine { m_Owner = mb, m_Root = routine, m_MethodName = methodName };
-            c.m_Stack.Push(routine);
             s_Coroutines.Add(c);
             c.Advance();
             return c;
@@ -327,15 +296,7 @@ namespace UnityEngine
                 if (c.m_Done) continue;
                 if (!c.OwnerRunning) { c.Stop(); continue; }
                 if (c.m_Wait != phase) continue;
-                bool ready;
-                switch (phase)
-                {
-                    case Coroutine.Wait.Frame: ready = Time.s_Frame > c.m_YieldFrame; break;
-                    case Coroutine.Wait.Seconds: ready = Time.s_Frame > c.m_YieldFrame && Time.s_Time + 1e-5 >= c.m_ResumeTime; break;
-                    case Coroutine.Wait.Fixed: ready = c.m_YieldSeq < s_FixedSeq; break;
-                    case Coroutine.Wait.EndOfFrame: ready = c.m_YieldSeq < s_EofSeq; break;
-                    default: ready = false; break;
-                }
+                bool ready = Time.s_Frame > c.m_YieldFrame && (phase == Coroutine.Wait.Frame || Time.s_Time + 1e-5 >= c.m_ResumeTime);
                 if (ready) c.Advance();
             }
             s_Coroutines.RemoveAll(c => c.m_Done);
@@ -383,8 +344,6 @@ namespace UnityEngine
             Time.inFixedTimeStep = true;
             UpdatePhase("FixedUpdate");
             Physics.Internal_Simulate(Time.fixedDeltaTime);
-            s_FixedSeq++;
-            RunCoroutines(Coroutine.Wait.Fixed);
             Time.inFixedTimeStep = false;
 
             UpdatePhase("Update");
@@ -396,8 +355,6 @@ namespace UnityEngine
 
             Animator.Internal_UpdateAll(Time.deltaTime);
             UpdatePhase("LateUpdate");
-            s_EofSeq++;
-            RunCoroutines(Coroutine.Wait.EndOfFrame);
             EngineHost.RaiseEndOfFrame();
             ProcessDestroys();
             Input.EndFrame();
@@ -429,7 +386,6 @@ namespace UnityEngine
             foreach (Object o in s_Live) o.m_Destroyed = true;
             s_Live.Clear(); s_Behaviours.Clear(); s_PendingStart.Clear(); s_PendingDestroy.Clear(); s_TimedDestroy.Clear();
             s_Coroutines.Clear(); s_Invokes.Clear();
-            s_FixedSeq = 0; s_EofSeq = 0;
         }
     }
 }

@@ -174,9 +174,10 @@ namespace UnityEngine
         }
         static HashSet<(Collider a, Collider b)> s_pairs = new HashSet<(Collider a, Collider b)>(new PairComparer());
 
-        // Called by the core once per frame after FixedUpdate: rigidbodies, then trigger Enter/Stay/Exit.
+        // Called by the core once per frame after FixedUpdate: overlapping bodies apart, rigidbodies, then trigger Enter/Stay/Exit.
         internal static void Internal_Simulate(float dt)
         {
+            Separate(Collider.Internal_Live());
             foreach (Rigidbody rb in Rigidbody.Internal_Live()) if (rb != null) rb.Internal_Step(dt);
 
             List<Collider> live = Collider.Internal_Live();
@@ -203,6 +204,40 @@ namespace UnityEngine
             foreach (var p in s_pairs) if (!now.Contains(p)) events.Add(("OnTriggerExit", p.a, p.b));
             s_pairs = now;
             foreach (var e in events) { Send(e.a, e.msg, e.b); Send(e.b, e.msg, e.a); }
+        }
+
+        // A moving body whose solid colliders' box overlaps another body's is pushed out of it the short way (along the
+        // axis of least overlap), so bodies at one point part sideways instead of climbing onto each other without end.
+        static void Separate(List<Collider> live)
+        {
+            var boxes = new Dictionary<Rigidbody, (Vector3 mn, Vector3 mx)>();
+            foreach (Collider c in live)
+            {
+                Rigidbody rb = c.isTrigger ? null : c.attachedRigidbody;
+                if (rb == null) continue;
+                PhysShape s = c.Internal_Shape();
+                boxes[rb] = boxes.TryGetValue(rb, out var b) ? (Vector3.Min(b.mn, s.min), Vector3.Max(b.mx, s.max)) : (s.min, s.max);
+            }
+            var bodies = new List<Rigidbody>(boxes.Keys);
+            foreach (Rigidbody a in bodies)
+            {
+                if (a.isKinematic) continue;
+                foreach (Rigidbody b in bodies)
+                {
+                    if (ReferenceEquals(a, b) || !(a.gameObject.scene == b.gameObject.scene)) continue;
+                    var (amn, amx) = boxes[a]; var (bmn, bmx) = boxes[b];
+                    int axis = 0; float least = float.MaxValue;
+                    for (int k = 0; k < 3 && least > 0f; k++)
+                    {
+                        float o = Math.Min(Get(amx, k), Get(bmx, k)) - Math.Max(Get(amn, k), Get(bmn, k));
+                        if (o < least) { least = o; axis = k; }
+                    }
+                    if (least <= 0f) continue;
+                    Vector3 push = Set(Vector3.zero, axis, Get(amn + amx, axis) >= Get(bmn + bmx, axis) ? least : -least);
+                    a.transform.position += push;
+                    boxes[a] = (amn + push, amx + push);
+                }
+            }
         }
 
         // To the collider's object, and to its rigidbody's object when that is another one (as Unity does).

@@ -9,8 +9,6 @@ namespace UnityEngine
         static readonly List<Rigidbody> s_all = new List<Rigidbody>();
         public Rigidbody() { s_all.Add(this); }
 
-        public float mass = 1f;
-        public float drag = 0f;
         public bool useGravity = true;
         public bool isKinematic = false;
         public RigidbodyConstraints constraints = RigidbodyConstraints.None;
@@ -18,16 +16,10 @@ namespace UnityEngine
         Vector3 _velocity, _accel, _velChange;
         public Vector3 velocity { get { return _velocity; } set { _velocity = value; } }
 
-        // Forces are applied at the next physics step, as in Unity.
+        // Forces are applied at the next physics step, as in Unity (mass is Unity's default, 1).
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            switch (mode)
-            {
-                case ForceMode.Force: _accel += force / mass; break;
-                case ForceMode.Acceleration: _accel += force; break;
-                case ForceMode.Impulse: _velChange += force / mass; break;
-                case ForceMode.VelocityChange: _velChange += force; break;
-            }
+            if (mode == ForceMode.VelocityChange) _velChange += force; else _accel += force;
         }
         public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.rotation * force, mode); }
 
@@ -37,7 +29,7 @@ namespace UnityEngine
             return new List<Rigidbody>(s_all);
         }
 
-        // One physics step: forces, gravity, drag, constraints, then a sweep against solid colliders.
+        // One physics step: forces, gravity, constraints, then a sweep against solid colliders.
         internal void Internal_Step(float dt)
         {
             Vector3 accel = _accel, change = _velChange;
@@ -46,7 +38,6 @@ namespace UnityEngine
 
             Vector3 v = _velocity + change + accel * dt;
             if (useGravity) v += Physics.gravity * dt;
-            v *= Math.Max(0f, 1f - drag * dt);
             if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0f;
             if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0f;
             if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0f;

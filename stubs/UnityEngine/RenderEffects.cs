@@ -31,14 +31,13 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
         // Recorded calls, for reading the game's effect.
         public int playCount { get; private set; }
-        public int stopCount { get; private set; }
 
         IEnumerable<ParticleSystem> Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
         public void Play() => Play(true);
         public void Play(bool withChildren) { foreach (var p in Systems(withChildren)) { p.isPlaying = true; p.playCount++; } }
         public void Stop() => Stop(true);
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
-        { foreach (var p in Systems(withChildren)) { p.isPlaying = false; p.stopCount++; } }
+        { foreach (var p in Systems(withChildren)) p.isPlaying = false; }
         // No particle simulation: there are never collision events.
         public int GetCollisionEvents(GameObject go, List<ParticleCollisionEvent> collisionEvents) { collisionEvents.Clear(); return 0; }
     }
@@ -57,15 +56,13 @@ namespace UnityEngine
         public bool playOnAwake = true;
         // Recorded calls: every Play and PlayOneShot counts; lastClip is the clip of the latest one.
         public int playCount { get; private set; }
-        public int oneShotCount { get; private set; }
         public AudioClip lastClip { get; private set; }
         public float lastVolumeScale { get; private set; } = 1f;
-        public readonly List<AudioClip> playedClips = new List<AudioClip>();
 
-        void Record(AudioClip c, float scale) { playCount++; lastClip = c; lastVolumeScale = scale; playedClips.Add(c); }
+        void Record(AudioClip c, float scale) { playCount++; lastClip = c; lastVolumeScale = scale; }
         public void Play() => Record(clip, 1f);
         public void PlayOneShot(AudioClip c) => PlayOneShot(c, 1f);
-        public void PlayOneShot(AudioClip c, float volumeScale) { oneShotCount++; Record(c, volumeScale); }
+        public void PlayOneShot(AudioClip c, float volumeScale) => Record(c, volumeScale);
         public void Stop() { }
     }
 }

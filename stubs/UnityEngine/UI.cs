@@ -41,7 +41,7 @@ namespace UnityEngine.UI
     }
 
     // OnPointerClick invokes onClick when the button is active and interactable.
-    public class Button : Selectable
+    public class Button : Selectable, IPointerClickHandler
     {
         [System.Serializable] public class ButtonClickedEvent : UnityEvent { }
         [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
@@ -50,43 +50,21 @@ namespace UnityEngine.UI
         public virtual void OnPointerClick(PointerEventData eventData) => Press();
     }
 
-    // value is clamped to minValue..maxValue; a change invokes onValueChanged.
+    // value is clamped to minValue..maxValue.
     public class Slider : Selectable
     {
-        [System.Serializable] public class SliderEvent : UnityEvent<float> { }
-        public SliderEvent onValueChanged = new SliderEvent();
         public RectTransform handleRect;
         [SerializeField] private float m_MinValue, m_MaxValue = 1f, m_Value;
         public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value); } }
         public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value); } }
         public virtual float value { get => m_Value; set => Set(value); }
-        void Set(float input)
-        {
-            float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-            if (v == m_Value) return;
-            m_Value = v;
-            onValueChanged.Invoke(v);
-        }
+        void Set(float input) { m_Value = Mathf.Clamp(input, m_MinValue, m_MaxValue); }
     }
 
-    // Setting text invokes onValueChanged.
     public class InputField : Selectable
     {
-        [System.Serializable] public class OnChangeEvent : UnityEvent<string> { }
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public int characterLimit;
         [SerializeField] private string m_Text = "";
-        public string text
-        {
-            get => m_Text;
-            set
-            {
-                string v = value ?? "";
-                if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
-                if (v == m_Text) return;
-                m_Text = v; onValueChanged.Invoke(v);
-            }
-        }
+        public string text { get => m_Text; set => m_Text = value ?? ""; }
         public bool isFocused { get; private set; }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's event system and events (UnityEngine.EventSystems, UnityEngine.Events): pointer data, handler interfaces, ExecuteEvents, UnityEvent; no input module, the host sends the events.
+// Stand-in for Unity's event system and events (UnityEngine.EventSystems, UnityEngine.Events): pointer data, handler interfaces, UnityEvent; no input module, the host sends the events.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -53,27 +53,13 @@ namespace UnityEngine.Events
             if (_calls != null) foreach (UnityAction a in _calls.ToArray()) a();
         }
     }
-
-    [Serializable]
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        public void Invoke(T0 arg0) => InvokePersistent(new object[] { arg0 });
-    }
 }
 
 namespace UnityEngine.EventSystems
 {
     public class UIBehaviour : MonoBehaviour { }
 
-    public class BaseEventData
-    {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-    }
+    public class PointerEventData { }
 
     public class EventSystem : UIBehaviour
     {
@@ -85,22 +71,5 @@ namespace UnityEngine.EventSystems
     public interface IEventSystemHandler { }
     public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { }
-
-    // Sends an event to every active, enabled handler component on the object (the host's way to "click" or "hover").
-    public static class ExecuteEvents
-    {
-        public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
-        public static readonly EventFunction<IPointerEnterHandler> pointerEnterHandler = (h, d) => h.OnPointerEnter((PointerEventData)d);
-        public static readonly EventFunction<IPointerExitHandler> pointerExitHandler = (h, d) => h.OnPointerExit((PointerEventData)d);
-
-        public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
-        {
-            if (target == null || !target.activeInHierarchy) return false;
-            bool any = false;
-            foreach (Component c in target.GetComponents<Component>())
-                if (c is T h && (!(c is Behaviour b) || b.enabled)) { functor(h, eventData); any = true; }
-            return any;
-        }
-    }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 }
