@@ -219,7 +219,8 @@ public static partial class SceneBuilder
         foreach (IPointerClickHandler h in handlers) h.OnPointerClick(null);
     }
 
-    static Player WaitForPlayer()
+    /// <summary>Steps until the local player is in game, then past the HUD's login buffer.</summary>
+    public static Player WaitForPlayer()
     {
         for (int i = 0; i < 200 && !(Player._mainPlayer && Player._mainPlayer._currentGameCondition == GameCondition.In_Game); i++)
             EngineHost.Step();

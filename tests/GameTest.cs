@@ -40,10 +40,7 @@ public abstract class GameTest : IDisposable
     protected Player StartHost()
     {
         W._network.StartHost();
-        for (int i = 0; i < 200 && !(P && P._currentGameCondition == GameCondition.In_Game); i++)
-            Step();
-        Step(80); // the HUD's login buffer (1.45 s)
-        return P;
+        return SceneBuilder.WaitForPlayer();
     }
 
     protected static void Step(int frames = 1) => EngineHost.Step(frames);

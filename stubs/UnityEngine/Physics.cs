@@ -177,7 +177,7 @@ namespace UnityEngine
         // Called by the core once per frame after FixedUpdate: overlapping bodies apart, rigidbodies, then trigger Enter/Stay/Exit.
         internal static void Internal_Simulate(float dt)
         {
-            Separate(Collider.Internal_Live());
+            Separate();
             foreach (Rigidbody rb in Rigidbody.Internal_Live()) if (rb != null) rb.Internal_Step(dt);
 
             List<Collider> live = Collider.Internal_Live();
@@ -208,16 +208,11 @@ namespace UnityEngine
 
         // A moving body whose solid colliders' box overlaps another body's is pushed out of it the short way (along the
         // axis of least overlap), so bodies at one point part sideways instead of climbing onto each other without end.
-        static void Separate(List<Collider> live)
+        static void Separate()
         {
             var boxes = new Dictionary<Rigidbody, (Vector3 mn, Vector3 mx)>();
-            foreach (Collider c in live)
-            {
-                Rigidbody rb = c.isTrigger ? null : c.attachedRigidbody;
-                if (rb == null) continue;
-                PhysShape s = c.Internal_Shape();
-                boxes[rb] = boxes.TryGetValue(rb, out var b) ? (Vector3.Min(b.mn, s.min), Vector3.Max(b.mx, s.max)) : (s.min, s.max);
-            }
+            foreach (Rigidbody rb in Rigidbody.Internal_Live())
+                if (rb.Internal_SolidBox(out Vector3 mn, out Vector3 mx)) boxes[rb] = (mn, mx);
             var bodies = new List<Rigidbody>(boxes.Keys);
             foreach (Rigidbody a in bodies)
             {

@@ -29,6 +29,19 @@ namespace UnityEngine
             return new List<Rigidbody>(s_all);
         }
 
+        // The box around the body's live solid (non-trigger) colliders; false when it has none.
+        internal bool Internal_SolidBox(out Vector3 mn, out Vector3 mx)
+        {
+            bool any = false; mn = Vector3.zero; mx = Vector3.zero;
+            foreach (Collider c in Collider.Internal_Live())
+            {
+                if (c.isTrigger || !ReferenceEquals(c.attachedRigidbody, this)) continue;
+                PhysShape s = c.Internal_Shape();
+                mn = any ? Vector3.Min(mn, s.min) : s.min; mx = any ? Vector3.Max(mx, s.max) : s.max; any = true;
+            }
+            return any;
+        }
+
         // One physics step: forces, gravity, constraints, then a sweep against solid colliders.
         internal void Internal_Step(float dt)
         {
@@ -45,14 +58,7 @@ namespace UnityEngine
             Vector3 d = v * dt;
             if (d != Vector3.zero)
             {
-                bool any = false; Vector3 mn = Vector3.zero, mx = Vector3.zero;
-                foreach (Collider c in Collider.Internal_Live())
-                {
-                    if (c.isTrigger || !ReferenceEquals(c.attachedRigidbody, this)) continue;
-                    PhysShape s = c.Internal_Shape();
-                    mn = any ? Vector3.Min(mn, s.min) : s.min; mx = any ? Vector3.Max(mx, s.max) : s.max; any = true;
-                }
-                if (any)
+                if (Internal_SolidBox(out Vector3 mn, out Vector3 mx))
                 {
                     int blocked;
                     d = Physics.Internal_Sweep((mn + mx) * 0.5f, (mx - mn) * 0.5f, d, gameObject.scene,
