@@ -146,7 +146,6 @@ public static partial class SceneBuilder
         Set(ground, "_constraintVirtualPosition", Go("_virtualPositioner", p.transform).transform);
 
         equipment._equips = Array(EquipTags.Length, i => new EquipData { _equipTag = EquipTags[i] });
-        casting._skillLoadout = new ScriptableSkill[6]; // one a slot of the action bar
         casting._playerCastEffect = Go("_castEffect", p.transform).AddComponent<PlayerCastEffect>();
         Set(casting._playerCastEffect, "_groundGlyphObject", Mesh("_groundGlyph", casting._playerCastEffect.transform).gameObject);
         visual._footstepEffects = new ParticleSystem[Enum.GetValues(typeof(GroundMaterial)).Length];

@@ -37,9 +37,8 @@ public class BreakableObject : NetworkBehaviour
             _objectVisualObjects[i].SetActive(false);
         }
 
-        // _objectVisualObjects must hold at least _maxHits + 1 entries, since the hook indexes it
-        // with the new hit count up to _maxHits.
-        _objectVisualObjects[_newInt].SetActive(true);
+        // One visual per hit count; with fewer visuals than _maxHits + 1 the last one stays.
+        _objectVisualObjects[Mathf.Min(_newInt, _objectVisualObjects.Length - 1)].SetActive(true);
     }
 
     void Update()

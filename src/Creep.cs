@@ -620,7 +620,7 @@ public class Creep : NetworkBehaviour
         // If we are a host and not in the same scene as the main player, do not enable renders.
         if(isServer && isClient)
         {
-            if(gameObject.scene != Player._mainPlayer.gameObject.scene)
+            if(Player._mainPlayer && gameObject.scene != Player._mainPlayer.gameObject.scene)
             {
                 return;
             }

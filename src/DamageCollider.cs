@@ -114,7 +114,7 @@ public class DamageCollider : MonoBehaviour
     {
         if (!_isPersistantDamage) { return; }
 
-        for (int i = 0; i < _pooledBuffers.Count; i++)
+        for (int i = _pooledBuffers.Count - 1; i >= 0; i--)
         {
             if (_pooledBuffers[i] != null)
             {
@@ -128,8 +128,6 @@ public class DamageCollider : MonoBehaviour
                 if (_pooledBuffers[i]._currentOutputBuffer < 0f)
                 {
                     _pooledBuffers[i]._currentOutputBuffer = 0f;
-                    // RemoveAt inside a forward loop shifts the next entry into slot i, which is
-                    // then skipped until the next frame.
                     _pooledBuffers.RemoveAt(i);
                 }
             }
@@ -249,11 +247,11 @@ public class DamageCollider : MonoBehaviour
             _passedDefense = _hCreep._defense;
             _passedEvasion = _hCreep._evasionChance;
 
-            _hitCreep = _hCreep;
-
             if (_hCreep._currentCreepCondition == CreepCondition.Dead || _hCreep._currentCreepCondition == CreepCondition.Respawning) { return; }
             // Creeps never damage other creeps.
             if (_isParentCreep) { return; }
+
+            _hitCreep = _hCreep;
         }
 
         //Passes info to the receivers damages event.

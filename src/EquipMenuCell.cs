@@ -195,6 +195,19 @@ public class EquipMenuCell : TabMenuCell
                     else _listData.gameObject.SetActive(false); // allows other items to have their cell turned off
                 }
                 break;
+            case EquipListFilter.Cape:
+                // case to remove weapon & shield items from this filter
+                if (_itemEntry._scriptableItem.GetType() == typeof(ScriptableWeapon)) _listData.gameObject.SetActive(false);
+                if (_itemEntry._scriptableItem.GetType() == typeof(ScriptableShield)) _listData.gameObject.SetActive(false);
+
+                // turn on cells for only cape items
+                if (_itemEntry._scriptableItem._isArmor)
+                {
+                    ScriptableArmor _scriptA_cape = (ScriptableArmor)_itemEntry._scriptableItem;
+                    if (_scriptA_cape.GetType() == typeof(ScriptableCape)) _listData.gameObject.SetActive(true); // turn on cells for capes
+                    else _listData.gameObject.SetActive(false); // allows other items to have their cell turned off
+                }
+                break;
             case EquipListFilter.Ring:
                 // case to remove weapon & shield items from this filter
                 if (_itemEntry._scriptableItem.GetType() == typeof(ScriptableWeapon)) _listData.gameObject.SetActive(false);

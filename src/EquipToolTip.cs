@@ -261,31 +261,31 @@ public class EquipToolTip : TooltipElement
         else    // Player Has Item Equipped - Checking Against Duplicate Item
         {
             // Each stat gets red if the worn item is higher, plain if equal and non-zero, green if
-            // lower. The shown number is the new item's value, not the difference; e.g. worn ATK
-            // 12 vs new 8 shows "-8 ATK" in red.
+            // lower. A drop shows the difference, e.g. worn ATK 12 vs new 8 shows "-4 ATK" in red;
+            // otherwise the new item's value shows.
             if (_holdingEquipData._heldItem._attack > _itemData._attack)
-                _equipStatsDisplay.text += $"<color=red>-{_itemData._attack} ATK</color> \n";
+                _equipStatsDisplay.text += $"<color=red>-{_holdingEquipData._heldItem._attack - _itemData._attack} ATK</color> \n";
             if (_holdingEquipData._heldItem._attack == _itemData._attack && _itemData._attack > 0)
                 _equipStatsDisplay.text += $"+{_itemData._attack} ATK \n";
             if (_holdingEquipData._heldItem._attack < _itemData._attack)
                 _equipStatsDisplay.text += $"<color=lime>+{_itemData._attack} ATK</color> \n";
 
             if (_holdingEquipData._heldItem._magicAttack > _itemData._magicAttack)
-                _equipStatsDisplay.text += $"<color=red>-{_itemData._magicAttack} MGK</color> \n";
+                _equipStatsDisplay.text += $"<color=red>-{_holdingEquipData._heldItem._magicAttack - _itemData._magicAttack} MGK</color> \n";
             if (_holdingEquipData._heldItem._magicAttack == _itemData._magicAttack && _itemData._magicAttack > 0)
                 _equipStatsDisplay.text += $"+{_itemData._magicAttack} MGK \n";
             if (_holdingEquipData._heldItem._magicAttack < _itemData._magicAttack)
                 _equipStatsDisplay.text += $"<color=lime>+{_itemData._magicAttack} MGK</color> \n";
 
             if (_holdingEquipData._heldItem._rangedAttack > _itemData._rangedAttack)
-                _equipStatsDisplay.text += $"<color=red>-{_itemData._rangedAttack} RGK</color> \n";
+                _equipStatsDisplay.text += $"<color=red>-{_holdingEquipData._heldItem._rangedAttack - _itemData._rangedAttack} RGK</color> \n";
             if (_holdingEquipData._heldItem._rangedAttack == _itemData._rangedAttack && _itemData._rangedAttack > 0)
                 _equipStatsDisplay.text += $"+{_itemData._rangedAttack} RGK \n";
             if (_holdingEquipData._heldItem._rangedAttack < _itemData._rangedAttack)
                 _equipStatsDisplay.text += $"<color=lime>+{_itemData._rangedAttack} RGK</color> \n";
 
             if (_holdingEquipData._heldItem._defense > _itemData._defense)
-                _equipStatsDisplay.text += $"<color=red>-{_itemData._defense} DEF</color> \n";
+                _equipStatsDisplay.text += $"<color=red>-{_holdingEquipData._heldItem._defense - _itemData._defense} DEF</color> \n";
             if (_holdingEquipData._heldItem._defense == _itemData._defense && _itemData._defense > 0)
                 _equipStatsDisplay.text += $"+{_itemData._defense} DEF \n";
             if (_holdingEquipData._heldItem._defense < _itemData._defense)

@@ -127,7 +127,7 @@ public class InteractTrigger : NetworkBehaviour, IInteractable
             // This is set on every activation, yet it only matters for one-time triggers.
             _wasInteractedWith = true;
         }
-        if (_resetTimer > 0)
+        if (_resetTimer > 0 && !_oneTimeOnly)
         {
             // This runs every stay frame; the _timerBuffer check in TriggerTimer keeps it to one
             // live countdown.

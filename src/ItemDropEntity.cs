@@ -77,9 +77,9 @@ public class ItemDropEntity : NetworkBehaviour
                 else
                 {
                     item._maxQuantity = _itemDropTable[i]._item._maxStackAmount;
-                    // The upper bound is exclusive, so a quantity of 4 yields 1 to 3 and a
-                    // quantity of 1 always yields 1.
-                    item._quantity = Random.Range(1, _itemDropTable[i]._dropQuantity);
+                    // The upper bound is exclusive, hence the + 1: a quantity of 4 yields 1 to 4 and
+                    // a quantity of 1 always yields 1.
+                    item._quantity = Random.Range(1, _itemDropTable[i]._dropQuantity + 1);
                 }
 
                 if (_netIDTag)

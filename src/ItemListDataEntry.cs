@@ -143,9 +143,8 @@ public class ItemListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerEx
                 }
             }
 
-            // GetKey is true on every frame the key is held, so holding R asks to drop one item
-            // per frame.
-            if (Input.GetKey(KeyCode.R))
+            // One press of R asks to drop one item.
+            if (Input.GetKeyDown(KeyCode.R))
             {
                 TabMenu._current._selectedListID = _dataID;
                 TabMenu._current._itemCell.PromptCmd_DropItem(1, _dataID);

@@ -94,8 +94,9 @@ public class JumperCreep : CreepBehavior
 
         _baseCreep._creepSubCollider.enabled = true;
         _isJumpAttacking = false;
-        // A short cooldown after each reset keeps a jump from starting at once.
-        _currentCooldownRate = 1f;
+        // At least a short cooldown after each reset keeps a jump from starting at once; a longer
+        // one drawn at the launch stays.
+        _currentCooldownRate = Mathf.Max(_currentCooldownRate, 1f);
         _baseCreep._pathFindCtrl.Disable_Pathfinding(0.95f);
         _baseCreep.Server_CrossFadeAnim("Empty", 0f, 1);
     }

@@ -147,8 +147,8 @@ public class PlayerCastEffect : MonoBehaviour
             castAsrc.pitch = Random.Range(_currentSkill._castSoundPitch, _currentSkill._castSoundPitch + 0.0105f); // Random Pitch gen in skill's assigned range.
             castAsrc.PlayOneShot(_currentSkill._castSound);
 
-            // The channel only stops when the skill has a cast sound. Skills without one leave the
-            // channel effects running.
+            // Without a cast sound the channel is stopped by PlayerCasting's Reset_CastConditions,
+            // which follows every cast.
             Stop_ChannelEffect(); // Stop the channel effect.
         }
     }

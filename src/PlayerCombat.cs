@@ -583,6 +583,9 @@ public class PlayerCombat : NetworkBehaviour
     /// </summary>
     private void UsingWeapon()
     {
+        // Another weapon than the last one first drops the last one's particle projectiles.
+        ScriptableWeapon _activeWeapon = (ScriptableWeapon)(_isUsingAltWeapon ? _foundAltWeaponEquip : _foundWeaponEquip)._scriptableEquip;
+        if (_equippedWeapon && _equippedWeapon != _activeWeapon) { UnEquipping(); }
         if (_isUsingAltWeapon) { _equippedWeapon = (ScriptableWeapon)_foundAltWeaponEquip._scriptableEquip; }
         else _equippedWeapon = (ScriptableWeapon)_foundWeaponEquip._scriptableEquip;
         _attackSwingCooldown = _equippedWeapon.weaponType._attackSwingCooldown;
@@ -593,7 +596,7 @@ public class PlayerCombat : NetworkBehaviour
         if (ranged)
         {
             // Particle projectiles are created only for empty slots, so each one is instantiated
-            // once per equip. _weaponProjectiles must be at least as long as
+            // once per weapon. _weaponProjectiles must be at least as long as
             // _rangeProjectileParticles.
             for (int i = 0; i < _rangeProjectileParticles.Length; i++)
             {

@@ -249,7 +249,7 @@ public class PlayerEquipment : NetworkBehaviour
                     GetComponentInChildren<PlayerRaceModel>().Apply_WeaponDisplay(_sCast1);
                 }
             }
-            else
+            else if (!_heldItems[_index]._isAltWeapon && !GetComponent<PlayerCombat>()._isUsingAltWeapon)
             {
                 if (GetComponentInChildren<PlayerRaceModel>())
                 {

@@ -61,11 +61,13 @@ public class PlayerGroundConstraint : NetworkBehaviour
         PhysicsScene myScene = gameObject.scene.GetPhysicsScene();
         RaycastHit _rayHit;
 
-        // A lost marker is rebuilt each time, but the new one is not added as a constraint source.
+        // A lost marker is rebuilt and becomes the constraint's source.
         if (_constraintVirtualPosition == null)
         {
             GameObject _pos = new GameObject("_newVirtualPositioner");
             _constraintVirtualPosition = _pos.transform;
+            _constraintSource.sourceTransform = _constraintVirtualPosition;
+            _parentConstraint.SetSource(0, _constraintSource);
             _parentConstraint.constraintActive = false;
         }
 

@@ -14,6 +14,7 @@ public class PlayerInteract : NetworkBehaviour
 
     private float _currentCommandBuffer = 0f;
     private bool _bufferCommandRequest = false;
+    private const float _serverInteractReach = 4f; //the client's 2.35 search radius plus the interactable's own size;
 
     [Header("Interact Reticle")]
     [SerializeField] private Transform _interactReticleObject = null;
@@ -136,7 +137,7 @@ public class PlayerInteract : NetworkBehaviour
                         if (!foundItemObj._foundItem._isEquipmentItem) { if (_pInventory._usedInventorySlots >= _pInventory._maxInventoryStruct._maxInventorySlots) { ErrorPromptTextManager.current.Init_ErrorPrompt("Full Inventory"); return; } } //Is Reg Item
                         if (foundItemObj._foundItem._isEquipmentItem) { if (_pInventory._usedEquipmentSlots >= _pInventory._maxInventoryStruct._maxEquipmentSlots) { ErrorPromptTextManager.current.Init_ErrorPrompt("Full Equipment Inventory"); return; } } //Is eq Item
 
-                        Cmd_InteractWithItemObject(netIdentity, foundItemObj.netIdentity);
+                        Cmd_InteractWithItemObject(foundItemObj.netIdentity);
                         _currentCommandBuffer = 0.25f;
                     }
 
@@ -154,7 +155,7 @@ public class PlayerInteract : NetworkBehaviour
                     if (interactKeyInput == true) //Request to interact;
                     {
                         GetComponent<PlayerGroundConstraint>().Init_ResetConstraint(0.1f);
-                        Cmd_InteractWithPortal(netIdentity, foundPortal);
+                        Cmd_InteractWithPortal(foundPortal);
                         _pSound._aSrcGeneral.PlayOneShot(_pSound._portalInteract, _pSound._portalInteract_volume); //Interact FX;
                         _pVisual.Cmd_CrossFadeAnim("Idle", 0.0f, 0); //player Anim;
                         if (foundPortal._scenePortal._subScene != string.Empty) 
@@ -198,21 +199,26 @@ public class PlayerInteract : NetworkBehaviour
     [Command] 
     void Cmd_InteractWithTrigger(NetworkIdentity _triggerID)
     {
+        //Make sure the trigger still exists;
+        if (_triggerID == null) return;
         InteractTrigger trigger = _triggerID.GetComponent<InteractTrigger>();
+        if (trigger == null) return;
         trigger._lastNetID = gameObject.GetComponent<NetworkIdentity>(); //return ID for  stopwatch;
         trigger.Init_InvokeTrigger();
         _currentCommandBuffer = 0.85f;
     }
     [Command] 
-    void Cmd_InteractWithPortal(NetworkIdentity _playerID, Portal _portal)
+    void Cmd_InteractWithPortal(Portal _portal)
     {
+        //The sender is the player moved, and only from the client's reach;
+        if (Vector3.Distance(transform.position, _portal.transform.position) > _serverInteractReach) return;
         _pCombat._currentSheathCondition = WeaponSheathCondition.Sheathed;
-        _portal.OnInteract(_playerID); 
+        _portal.OnInteract(netIdentity); 
         _currentCommandBuffer = 2.35f;
     }
 
     [Command] 
-    void Cmd_InteractWithItemObject(NetworkIdentity _playerID, NetworkIdentity _itemObjNetdID)
+    void Cmd_InteractWithItemObject(NetworkIdentity _itemObjNetdID)
     {
         //Make sure itemObj still exists;
         if (_itemObjNetdID == null) return;
@@ -222,6 +228,12 @@ public class PlayerInteract : NetworkBehaviour
         if (itemObjData._isPickedUp) return;
         //Check If capped;
         if (!itemObjData._canPickUp) return; //Cannot pickup yet; Etc Triggered trap or object;
+        //The client's checks again: tagged to the sender, within reach, room in the inventory;
+        if (itemObjData._taggedID && itemObjData._taggedID != netIdentity) return;
+        if (Vector3.Distance(transform.position, itemObjData.transform.position) > _serverInteractReach) return;
+        if (!itemObjData._foundItem) return;
+        if (!itemObjData._foundItem._isEquipmentItem && _pInventory._usedInventorySlots >= _pInventory._maxInventoryStruct._maxInventorySlots) return;
+        if (itemObjData._foundItem._isEquipmentItem && _pInventory._usedEquipmentSlots >= _pInventory._maxInventoryStruct._maxEquipmentSlots) return;
 
         //Generate Curr Operation
         if (itemObjData._currencyDropAmount > 0)
@@ -234,7 +246,7 @@ public class PlayerInteract : NetworkBehaviour
 
         Target_PickupItem(itemObjData);
 
-        itemObjData.OnInteract(_playerID); //Tell Item that someone interacted w it;
+        itemObjData.OnInteract(netIdentity); //Tell Item that someone interacted w it;
         itemObjData._isPickedUp = true;
         _currentCommandBuffer = 0.25f;
     }

@@ -502,9 +502,9 @@ public class PlayerMove : NetworkBehaviour
         // Keep Moving Forward
         if (_currentMovementAction == MovementAction.Dashing || _currentMovementAction == MovementAction.JumpDashing)
         {
-            // _worldSpaceInput already includes speed and deltaTime, so the dash moves dashSpeed
-            // times the normal step each frame.
-            _playerController.Move(_worldSpaceInput * dashSpeed);
+            // _dashDir is the input stored at the dash press, speed and deltaTime included, so the
+            // dash keeps its direction and moves dashSpeed times that step each frame.
+            _playerController.Move(_dashDir * dashSpeed);
         }
 
         if (Input.GetKeyDown(InputControlManager.current.dash))

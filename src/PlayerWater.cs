@@ -78,6 +78,7 @@ public class PlayerWater : MonoBehaviour
         _pVisual._waterExitEffect.Stop();
         // Undone by the +0.55 in OnTriggerExit.
         _pVisual._movementAnimSpeedMod -= 0.55f;
+        _isInWater = true;
 
         _pSound._aSrcGeneral.PlayOneShot(_pSound._waterEnter, 0.45f);
     }
@@ -94,9 +95,9 @@ public class PlayerWater : MonoBehaviour
             _pMove._currentRevUpSpeed = -3.5f;
         }
 
-        // Set here rather than on enter, so a player who starts inside water counts as in water
-        // once the load buffer runs out.
-        _isInWater = true;
+        // Also set here, with the enter slowdown, so a player who starts inside water (or is still
+        // in a second, overlapping water) counts as in water once the load buffer runs out.
+        if (!_isInWater) { _pVisual._movementAnimSpeedMod -= 0.55f; _isInWater = true; }
     }
     private void OnTriggerExit(Collider other)
     {

@@ -24,7 +24,7 @@ public partial class PlayerCasting : NetworkBehaviour {
     // ~ PLAYER SKILLS
     public List<ScriptableSkill> _skillLibrary = new List<ScriptableSkill>();
     [Header("Player Caster Loadout")]
-    public ScriptableSkill[] _skillLoadout = new ScriptableSkill[4];
+    public ScriptableSkill[] _skillLoadout = new ScriptableSkill[6];
     public ScriptableSkill _currentCastSkill = null;
     public bool _isCasting = false;
     bool _initCastInterruptInput = false;

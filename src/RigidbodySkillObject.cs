@@ -118,7 +118,7 @@ public class RigidbodySkillObject : SkillObject
             // applied along the object's local axes.
             rb.AddRelativeForce(gravity * airTime);
         }
-        else
+        else if (!isCollided)
         {
             Init_Collide();
         }

@@ -200,6 +200,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
                 if (!_isCreep._scriptCreep._showHealthBar || _currentHealth <= 0)
                 {
                     _healthBarObject.SetActive(false);
+                    return;
                 }
                 else
                 {
@@ -244,7 +245,8 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         // entries; clients only run the effects.
         if (_currentHealth <= 0)
         {
-            for (int _c = 0; _c < _appliedConditions.Count; _c++)
+            // Counting down, so a removal on the server does not shift the entries still to come.
+            for (int _c = _appliedConditions.Count - 1; _c >= 0; _c--)
             {
                 ConditionData _condition = _appliedConditions[_c];
                 _condition._scriptableCondition.Init_ConditionEffect(this);
@@ -258,7 +260,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
 
         else
         {
-            for (int _c = 0; _c < _appliedConditions.Count; _c++)
+            for (int _c = _appliedConditions.Count - 1; _c >= 0; _c--)
             {
                 ConditionData _condition = _appliedConditions[_c];
 
@@ -523,7 +525,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         }
 
         // 10 > 20%
-        if (_p <= 20f && _p >= 10f)
+        if (_p <= 20f && _p > 10f)
         {
             switch (_dmgStruct._damageWeight)
             {
@@ -542,7 +544,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         }
 
         // 20 > 30%
-        if (_p <= 30f && _p >= 20f)
+        if (_p <= 30f && _p > 20f)
         {
             switch (_dmgStruct._damageWeight)
             {
@@ -561,7 +563,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         }
 
         // 30 > 40%
-        if (_p <= 40f && _p >= 30f)
+        if (_p <= 40f && _p > 30f)
         {
             switch (_dmgStruct._damageWeight)
             {
@@ -580,7 +582,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         }
 
         // 40 > 50%
-        if (_p <= 50f && _p >= 40f)
+        if (_p <= 50f && _p > 40f)
         {
             switch (_dmgStruct._damageWeight)
             {
@@ -599,7 +601,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         }
 
         // over 50%
-        if (_p >= 50f)
+        if (_p > 50f)
         {
             switch (_dmgStruct._damageWeight)
             {
@@ -797,7 +799,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         }
 
         // 10 > 20%
-        if (_p <= 20f && _p >= 10f)
+        if (_p <= 20f && _p > 10f)
         {
             switch (_dmgStruct._damageWeight)
             {
@@ -816,7 +818,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         }
 
         // 20 > 30%
-        if (_p <= 30f && _p >= 20f)
+        if (_p <= 30f && _p > 20f)
         {
             switch (_dmgStruct._damageWeight)
             {
@@ -835,7 +837,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         }
 
         // 30 > 40%
-        if (_p <= 40f && _p >= 30f)
+        if (_p <= 40f && _p > 30f)
         {
             switch (_dmgStruct._damageWeight)
             {
@@ -854,7 +856,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         }
 
         // 40 > 50%
-        if (_p <= 50f && _p >= 40f)
+        if (_p <= 50f && _p > 40f)
         {
             switch (_dmgStruct._damageWeight)
             {
@@ -873,7 +875,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         }
 
         // over 50%
-        if (_p >= 50f)
+        if (_p > 50f)
         {
             switch (_dmgStruct._damageWeight)
             {

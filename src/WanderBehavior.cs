@@ -52,7 +52,7 @@ public class WanderBehavior : NetworkBehaviour
         {
             var wanderPositionTarget = new GameObject($"[netID: {GetComponent<NetworkIdentity>().netId}] _wanderPositioner");
             wanderPositionTarget.transform.SetParent(transform); //set as child to self
-            wanderPositionTarget.transform.position = Vector3.zero;
+            wanderPositionTarget.transform.localPosition = Vector3.zero;
             _wanderPositionTarget = wanderPositionTarget.transform;
         }
 
@@ -82,7 +82,7 @@ public class WanderBehavior : NetworkBehaviour
         // RELOCATION METHOD USING SPHERE OVERLAP
         Collider[] intersecting = new Collider[1];
         Vector3 currentPosCheck = wanderPosition;
-        currentPosCheck.y = 3.5f; //higher offset from the ground
+        currentPosCheck.y += 3.5f; //higher offset from the ground
         physScene.OverlapSphere(currentPosCheck, 0.15f, intersecting, LayerMask.GetMask("Default", "Ground"), QueryTriggerInteraction.Collide);
         // The point is only accepted when nothing overlaps a small sphere 3.5 units up; otherwise
         // the marker keeps its previous position.
@@ -100,9 +100,9 @@ public class WanderBehavior : NetworkBehaviour
         Vector3 randPosition = Random.insideUnitSphere * dist;
         randPosition.y = 0;
         randPosition += origin + (Vector3.up * 35.85f);
-        // This overwrites the height added on the previous line, so the ray always starts at 1.25
-        // and only finds ground below that height.
-        randPosition.y = 1.25f; //offset for navmeshes not on the ground?
+        // This overwrites the height added on the previous line, so the ray starts 1.25 above the
+        // creature's feet and finds ground below that height.
+        randPosition.y = origin.y + 1.25f; //offset for navmeshes not on the ground?
 
         RaycastHit hit;
         if (physScene.Raycast(randPosition, Vector3.down, out hit, Mathf.Infinity, layermask))

@@ -237,9 +237,9 @@ public class ItemStatTests : GameTest
         Assert.True(Get<Image>(vest, "_equipIcon").enabled);
         Assert.False(Get<Image>(ring, "_equipIcon").enabled);
 
-        // Holding R over the row drops one per command buffer; it lies in the world as an item object.
+        // One press of R over the row drops one, however long it is held; it lies in the world as an item object.
         bread.ListEntry_isHighlighted(true);
-        Hold(3, KeyCode.R);
+        Hold(15, KeyCode.R);
         Assert.Equal(breads - 1, Held(W._potion));
         ItemObject dropped = Object.FindObjectsOfType<ItemObject>().Single();
         Assert.Equal("Bread", dropped._itemName);
@@ -346,6 +346,7 @@ public class ItemStatTests : GameTest
     {
         EnterGame();
         Give(W._ring);
+        Give(W._cape);
         Press(KeyCode.Tab);
         Step();
         EquipMenuCell cell = W._tabMenu._equipCell;
@@ -355,6 +356,9 @@ public class ItemStatTests : GameTest
         Step();
         Assert.All(cell._listDataEntries, e => Assert.Equal(((ItemListDataEntry)e)._scriptableItem == W._ring, e.gameObject.activeSelf));
         Assert.False(filters[7].interactable);
+        SceneBuilder.Click(filters[6]); // Cape
+        Step();
+        Assert.All(cell._listDataEntries, e => Assert.Equal(((ItemListDataEntry)e)._scriptableItem == W._cape, e.gameObject.activeSelf));
         SceneBuilder.Click(filters[0]);
         Step();
         Assert.All(cell._listDataEntries, e => Assert.True(e.gameObject.activeSelf));

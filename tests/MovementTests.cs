@@ -69,7 +69,7 @@ public class MovementTests : GameTest
         Vector3 start = P.transform.position;
         Hold(1, KeyCode.W, KeyCode.LeftShift);
         Assert.Equal(MovementAction.Dashing, Move._currentMovementAction);
-        Hold(10, KeyCode.W);
+        Step(10); // W let go: the dash keeps its direction
         Assert.True(P.transform.position.z - start.z > 7f, "the dash carries the player faster than walking: " + P.transform.position);
 
         Hold(20, KeyCode.W); // the dash (0.45 s) ends
@@ -164,6 +164,16 @@ public class MovementTests : GameTest
         Assert.Equal(1f, visual._movementAnimSpeedMod, 3);
         Assert.InRange(Move._currentRevUpSpeed, 0f, 0.2f); // reset, then revving up on land
         Assert.Equal(0f, Move._underwaterGravityScaleMod);
+
+        // Starting in water, while the load buffer runs: the slowdown comes and goes all the same.
+        SceneBuilder.Set(water, "_currentLoadBuffer", 0.65f);
+        Teleport(20f, 0.1f, -20f);
+        Step(40);
+        Assert.True(water._isInWater);
+        Assert.Equal(0.45f, visual._movementAnimSpeedMod, 3);
+        Teleport(20f, 0.1f, 0f);
+        Assert.False(water._isInWater);
+        Assert.Equal(1f, visual._movementAnimSpeedMod, 3);
     }
 
     [Fact]

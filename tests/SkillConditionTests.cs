@@ -80,6 +80,7 @@ public class SkillConditionTests : GameTest
         }
 
         Refused(KeyCode.Alpha3, "No Skill");
+        Refused(KeyCode.Alpha6, "No Skill"); // the action bar's last slot
         Refused(KeyCode.Alpha2, "No Target"); // Hex needs a selected target
 
         S.Change_Mana(5);
@@ -299,6 +300,13 @@ public class SkillConditionTests : GameTest
         Assert.Equal(MovementLockType.Soft_lock_bounce, P.GetComponent<PlayerMove>()._movementLockType);
         Step(60);
         Assert.Empty(S._syncConditions);
+
+        // A tenth of max health, the bound of two bands: only the lower one counts (Light x0.085).
+        int tenth = Mathf.RoundToInt(Stats._statStruct._maxHealth / 10f);
+        Assert.Equal(10, Mathf.RoundToInt(tenth * 100f / Stats._statStruct._maxHealth));
+        Assert.Equal(MovementLockType.None, P.GetComponent<PlayerMove>()._movementLockType);
+        Hit(tenth, force: 600f);
+        Assert.Equal(MovementLockType.Soft_lock_bounce, P.GetComponent<PlayerMove>()._movementLockType);
     }
 
     [Fact]
@@ -310,10 +318,11 @@ public class SkillConditionTests : GameTest
 
         Hit(500);
         Assert.Equal(0, S._currentHealth);
-        Step(5);
-        Assert.Equal(PlayerCondition.Dead, P._currentPlayerCondition);
+        Step(); // all in one frame
         Assert.Empty(S._syncConditions);
         Assert.Empty(S._appliedConditions);
+        Step(4);
+        Assert.Equal(PlayerCondition.Dead, P._currentPlayerCondition);
         Assert.Empty(W._hud._conditionDataEntires);
     }
     #endregion

@@ -89,6 +89,17 @@ public class WorldTests : GameTest
         Assert.Null(wander.GetComponent<Mirror.NetworkIdentity>());
         Assert.True(Mathf.Abs(wander.position.y) < 0.01f, "a ground point");
 
+        // On raised ground the next point is on that ground.
+        GameObject hill = new GameObject("_hill") { layer = LayerMask.NameToLayer("Ground") };
+        hill.AddComponent<BoxCollider>().size = new Vector3(40f, 1f, 40f);
+        hill.transform.position = c.transform.position + new Vector3(0f, 4.5f, 0f);
+        c.transform.position += new Vector3(0f, 5f, 0f);
+        SceneBuilder.Set(c.GetComponent<WanderBehavior>(), "_currentWanderResetTimer", 100f);
+        Step();
+        Assert.True(Mathf.Abs(wander.position.y - hill.transform.position.y - 0.5f) < 0.01f, "a point on the raised ground: " + wander.position);
+        Object.Destroy(hill);
+        c.transform.position -= new Vector3(0f, 5f, 0f);
+
         P.transform.position = c.transform.position + new Vector3(12f, 0f, 0f);
         Step();
         Text tag = Get<Text>(c, "_creepTagText");
@@ -103,6 +114,9 @@ public class WorldTests : GameTest
         Assert.Same(P, c._playerTagged);
         Assert.Same(P.netIdentity, c._targetedNetObj);
         Assert.True(bar.activeSelf);
+        c._scriptCreep._showHealthBar = false;
+        Step();
+        Assert.False(bar.activeSelf, "the creep's asset hides it");
         Step(200);
         Vector3 gap = P.transform.position - c.transform.position; gap.y = 0f;
         Assert.True(gap.magnitude < 4f, "chased the player: " + gap.magnitude);
@@ -169,6 +183,11 @@ public class WorldTests : GameTest
         Strike(c.transform.position, 10, DamageWeight.Heavy, 50f);
         Assert.True(c._creepAnim.GetCurrentAnimatorStateInfo(2).IsName("Hurt"));
         Assert.Equal(50f * 1.35f * 0.565f, Flat(c._creepRB.velocity), 1);
+        Step(100);
+
+        // 18 of 89 is 20 %, the bound of two bands: only the lower one counts (Light x0.25).
+        Strike(c.transform.position, 18, DamageWeight.Light, 50f);
+        Assert.Equal(50f * 0.25f * 0.565f, Flat(c._creepRB.velocity), 1);
     }
 
     static float Flat(Vector3 v) { v.y = 0f; return v.magnitude; }
@@ -206,6 +225,7 @@ public class WorldTests : GameTest
         Assert.True(Flat(P.transform.position - c.transform.position) < gap - 1f, "leaps at the player");
         Assert.True(player._currentHealth < health, "the leap hits the player");
         Assert.False(Get<bool>(j, "_isJumpAttacking"));
+        Assert.True(Get<float>(j, "_currentCooldownRate") > 1.5f, "the reset keeps the launch's cooldown");
         Assert.True(c._creepSubCollider.enabled);
         Assert.True(c._creepAnim.GetCurrentAnimatorStateInfo(1).IsName("Empty"));
     }
@@ -261,7 +281,6 @@ public class WorldTests : GameTest
         GameObject go = so.gameObject;
         Rigidbody rb = go.GetComponent<Rigidbody>();
         go.GetComponent<SphereCollider>().center = new Vector3(0f, 0.29f, 0f);
-        so.dissipateOnCollide = true;
         so.objectSpawn_OnCollide = Pooled("_burst");
         SceneBuilder.Set(so, "objectSpawn_interval", Pooled("_spark"));
         SceneBuilder.Set(so, "spawnIntervals", 2);
@@ -277,9 +296,17 @@ public class WorldTests : GameTest
         Assert.True(so.isCollided, "collided with the ground");
         Assert.True(go.transform.position.y < 0.05f);
         Assert.Equal(Vector3.zero, rb.velocity);
-        Assert.True(Live("_burst") >= 1, "spawned on collide");
         Step(50);
+        Assert.Equal(1, Live("_burst")); // one collide spawn while it rests on the ground
         Assert.Equal(2, Live("_spark")); // interval spawns at 0.25 and 0.70 s
+
+        so.dissipateOnCollide = true;
+        go.SetActive(false);
+        go.transform.position = new Vector3(5f, 3f, 5f);
+        go.SetActive(true);
+        for (int i = 0; i < 200 && !so.isCollided; i++) Step();
+        Step(2);
+        Assert.False(go.activeSelf, "dissipated on collide");
     }
 
     [Fact]
@@ -448,5 +475,15 @@ public class WorldTests : GameTest
         Assert.False(col.enabled);
         Strike(b.transform.position, 1);
         Assert.Equal(3, b._currentHit);
+
+        // The inspector's defaults, one visual and one hit: the hit keeps the visual.
+        SceneBuilder.Set(b, "_objectVisualObjects", new[] { visuals[0] });
+        SceneBuilder.Set(b, "_maxHits", 1);
+        b._currentHit = 0;
+        col.enabled = true;
+        Step();
+        Strike(b.transform.position, 1);
+        Assert.Equal(1, b._currentHit);
+        Assert.True(visuals[0].activeSelf);
     }
 }

@@ -86,6 +86,7 @@ namespace UnityEngine.Animations
         public Vector3 translationAtRest;
         public Vector3 rotationAtRest;
         public int AddSource(ConstraintSource source) { m_Sources.Add(source); return m_Sources.Count - 1; }
+        public void SetSource(int index, ConstraintSource source) => m_Sources[index] = source;
 
         void LateUpdate()
         {
