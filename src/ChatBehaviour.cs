@@ -14,7 +14,7 @@ public class ChatBehaviour : NetworkBehaviour
     public List<string> _chatMessages = new List<string>();
 
     [TargetRpc]
-    public void Target_GameLogicMessaage(string _message)
+    public void Target_GameLogicMessage(string _message)
     {
         _chatMessages.Add(_message);
     }

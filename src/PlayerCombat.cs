@@ -540,12 +540,12 @@ public class PlayerCombat : NetworkBehaviour
                 if (_swingState == 1)
                 {
                     _pMove.Target_InitJump(20f, -35f, 43.5f);
-                    _pMove.Target_LockLookRoationMidair();
+                    _pMove.Target_LockLookRotationMidair();
                 }
                 if (_swingState == 2)
                 {
                     _pMove.Target_InitJump(28f, -45f, 43.5f);
-                    _pMove.Target_LockLookRoationMidair();
+                    _pMove.Target_LockLookRotationMidair();
                 }
             }
         }

@@ -26,12 +26,12 @@ public class PlayerDungeoneering : NetworkBehaviour
     /// Runs on the server only; the player is told of the key before the flag is set.
     /// </summary>
     [ServerCallback]
-    public void Recieve_DungeonKey(DungeonKey_Type _key)
+    public void Receive_DungeonKey(DungeonKey_Type _key)
     {
         if (!NetworkServer.active) { return; }
 
         // An unlisted key type still sends the message but changes no flag.
-        _cB.Target_GameLogicMessaage("You recieved a " + _key + " Key.");
+        _cB.Target_GameLogicMessage("You recieved a " + _key + " Key.");
 
         switch (_key)
         {
@@ -50,14 +50,14 @@ public class PlayerDungeoneering : NetworkBehaviour
     }
 
     /// <summary>
-    /// Mirror of Recieve_DungeonKey; clears the flag and tells the owning client.
+    /// Mirror of Receive_DungeonKey; clears the flag and tells the owning client.
     /// </summary>
     [ServerCallback]
     public void Remove_DungeonKey(DungeonKey_Type _key)
     {
         if (!NetworkServer.active) { return; }
 
-        _cB.Target_GameLogicMessaage("You lost a " + _key + " Key.");
+        _cB.Target_GameLogicMessage("You lost a " + _key + " Key.");
 
         switch (_key)
         {

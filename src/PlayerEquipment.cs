@@ -82,7 +82,7 @@ public class PlayerEquipment : NetworkBehaviour
 
         if (_sCast._levelRequirement > _pStats._currentLevel)
         {
-            _cBehaviour.Target_GameLogicMessaage("Cannot equip, not high enough level. (REQ LVL: " + _sCast._levelRequirement + ")");
+            _cBehaviour.Target_GameLogicMessage("Cannot equip, not high enough level. (REQ LVL: " + _sCast._levelRequirement + ")");
             return;
         }
 
@@ -159,7 +159,7 @@ public class PlayerEquipment : NetworkBehaviour
             {
                 if (isServer)
                 {
-                    _cBehaviour.Target_GameLogicMessaage("Removed " + _equips[i]._heldItem._itemName + ".");
+                    _cBehaviour.Target_GameLogicMessage("Removed " + _equips[i]._heldItem._itemName + ".");
                 }
 
                 // Only armour has a visible model to take off here.
@@ -300,7 +300,7 @@ public class PlayerEquipment : NetworkBehaviour
 
         if (isServer)
         {
-            _cBehaviour.Target_GameLogicMessaage("Equipped " + _setEquipSlot._heldItem._itemName + ".");
+            _cBehaviour.Target_GameLogicMessage("Equipped " + _setEquipSlot._heldItem._itemName + ".");
             _pStats.Apply_StatCalculations();
         }
 

@@ -218,12 +218,12 @@ public class PlayerInteract : NetworkBehaviour
     }
 
     [Command] 
-    void Cmd_InteractWithItemObject(NetworkIdentity _itemObjNetdID)
+    void Cmd_InteractWithItemObject(NetworkIdentity _itemObjNetID)
     {
         //Make sure itemObj still exists;
-        if (_itemObjNetdID == null) return;
+        if (_itemObjNetID == null) return;
 
-        ItemObject itemObjData = _itemObjNetdID.GetComponent<ItemObject>();
+        ItemObject itemObjData = _itemObjNetID.GetComponent<ItemObject>();
 
         if (itemObjData._isPickedUp) return;
         //Check If capped;
@@ -240,7 +240,7 @@ public class PlayerInteract : NetworkBehaviour
         {
             //CHat Response;
             string pickupString = string.Format("Picked up {0}. (+{1})", GameManager._current._statLogics._currencyName, itemObjData._currencyDropAmount);
-            GetComponent<ChatBehaviour>().Target_GameLogicMessaage(pickupString);
+            GetComponent<ChatBehaviour>().Target_GameLogicMessage(pickupString);
             _pInventory.AddCurrency(itemObjData._currencyDropAmount);
         }
 

@@ -62,7 +62,7 @@ public class PlayerMove : NetworkBehaviour
     [SerializeField] float _jumpForce = 20f;
     private float _bounceForce = 0f;
     private float _bounceForwardForce = 0f;
-    private float _bouncGravMultiply = 0f;
+    private float _bounceGravMultiply = 0f;
 
     //Standard jump force
     [SerializeField] float _standardJumpForce = 20f;
@@ -91,11 +91,11 @@ public class PlayerMove : NetworkBehaviour
     {
         get
         {
-            PhysicsScene myPhyiscs = gameObject.scene.GetPhysicsScene();
+            PhysicsScene myPhysics = gameObject.scene.GetPhysicsScene();
             RaycastHit hit;
             // The sphere cast only runs when grounded. Reading this property calls RayGroundCheck
             // and caches the hit normal for the slide.
-            if (RayGroundCheck() && myPhyiscs.SphereCast(transform.position, _slopeDetectRadius, -Vector3.up, out hit, 1.5f, LayerMask.GetMask("Default", "Ground")))
+            if (RayGroundCheck() && myPhysics.SphereCast(transform.position, _slopeDetectRadius, -Vector3.up, out hit, 1.5f, LayerMask.GetMask("Default", "Ground")))
             {
                 _hitPointNormal = hit.normal;
                 return Vector3.Angle(_hitPointNormal, Vector3.up) > _playerController.slopeLimit;
@@ -150,7 +150,7 @@ public class PlayerMove : NetworkBehaviour
                 // bounce.
                 if (_movementLockType == MovementLockType.Soft_lock_bounce)
                 {
-                    Init_Jump(_bounceForce, _bounceForwardForce, _bouncGravMultiply);
+                    Init_Jump(_bounceForce, _bounceForwardForce, _bounceGravMultiply);
                     _pVisual.Cmd_CrossFadeAnim("hurt_small", 0f, 1);
                 }
             }
@@ -235,7 +235,7 @@ public class PlayerMove : NetworkBehaviour
     }
 
     [TargetRpcAttribute]
-    public void Target_LockLookRoationMidair()
+    public void Target_LockLookRotationMidair()
     {
         _lockControlMidair = true;
     }
@@ -337,9 +337,9 @@ public class PlayerMove : NetworkBehaviour
         // against a jump.
         if (_currentMovementAction == MovementAction.Jumping || _currentMovementAction == MovementAction.JumpDashing || _currentMovementAction == MovementAction.Falling) { return false; }
 
-        PhysicsScene myPhyiscs = gameObject.scene.GetPhysicsScene();
+        PhysicsScene myPhysics = gameObject.scene.GetPhysicsScene();
         RaycastHit hit;
-        if (myPhyiscs.Raycast(transform.position, Vector3.down, out hit, (_playerController.height / 2) * 12.5f, LayerMask.GetMask("Default", "Ground")))
+        if (myPhysics.Raycast(transform.position, Vector3.down, out hit, (_playerController.height / 2) * 12.5f, LayerMask.GetMask("Default", "Ground")))
         {
             // Any surface whose normal is not exactly straight up counts as a slope.
             if (hit.normal != Vector3.up)
@@ -356,9 +356,9 @@ public class PlayerMove : NetworkBehaviour
         if (_jumpToLandBuffer) { return false; }
 
         LayerMask mask = LayerMask.GetMask("Default", "Ground");
-        PhysicsScene myPhyiscs = gameObject.scene.GetPhysicsScene();
+        PhysicsScene myPhysics = gameObject.scene.GetPhysicsScene();
         RaycastHit hit;
-        if (myPhyiscs.SphereCast(transform.position, 0.25f, Vector3.down, out hit, groundDetection, mask) || _playerController.isGrounded)
+        if (myPhysics.SphereCast(transform.position, 0.25f, Vector3.down, out hit, groundDetection, mask) || _playerController.isGrounded)
         {
             // Landing from any airborne state restores slope limit, step offset, jump force and
             // gravity, and sets the state to Idle. Calling this check therefore has side effects.
@@ -430,7 +430,7 @@ public class PlayerMove : NetworkBehaviour
     {
         _bounceForce = _force;
         _bounceForwardForce = _forwardForce;
-        _bouncGravMultiply = _gravityMultiply;
+        _bounceGravMultiply = _gravityMultiply;
     }
 
     [ClientCallbackAttribute]
@@ -673,11 +673,11 @@ public class PlayerMove : NetworkBehaviour
         _playerController.Move(_jumpForwardForce * Time.deltaTime * transform.forward);
 
         //Stop Jump If Hitting Ceiling
-        PhysicsScene myPhyiscs = gameObject.scene.GetPhysicsScene();
+        PhysicsScene myPhysics = gameObject.scene.GetPhysicsScene();
 
         // Checks both the controller's own collision flag and a short ray from 2.5 units above the
         // pivot, so a head bump ends the jump even when the controller reports no contact above.
-        bool ceiling = ((_playerController.collisionFlags & CollisionFlags.Above) != 0) || myPhyiscs.Raycast(transform.position + new Vector3(0, 2.5f, 0), Vector3.up, .65f, LayerMask.GetMask("Default", "Ground"));
+        bool ceiling = ((_playerController.collisionFlags & CollisionFlags.Above) != 0) || myPhysics.Raycast(transform.position + new Vector3(0, 2.5f, 0), Vector3.up, .65f, LayerMask.GetMask("Default", "Ground"));
         // Resetting the params also puts the state back to Idle, so Handle_JumpActivity stops
         // running on the next frame.
         if (ceiling) { Reset_PlayerControllerParams(); }

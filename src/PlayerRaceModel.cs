@@ -667,11 +667,11 @@ public class PlayerRaceModel : MonoBehaviour
     /// </summary>
     public void Remove_ChestPieceDisplay()
     {
-        Material[] _armorBodys = _armorBodyMesh.materials;
+        Material[] _armorBodies = _armorBodyMesh.materials;
         Material[] _armorBoobs = _armorBoobMesh.materials;
         ScriptablePlayerRace _race = _scriptablePlayerRace;
 
-        _armorBodys[_race._bodyMaterialIndex].mainTexture = _clearTexture;
+        _armorBodies[_race._bodyMaterialIndex].mainTexture = _clearTexture;
         _armorArmMesh.material.mainTexture = _clearTexture;
         _armorBoobs[0].mainTexture = _clearTexture;
         // The skirt is turned off before the cached leggings are reapplied, so the leggings
@@ -685,8 +685,8 @@ public class PlayerRaceModel : MonoBehaviour
         }
         else
         {
-            _armorBodys[_race._lowerLegMaterialIndex].mainTexture = _clearTexture;
-            _armorBodys[_race._upperLegMaterialIndex].mainTexture = _clearTexture;
+            _armorBodies[_race._lowerLegMaterialIndex].mainTexture = _clearTexture;
+            _armorBodies[_race._upperLegMaterialIndex].mainTexture = _clearTexture;
         }
         // Releases the breast pose on layer 6.
         _raceAnimator.CrossFade("Empty", 0, 6);

@@ -104,7 +104,7 @@ public class ScriptableSkill : ScriptableObject
         {
             _obj.Change_Mana(_obj._currentMana - _manaCost);
             _obj.Change_Health(_obj._currentHealth - _healthCost);
-            _obj.GetComponent<ChatBehaviour>().Target_GameLogicMessaage("Casted " + _skillName + ".");
+            _obj.GetComponent<ChatBehaviour>().Target_GameLogicMessage("Casted " + _skillName + ".");
         }
 
         for (int i = 0; i < _conditionOutputs.Length; i++)
