@@ -227,7 +227,7 @@ public class PlayerEquipment : NetworkBehaviour
 
         if (_scriptableItems[_index].GetType() == typeof(ScriptableWeapon))
         {
-            ScriptableWeapon _sCast1 = (ScriptableWeapon)_scriptableItems[_index];
+            ScriptableWeapon _scriptWeapon = (ScriptableWeapon)_scriptableItems[_index];
 
             if (_heldItems[_index]._isAltWeapon)
             {
@@ -246,30 +246,30 @@ public class PlayerEquipment : NetworkBehaviour
             {
                 if (GetComponentInChildren<PlayerRaceModel>())
                 {
-                    GetComponentInChildren<PlayerRaceModel>().Apply_WeaponDisplay(_sCast1);
+                    GetComponentInChildren<PlayerRaceModel>().Apply_WeaponDisplay(_scriptWeapon);
                 }
             }
             else if (!_heldItems[_index]._isAltWeapon && !GetComponent<PlayerCombat>()._isUsingAltWeapon)
             {
                 if (GetComponentInChildren<PlayerRaceModel>())
                 {
-                    GetComponentInChildren<PlayerRaceModel>().Apply_WeaponDisplay(_sCast1);
+                    GetComponentInChildren<PlayerRaceModel>().Apply_WeaponDisplay(_scriptWeapon);
                 }
             }
 
             // Throws if no slot carries the matching tag, since _setEquipSlot stays null.
-            _setEquipSlot._scriptableEquip = _sCast1;
+            _setEquipSlot._scriptableEquip = _scriptWeapon;
         }
 
         // Exact type match, so a subclass of ScriptableShield is not placed in the shield slot.
         if (_scriptableItems[_index].GetType() == typeof(ScriptableShield))
         {
-            ScriptableShield _sCast2 = (ScriptableShield)_scriptableItems[_index];
+            ScriptableShield _scriptShield = (ScriptableShield)_scriptableItems[_index];
             _setEquipSlot = _shield;
 
             if (_hasAuthority) { Remove_CurrentItem(); }
 
-            _setEquipSlot._scriptableEquip = _sCast2;
+            _setEquipSlot._scriptableEquip = _scriptShield;
         }
 
         // Armour of a type not listed below leaves _setEquipSlot as set before, null for plain

@@ -9,7 +9,7 @@ using UnityEngine.Animations;
 public class PlayerGroundConstraint : NetworkBehaviour
 {
     //Components
-    private Player _mainPlayer = null;
+    private Player _player = null;
     private PlayerMove _pMov = null;
 
     [Header("Constraints")]
@@ -23,7 +23,7 @@ public class PlayerGroundConstraint : NetworkBehaviour
     //Awake
     private void Awake()
     {
-        _mainPlayer = GetComponent<Player>();
+        _player = GetComponent<Player>();
         _pMov = GetComponent<PlayerMove>();
     }
 
@@ -72,7 +72,7 @@ public class PlayerGroundConstraint : NetworkBehaviour
         }
 
         // While loading the marker stays on the player and nothing follows.
-        if (_mainPlayer._currentGameCondition == GameCondition.Loading_Game)
+        if (_player._currentGameCondition == GameCondition.Loading_Game)
         {
             _constraintVirtualPosition.SetParent(transform);
             _constraintVirtualPosition.localPosition = Vector3.zero;

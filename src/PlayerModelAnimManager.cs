@@ -343,11 +343,11 @@ public class PlayerModelAnimManager : MonoBehaviour
 
         if (_pSound._aSrcGeneral.enabled == false) { return; }
 
-        ScriptableWeaponType _scriptVar = _pCombat._scriptableWeaponType;
+        ScriptableWeaponType _weaponType = _pCombat._scriptableWeaponType;
 
-        if (_scriptVar._swingSfx)
+        if (_weaponType._swingSfx)
         {
-            _pSound._aSrcGeneral.PlayOneShot(_scriptVar._swingSfx, 0.45f);
+            _pSound._aSrcGeneral.PlayOneShot(_weaponType._swingSfx, 0.45f);
         }
         else
         {
@@ -363,11 +363,11 @@ public class PlayerModelAnimManager : MonoBehaviour
 
         if (_pSound._aSrcGeneral.enabled == false) { return; }
 
-        ScriptableWeaponType _scriptVar = _pCombat._scriptableWeaponType;
+        ScriptableWeaponType _weaponType = _pCombat._scriptableWeaponType;
 
-        if (_scriptVar._unsheatheSfx)
+        if (_weaponType._unsheatheSfx)
         {
-            _pSound._aSrcGeneral.PlayOneShot(_scriptVar._unsheatheSfx, 0.45f);
+            _pSound._aSrcGeneral.PlayOneShot(_weaponType._unsheatheSfx, 0.45f);
         }
         else
         {
@@ -392,12 +392,12 @@ public class PlayerModelAnimManager : MonoBehaviour
         if (!_pMove.RayGroundCheck()) { return; }
 
         Vector3 _downwardRayPos = transform.position; _downwardRayPos.y = transform.position.y + 3.5f;
-        _physics.SphereCast(_downwardRayPos, 0.3f, Vector3.down, out RaycastHit _slopeHit, Mathf.Infinity, LayerMask.GetMask("Ground", "Water"));
+        _physics.SphereCast(_downwardRayPos, 0.3f, Vector3.down, out RaycastHit _groundHit, Mathf.Infinity, LayerMask.GetMask("Ground", "Water"));
         // The pitch is set before the hit check, so it changes even when no sound plays. The
         // jitter is slightly off-centre, about ±0.095.
         _pSound._aSrcFootstep.pitch = _raceModel._scriptablePlayerRace._footstepPitch + Random.Range(-0.0946982f, 0.0945692f); // get pitch from scriptable race info + randomized value
 
-        if (!_slopeHit.collider) { return; }
+        if (!_groundHit.collider) { return; }
 
         // Water takes priority over the ground type. The enabled check on the footstep source is
         // made only on the GroundType branch.
@@ -405,9 +405,9 @@ public class PlayerModelAnimManager : MonoBehaviour
         {
             _pSound._aSrcFootstep.PlayOneShot(_pSound._waterWalkStep, 1);
         }
-        else if (_slopeHit.collider.gameObject.GetComponent<GroundType>())
+        else if (_groundHit.collider.gameObject.GetComponent<GroundType>())
         {
-            GroundType _groundType = _slopeHit.collider.gameObject.GetComponent<GroundType>();
+            GroundType _groundType = _groundHit.collider.gameObject.GetComponent<GroundType>();
 
             if (_pSound._aSrcFootstep.enabled == false) { return; }
 

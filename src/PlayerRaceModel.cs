@@ -717,14 +717,14 @@ public class PlayerRaceModel : MonoBehaviour
         if (!_scriptWeapon) { return; }
         if (GetComponentInParent<PlayerCombat>())
         {
-            PlayerCombat _isSheathed = GetComponentInParent<PlayerCombat>();
+            PlayerCombat _combat = GetComponentInParent<PlayerCombat>();
             PlayerVisual _visual = GetComponentInParent<PlayerVisual>();
-            if (_isSheathed._currentSheathCondition == WeaponSheathCondition.Sheathed)
+            if (_combat._currentSheathCondition == WeaponSheathCondition.Sheathed)
             {
                 // A null clip handle becomes the empty string, so CrossFade always gets a string.
                 _visual.Local_CrossFadeAnim(_scriptWeapon.weaponType._weaponTypeUnsheatheClipHandle ?? "", 0, 2);
             }
-            if (_isSheathed._currentSheathCondition == WeaponSheathCondition.Unsheathed)
+            if (_combat._currentSheathCondition == WeaponSheathCondition.Unsheathed)
             {
                 _visual.Local_CrossFadeAnim(_scriptWeapon.weaponType._weaponTypeSheatheClipHandle ?? "", 0, 2);
             }
@@ -737,9 +737,9 @@ public class PlayerRaceModel : MonoBehaviour
 
     public void Remove_WeaponDisplay()
     {
-        PlayerModelAnimManager _visual = GetComponentInChildren<PlayerModelAnimManager>();
-        _visual.Hide_SheathedWeaponRenders();
-        _visual.Hide_UnsheathedWeaponRenders();
+        PlayerModelAnimManager _animManager = GetComponentInChildren<PlayerModelAnimManager>();
+        _animManager.Hide_SheathedWeaponRenders();
+        _animManager.Hide_UnsheathedWeaponRenders();
     }
     #endregion
 
@@ -812,8 +812,8 @@ public class PlayerRaceModel : MonoBehaviour
 
         // Unity's object-to-bool conversion tests for a live texture. Without one, the renderer
         // keeps its current texture and only gets the body colour.
-        bool _nonNull = _scriptablePlayerRace._skinTextureGroups[_setTextureIndex]._earTexture;
-        if (_nonNull)
+        bool _hasEarTexture = _scriptablePlayerRace._skinTextureGroups[_setTextureIndex]._earTexture;
+        if (_hasEarTexture)
         {
             _renderer.material.mainTexture = _scriptablePlayerRace._skinTextureGroups[_setTextureIndex]._earTexture;
         }
@@ -892,9 +892,9 @@ public class PlayerRaceModel : MonoBehaviour
 
         SkinnedMeshRenderer _renderer = _tailDisplays[_setTailIndex];
         // Unity's object-to-bool conversion is true when the skin group has a tail texture.
-        bool _textureNull = _scriptablePlayerRace._skinTextureGroups[_setTextureIndex]._tailTexture;
+        bool _hasTailTexture = _scriptablePlayerRace._skinTextureGroups[_setTextureIndex]._tailTexture;
 
-        if (_textureNull)
+        if (_hasTailTexture)
         {
             _renderer.material.mainTexture = _scriptablePlayerRace._skinTextureGroups[_setTextureIndex]._tailTexture;
         }
