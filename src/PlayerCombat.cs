@@ -511,14 +511,14 @@ public class PlayerCombat : NetworkBehaviour
     /// </summary>
     public void Init_ShootProjectile(int _swingState)
     {
-        if (_rangeProjectileParticles[(int)_swingState] != null) { _rangeProjectileParticles[(int)_swingState].Play(); }
-        else if (!_equippedWeapon._weaponProjectiles[(int)_swingState])
+        if (_rangeProjectileParticles[_swingState] != null) { _rangeProjectileParticles[_swingState].Play(); }
+        else if (!_equippedWeapon._weaponProjectiles[_swingState])
         {
             Debug.LogWarning("No weapon projectile object found on the scriptable weapon. Check it to make sure it does.");
         }
         else
         {
-            GameObject obj = PoolManager._current.RequestObject(_equippedWeapon._weaponProjectiles[(int)_swingState].name, 0f);
+            GameObject obj = PoolManager._current.RequestObject(_equippedWeapon._weaponProjectiles[_swingState].name, 0f);
             obj.transform.SetPositionAndRotation(_rangeWeaponBulletPos.position, _rangeWeaponBulletPos.rotation);
             // The projectile is parented to the player only while its DamageCollider reads the
             // owner's info, then detached so it moves independently of the player.
@@ -536,7 +536,7 @@ public class PlayerCombat : NetworkBehaviour
                 {
                     objDmgCol._combatElement = _equippedWeapon._combatElement;
                 }
-                objDmgCol._damageForce = _equippedWeapon._weaponForces[(int)_swingState];
+                objDmgCol._damageForce = _equippedWeapon._weaponForces[_swingState];
                 if (_swingState == 1)
                 {
                     _pMove.Target_InitJump(20f, -35f, 43.5f);

@@ -416,8 +416,8 @@ public class PlayerModelAnimManager : MonoBehaviour
         }
         else
         {
-            _pSound._aSrcFootstep.PlayOneShot(_pSound._footstepSounds[0], 1);
-            _pVisual.Play_FootstepEffect(0);
+            _pSound._aSrcFootstep.PlayOneShot(_pSound._footstepSounds[(int)GroundMaterial.Basic], 1);
+            _pVisual.Play_FootstepEffect((int)GroundMaterial.Basic);
         }
     }
 

@@ -151,7 +151,7 @@ public class PlayerMove : NetworkBehaviour
                 if (_movementLockType == MovementLockType.Soft_lock_bounce)
                 {
                     Init_Jump(_bounceForce, _bounceForwardForce, _bounceGravMultiply);
-                    _pVisual.Cmd_CrossFadeAnim("hurt_small", 0f, 1);
+                    _pVisual.Cmd_CrossFadeAnim("hurt_small", 0f, (int)VisualLayerIndex.Visual);
                 }
             }
         }

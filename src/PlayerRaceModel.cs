@@ -722,16 +722,16 @@ public class PlayerRaceModel : MonoBehaviour
             if (_combat._currentSheathCondition == WeaponSheathCondition.Sheathed)
             {
                 // A null clip handle becomes the empty string, so CrossFade always gets a string.
-                _visual.Local_CrossFadeAnim(_scriptWeapon.weaponType._weaponTypeUnsheatheClipHandle ?? "", 0, 2);
+                _visual.Local_CrossFadeAnim(_scriptWeapon.weaponType._weaponTypeUnsheatheClipHandle ?? "", 0, (int)VisualLayerIndex.Action);
             }
             if (_combat._currentSheathCondition == WeaponSheathCondition.Unsheathed)
             {
-                _visual.Local_CrossFadeAnim(_scriptWeapon.weaponType._weaponTypeSheatheClipHandle ?? "", 0, 2);
+                _visual.Local_CrossFadeAnim(_scriptWeapon.weaponType._weaponTypeSheatheClipHandle ?? "", 0, (int)VisualLayerIndex.Action);
             }
         }
         else
         {
-            _raceAnimator.CrossFade(_scriptWeapon.weaponType._weaponTypeSheatheClipHandle ?? "", 0, 2);
+            _raceAnimator.CrossFade(_scriptWeapon.weaponType._weaponTypeSheatheClipHandle ?? "", 0, (int)VisualLayerIndex.Action);
         }
     }
 

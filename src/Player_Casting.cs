@@ -50,7 +50,7 @@ public partial class PlayerCasting : NetworkBehaviour {
     void Start() {
         _syncSkills.Callback += OnSkillsUpdated;
         for (int i = 0; i < _syncSkills.Count; i++) {
-            OnSkillsUpdated(0, i, new SkillStruct(), _syncSkills[i]);
+            OnSkillsUpdated(SyncList<SkillStruct>.Operation.OP_ADD, i, new SkillStruct(), _syncSkills[i]);
         }
     }
 

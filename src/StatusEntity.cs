@@ -629,17 +629,17 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         {
             if (_combat._isAirAttacked)
             {
-                _visual.Rpc_CrossFadeAnim("hurt_big", 0f, 1);
+                _visual.Rpc_CrossFadeAnim("hurt_big", 0f, (int)VisualLayerIndex.Visual);
                 _visual.Rpc_PreventRotationLerp(0.45f);
             }
             else
             {
-                _visual.Rpc_CrossFadeAnim("hurt_small", 0f, 1);
+                _visual.Rpc_CrossFadeAnim("hurt_small", 0f, (int)VisualLayerIndex.Visual);
             }
         }
         else
         {
-            _visual.Rpc_CrossFadeAnim("hurt_big", 0f, 1);
+            _visual.Rpc_CrossFadeAnim("hurt_big", 0f, (int)VisualLayerIndex.Visual);
             _visual.Rpc_RandomSpinPlayerModel(95.9f);
             _visual.Rpc_PreventRotationLerp(0.65f);
         }
