@@ -68,11 +68,11 @@ public class BreakableObject : NetworkBehaviour
     #endregion
 
     [ServerCallback]
-    public void Init_TakeHit(Vector3 _origin)
+    public void Init_TakeHit(Vector3 _hitDirection)
     {
         if (!NetworkServer.active) { return; }
         _currentHit += 1;
-        Rpc_BreakEffect(_origin);
+        Rpc_BreakEffect(_hitDirection);
     }
 
     #region RPCS
@@ -80,11 +80,11 @@ public class BreakableObject : NetworkBehaviour
     /// Rpc fired from server code to all clients to play sound and effect.
     /// </summary>
     [ClientRpc]
-    void Rpc_BreakEffect(Vector3 _originPos)
+    void Rpc_BreakEffect(Vector3 _hitDirection)
     {
         // Treats the attacker's forward direction as a look direction, so the effect faces along
         // the hit.
-        _breakEffect.transform.localRotation = Quaternion.LookRotation(_originPos);
+        _breakEffect.transform.localRotation = Quaternion.LookRotation(_hitDirection);
         _breakEffect.Play();
 
         //Vary the pitch in sound

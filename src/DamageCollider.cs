@@ -315,23 +315,23 @@ public class DamageCollider : MonoBehaviour
                 _atk = _isParentCreep._attack;
             }
 
-            int _additionalDefense = 1;
+            int _levelGapMultiplier = 1;
             if (_passedLevel > 0)
             {
                 if (_isParentPlayer)
                 {
                     // Each level the target is above the attacker multiplies evasion; a gap of 0
                     // or less counts as 1.
-                    _additionalDefense = _passedLevel - _isParentPlayer._currentLevel;
+                    _levelGapMultiplier = _passedLevel - _isParentPlayer._currentLevel;
                 }
                 if (_isParentCreep)
                 {
-                    _additionalDefense = _passedLevel - _isParentCreep._creepLevel;
+                    _levelGapMultiplier = _passedLevel - _isParentCreep._creepLevel;
                 }
-                if (_additionalDefense <= 0) { _additionalDefense = 1; }
+                if (_levelGapMultiplier <= 0) { _levelGapMultiplier = 1; }
                 // Evasion is capped at 95% so a hit is always possible; e.g. 0.2 evasion and a
                 // 3-level gap gives 0.6.
-                if (_passedEvasion > 0) { _passedEvasion *= _additionalDefense; _passedEvasion = Mathf.Clamp(_passedEvasion, 0f, 0.95f); }
+                if (_passedEvasion > 0) { _passedEvasion *= _levelGapMultiplier; _passedEvasion = Mathf.Clamp(_passedEvasion, 0f, 0.95f); }
             }
 
 

@@ -45,10 +45,10 @@ public class RigidbodySkillObject : SkillObject
     }
     public bool RayGroundCheck()
     {
-        LayerMask rayList = LayerMask.GetMask("Default", "Ground");
+        LayerMask groundMask = LayerMask.GetMask("Default", "Ground");
         // The ray is only gravity_groundDetection long (0.02 by default), so only ground just
         // under the pivot counts.
-        if (Physics.Raycast(transform.position, Vector3.down, gravity_groundDetection, rayList))
+        if (Physics.Raycast(transform.position, Vector3.down, gravity_groundDetection, groundMask))
             return true;
         else
             return false;
@@ -57,11 +57,11 @@ public class RigidbodySkillObject : SkillObject
     {
         if (constantForwardVelocity > 0f)
         {
-            Vector3 ffff = transform.forward * constantForwardVelocity;
+            Vector3 forwardVelocity = transform.forward * constantForwardVelocity;
             // Keeps the current vertical speed so gravity and the launch lift still act while
             // horizontal speed is fixed.
-            ffff.y = rb.velocity.y;
-            rb.velocity = ffff;
+            forwardVelocity.y = rb.velocity.y;
+            rb.velocity = forwardVelocity;
         }
 
         Handle_Gravity();

@@ -485,17 +485,17 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         // -- Update health
         Rpc_DisplayHitEffect(_dmgStruct._damageWeight, _dmgStruct._damageElement._elementName);
 
-        int _rem = _currentHealth - _dmgStruct._damageValue;
-        if (_rem <= 0) { _rem = 0; }
+        int _remainingHealth = _currentHealth - _dmgStruct._damageValue;
+        if (_remainingHealth <= 0) { _remainingHealth = 0; }
 
 
         #region -- Calculate and Update Force Parameters
         // Percentage of max health this hit removes, rounded to a whole number; e.g. 30 damage
         // against 200 max health gives 15, which selects the 10-20% band.
-        float _p = (float)_dmgStruct._damageValue / (float)_pStats._statStruct._maxHealth * 100f;
-        _p = Mathf.RoundToInt(_p);
+        float _damagePercent = (float)_dmgStruct._damageValue / (float)_pStats._statStruct._maxHealth * 100f;
+        _damagePercent = Mathf.RoundToInt(_damagePercent);
 
-        Change_Health(_rem);
+        Change_Health(_remainingHealth);
 
         NetworkTransform _nTr = _isPlayer.GetComponent<NetworkTransform>();
         PlayerVisual _visual = _isPlayer.GetComponent<PlayerVisual>();
@@ -503,118 +503,118 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         PlayerCasting _casting = _isPlayer.GetComponent<PlayerCasting>();
         PlayerMove _move = _isPlayer.GetComponent<PlayerMove>();
 
-        float _f = _dmgStruct._appliedForce;
+        float _force = _dmgStruct._appliedForce;
 
         // 0 > 10%
-        if (_p <= 10f && _p >= 0f)
+        if (_damagePercent <= 10f && _damagePercent >= 0f)
         {
             switch (_dmgStruct._damageWeight)
             {
                 case DamageWeight.Light:
-                    _f *= 0.085f;
+                    _force *= 0.085f;
                     break;
 
                 case DamageWeight.Medium:
-                    _f *= 0.35f;
+                    _force *= 0.35f;
                     break;
 
                 case DamageWeight.Heavy:
-                    _f *= 0.65f;
+                    _force *= 0.65f;
                     break;
             }
         }
 
         // 10 > 20%
-        if (_p <= 20f && _p > 10f)
+        if (_damagePercent <= 20f && _damagePercent > 10f)
         {
             switch (_dmgStruct._damageWeight)
             {
                 case DamageWeight.Light:
-                    _f *= 0.25f;
+                    _force *= 0.25f;
                     break;
 
                 case DamageWeight.Medium:
-                    _f *= 0.65f;
+                    _force *= 0.65f;
                     break;
 
                 case DamageWeight.Heavy:
-                    _f *= 1.35f;
+                    _force *= 1.35f;
                     break;
             }
         }
 
         // 20 > 30%
-        if (_p <= 30f && _p > 20f)
+        if (_damagePercent <= 30f && _damagePercent > 20f)
         {
             switch (_dmgStruct._damageWeight)
             {
                 case DamageWeight.Light:
-                    _f *= 0.45f;
+                    _force *= 0.45f;
                     break;
 
                 case DamageWeight.Medium:
-                    _f *= 1.35f;
+                    _force *= 1.35f;
                     break;
 
                 case DamageWeight.Heavy:
-                    _f *= 1.95f;
+                    _force *= 1.95f;
                     break;
             }
         }
 
         // 30 > 40%
-        if (_p <= 40f && _p > 30f)
+        if (_damagePercent <= 40f && _damagePercent > 30f)
         {
             switch (_dmgStruct._damageWeight)
             {
                 case DamageWeight.Light:
-                    _f *= 0.65f;
+                    _force *= 0.65f;
                     break;
 
                 case DamageWeight.Medium:
-                    _f *= 1.85f;
+                    _force *= 1.85f;
                     break;
 
                 case DamageWeight.Heavy:
-                    _f *= 2.75f;
+                    _force *= 2.75f;
                     break;
             }
         }
 
         // 40 > 50%
-        if (_p <= 50f && _p > 40f)
+        if (_damagePercent <= 50f && _damagePercent > 40f)
         {
             switch (_dmgStruct._damageWeight)
             {
                 case DamageWeight.Light:
-                    _f *= 0.95f;
+                    _force *= 0.95f;
                     break;
 
                 case DamageWeight.Medium:
-                    _f *= 2.35f;
+                    _force *= 2.35f;
                     break;
 
                 case DamageWeight.Heavy:
-                    _f *= 3.45f;
+                    _force *= 3.45f;
                     break;
             }
         }
 
         // over 50%
-        if (_p > 50f)
+        if (_damagePercent > 50f)
         {
             switch (_dmgStruct._damageWeight)
             {
                 case DamageWeight.Light:
-                    _f *= 1.45f;
+                    _force *= 1.45f;
                     break;
 
                 case DamageWeight.Medium:
-                    _f *= 2.95f;
+                    _force *= 2.95f;
                     break;
 
                 case DamageWeight.Heavy:
-                    _f *= 4.75f;
+                    _force *= 4.75f;
                     break;
             }
         }
@@ -623,9 +623,9 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         #region -- Calculate Knockback
         // Knockback is capped at 64.65 and never negative; 45.65 is the threshold between a small
         // and a big hurt reaction.
-        float _clamp = Mathf.Clamp(_f, 0f, 64.65f);
+        float _knockback = Mathf.Clamp(_force, 0f, 64.65f);
 
-        if (_clamp < 45.65f)
+        if (_knockback < 45.65f)
         {
             if (_combat._isAirAttacked)
             {
@@ -652,7 +652,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
 
         // A big hit or any hit while air-attacked bounces the player, interrupts combat and
         // cancels an active cast.
-        if (_clamp >= 45.65f || _combat._isAirAttacked)
+        if (_knockback >= 45.65f || _combat._isAirAttacked)
         {
             _move.Target_SetBounceParams(Random.Range(13.5f, 23.69f), Random.Range(-12.65f, -20.45f), 30.15f);
             _move.Target_LockMovement(MovementLockType.Soft_lock_bounce, 0.025f);
@@ -665,11 +665,11 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         }
 
 
-        // The vertical launch value is the negated force plus up to 9.5 extra, so a clamp of 40
+        // The vertical launch value is the negated force plus up to 9.5 extra, so a knockback of 40
         // launches with somewhere between -40 and -49.5.
-        if (_clamp != 0f)
+        if (_knockback != 0f)
         {
-            _move.Target_InitJump(_clamp, -_clamp - Random.Range(0f, 9.5f), 45.5f);
+            _move.Target_InitJump(_knockback, -_knockback - Random.Range(0f, 9.5f), 45.5f);
         }
         #endregion
         #endregion
@@ -731,8 +731,8 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
 
 
         // Calculate
-        float _p = (float)_dmgStruct._damageValue / (float)_isCreep._MaxHealth * 100f;
-        _p = Mathf.RoundToInt(_p);
+        float _damagePercent = (float)_dmgStruct._damageValue / (float)_isCreep._MaxHealth * 100f;
+        _damagePercent = Mathf.RoundToInt(_damagePercent);
 
 
         // Health is written before the death check so the check reads the new value; creep health
@@ -749,25 +749,25 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         #region -- Calculate whether to enter Hurt state via Probability
         // Pain roll in 0..255, lowered by the damage weight; the creep enters the hurt state when
         // the result is at or below its base pain chance, so Heavy hits stagger most often.
-        int _a = UnityEngine.Random.Range(0, 256);
+        int _painRoll = UnityEngine.Random.Range(0, 256);
 
         switch (_dmgStruct._damageWeight)
         {
             case DamageWeight.Light:
-                _a -= 30;
+                _painRoll -= 30;
                 break;
 
             case DamageWeight.Medium:
-                _a -= 25;
+                _painRoll -= 25;
                 break;
 
             case DamageWeight.Heavy:
-                _a -= 45;
+                _painRoll -= 45;
                 break;
         }
 
 
-        if (_a <= _isCreep._scriptCreep._basePainStateChance)
+        if (_painRoll <= _isCreep._scriptCreep._basePainStateChance)
         {
             _isCreep.Server_CrossFadeAnim("Hurt", 0.01f, 2);
             _isCreep.Server_CrossFadeAnim("Empty", 0f, 1);
@@ -777,118 +777,118 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
 
 
         Rigidbody _rb = _isCreep._creepRB;
-        float _f = _dmgStruct._appliedForce;
+        float _force = _dmgStruct._appliedForce;
 
         // 0 > 10%
-        if (_p <= 10f && _p >= 0f)
+        if (_damagePercent <= 10f && _damagePercent >= 0f)
         {
             switch (_dmgStruct._damageWeight)
             {
                 case DamageWeight.Light:
-                    _f *= 0.085f;
+                    _force *= 0.085f;
                     break;
 
                 case DamageWeight.Medium:
-                    _f *= 0.35f;
+                    _force *= 0.35f;
                     break;
 
                 case DamageWeight.Heavy:
-                    _f *= 0.65f;
+                    _force *= 0.65f;
                     break;
             }
         }
 
         // 10 > 20%
-        if (_p <= 20f && _p > 10f)
+        if (_damagePercent <= 20f && _damagePercent > 10f)
         {
             switch (_dmgStruct._damageWeight)
             {
                 case DamageWeight.Light:
-                    _f *= 0.25f;
+                    _force *= 0.25f;
                     break;
 
                 case DamageWeight.Medium:
-                    _f *= 0.65f;
+                    _force *= 0.65f;
                     break;
 
                 case DamageWeight.Heavy:
-                    _f *= 1.35f;
+                    _force *= 1.35f;
                     break;
             }
         }
 
         // 20 > 30%
-        if (_p <= 30f && _p > 20f)
+        if (_damagePercent <= 30f && _damagePercent > 20f)
         {
             switch (_dmgStruct._damageWeight)
             {
                 case DamageWeight.Light:
-                    _f *= 0.45f;
+                    _force *= 0.45f;
                     break;
 
                 case DamageWeight.Medium:
-                    _f *= 1.35f;
+                    _force *= 1.35f;
                     break;
 
                 case DamageWeight.Heavy:
-                    _f *= 1.95f;
+                    _force *= 1.95f;
                     break;
             }
         }
 
         // 30 > 40%
-        if (_p <= 40f && _p > 30f)
+        if (_damagePercent <= 40f && _damagePercent > 30f)
         {
             switch (_dmgStruct._damageWeight)
             {
                 case DamageWeight.Light:
-                    _f *= 0.65f;
+                    _force *= 0.65f;
                     break;
 
                 case DamageWeight.Medium:
-                    _f *= 1.85f;
+                    _force *= 1.85f;
                     break;
 
                 case DamageWeight.Heavy:
-                    _f *= 2.75f;
+                    _force *= 2.75f;
                     break;
             }
         }
 
         // 40 > 50%
-        if (_p <= 50f && _p > 40f)
+        if (_damagePercent <= 50f && _damagePercent > 40f)
         {
             switch (_dmgStruct._damageWeight)
             {
                 case DamageWeight.Light:
-                    _f *= 0.95f;
+                    _force *= 0.95f;
                     break;
 
                 case DamageWeight.Medium:
-                    _f *= 2.35f;
+                    _force *= 2.35f;
                     break;
 
                 case DamageWeight.Heavy:
-                    _f *= 3.45f;
+                    _force *= 3.45f;
                     break;
             }
         }
 
         // over 50%
-        if (_p > 50f)
+        if (_damagePercent > 50f)
         {
             switch (_dmgStruct._damageWeight)
             {
                 case DamageWeight.Light:
-                    _f *= 1.45f;
+                    _force *= 1.45f;
                     break;
 
                 case DamageWeight.Medium:
-                    _f *= 2.95f;
+                    _force *= 2.95f;
                     break;
 
                 case DamageWeight.Heavy:
-                    _f *= 4.75f;
+                    _force *= 4.75f;
                     break;
             }
         }
@@ -897,21 +897,21 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
 
         // Creep force is capped at 135.65 and then scaled by 0.565, so the largest possible
         // knockback is about 76.6; the heavy hurt animation starts at 65.6 after scaling.
-        float _clamp = Mathf.Clamp(_f, 0f, 135.65f); // limit to 135
-        _clamp *= 0.565f;
-        if (_clamp > 0f)
+        float _knockback = Mathf.Clamp(_force, 0f, 135.65f); // limit to 135
+        _knockback *= 0.565f;
+        if (_knockback > 0f)
         {
             _isCreep._pathFindCtrl.Disable_Pathfinding(1.54f); // Stops agent from moving or chasing
 
             // With no hit direction the creep is pushed straight backward from where it faces;
             // otherwise along the hit direction.
-            Vector3 _d = _rb.gameObject.transform.forward * -_clamp;
+            Vector3 _knockbackVelocity = _rb.gameObject.transform.forward * -_knockback;
             if (_dmgStruct._dir != Vector3.zero)
             {
-                _d = _dmgStruct._dir * _clamp;
+                _knockbackVelocity = _dmgStruct._dir * _knockback;
             }
 
-            if (_clamp >= 65.6f)
+            if (_knockback >= 65.6f)
             {
                 _isCreep.Server_CrossFadeAnim("Hurt_Heavy", 0.01f, 2);
                 _isCreep._creepBehavior._knockbackBuffer = 0.15f;
@@ -919,8 +919,8 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
 
             // Upward lift is a fixed share of the scaled force, e.g. a force of 50 gives 24.6
             // vertical velocity.
-            _d.y = _clamp * 0.492f;
-            _rb.velocity = _d;
+            _knockbackVelocity.y = _knockback * 0.492f;
+            _rb.velocity = _knockbackVelocity;
         }
 
         _isCreep.BaseCreep_OnHurt();
@@ -960,7 +960,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
 
 
 
-    void Spawn_OnHitFloatText(FloatTextColor _i, int oldValue, int newValue)
+    void Spawn_OnHitFloatText(FloatTextColor _color, int oldValue, int newValue)
     {
         if (!Player._mainPlayer)
         {
@@ -973,7 +973,6 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         }
 
         // The floating number is the amount lost, e.g. 120 to 95 shows 25.
-        int _calc = oldValue - newValue;
-        GameManager._current.Spawn_FloatingText(_calc.ToString(), GetComponent<NetworkIdentity>(), _i, 9f);
+        GameManager._current.Spawn_FloatingText((oldValue - newValue).ToString(), GetComponent<NetworkIdentity>(), _color, 9f);
     }
 }
