@@ -32,7 +32,7 @@ public class DungeonKey : NetworkBehaviour
     {
         if (_newBool)
         {
-            _keyPickupEffects[(int)_keyType].gameObject.SetActive(true);
+            _keyPickupEffects[(int)_keyType].SetActive(true);
         }
     }
 

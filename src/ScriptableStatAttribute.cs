@@ -36,8 +36,7 @@ public class ScriptableStatAttribute : ScriptableObject
     public void Apply_AttributeCalculation (PlayerStats _pStats, int _atbValue, StatStruct _statStruct)
     {
         if (!_pStats.isServer) { return; }
-        StatStruct _playerApplyStruct = CalculateStatStruct(_pStats, _atbValue, _statStruct);
-        _pStats._newStatStruct = _playerApplyStruct;
+        _pStats._newStatStruct = CalculateStatStruct(_pStats, _atbValue, _statStruct);
     }
     /// <summary>
     /// Preview for the owning client only. It writes into the tab menu projection and leaves the
@@ -48,8 +47,7 @@ public class ScriptableStatAttribute : ScriptableObject
         if (!_pStats.isClient) { return; }
         if (!_pStats.isLocalPlayer) { return; }
 
-        StatStruct _projStatStruct = CalculateStatStruct(_pStats, _atbValue, _statStruct);
-        TabMenu._current._statsCell._projectionStatStruct = _projStatStruct;
+        TabMenu._current._statsCell._projectionStatStruct = CalculateStatStruct(_pStats, _atbValue, _statStruct);
     }
 
     #endregion

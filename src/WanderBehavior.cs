@@ -77,7 +77,7 @@ public class WanderBehavior : NetworkBehaviour
 
         _pathFindCtrl._target = _wanderPositionTarget;
         // Detached so the marker stays put while the creature walks toward it.
-        _wanderPositionTarget.transform.SetParent(null); //unparent
+        _wanderPositionTarget.SetParent(null); //unparent
 
         // RELOCATION METHOD USING SPHERE OVERLAP
         Collider[] intersecting = new Collider[1];
