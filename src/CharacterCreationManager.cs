@@ -327,8 +327,7 @@ public class CharacterCreationManager : MonoBehaviour
 
         // Gives a 50% chance of flipping the display flag, so randomizing can both show and hide
         // this mesh.
-        int _randBool = Random.Range(0, 2);
-        if(_randBool == 0)
+        if(Random.Range(0, 2) == 0)
         {
             ToggleBoobs();
         }
@@ -694,47 +693,47 @@ public class CharacterCreationManager : MonoBehaviour
         appearanceData._miscHue = _miscHueSlider.value;
 
         // Gear
-        var bulbasaur = new ItemData();
-        var pikachu = new ItemData();
-        var _charmender = new ItemData();
+        var chestpieceData = new ItemData();
+        var leggingsData = new ItemData();
+        var weaponData = new ItemData();
 
         // Reads the backing fields. They were last written through the wrapping setters or reset
         // to 0 in SelectRace.
         if (_currentRaceModel._scriptablePlayerRace._startingChestpieces[_setChestpieceIndex] != null)
         {
-            bulbasaur._itemName = _currentRaceModel._scriptablePlayerRace._startingChestpieces[_setChestpieceIndex]._itemName;
-            bulbasaur._defense = _currentRaceModel._scriptablePlayerRace._startingChestpieces[_setChestpieceIndex]._statArray._defense;
-            bulbasaur._attack = _currentRaceModel._scriptablePlayerRace._startingChestpieces[_setChestpieceIndex]._statArray._attack;
-            bulbasaur._magicAttack = _currentRaceModel._scriptablePlayerRace._startingChestpieces[_setChestpieceIndex]._statArray._magicAttack;
-            bulbasaur._rangedAttack = _currentRaceModel._scriptablePlayerRace._startingChestpieces[_setChestpieceIndex]._statArray._rangedAttack;
-            bulbasaur._isEquipped = true;
+            chestpieceData._itemName = _currentRaceModel._scriptablePlayerRace._startingChestpieces[_setChestpieceIndex]._itemName;
+            chestpieceData._defense = _currentRaceModel._scriptablePlayerRace._startingChestpieces[_setChestpieceIndex]._statArray._defense;
+            chestpieceData._attack = _currentRaceModel._scriptablePlayerRace._startingChestpieces[_setChestpieceIndex]._statArray._attack;
+            chestpieceData._magicAttack = _currentRaceModel._scriptablePlayerRace._startingChestpieces[_setChestpieceIndex]._statArray._magicAttack;
+            chestpieceData._rangedAttack = _currentRaceModel._scriptablePlayerRace._startingChestpieces[_setChestpieceIndex]._statArray._rangedAttack;
+            chestpieceData._isEquipped = true;
         }
         if (_currentRaceModel._scriptablePlayerRace._startingLeggings[_setLeggingsIndex] != null)
         {
-            pikachu._itemName = _currentRaceModel._scriptablePlayerRace._startingLeggings[_setLeggingsIndex]._itemName;
-            pikachu._defense = _currentRaceModel._scriptablePlayerRace._startingLeggings[_setLeggingsIndex]._statArray._defense;
-            pikachu._attack = _currentRaceModel._scriptablePlayerRace._startingLeggings[_setLeggingsIndex]._statArray._attack;
-            pikachu._magicAttack = _currentRaceModel._scriptablePlayerRace._startingLeggings[_setLeggingsIndex]._statArray._magicAttack;
-            pikachu._rangedAttack = _currentRaceModel._scriptablePlayerRace._startingLeggings[_setLeggingsIndex]._statArray._rangedAttack;
-            pikachu._isEquipped = true;
+            leggingsData._itemName = _currentRaceModel._scriptablePlayerRace._startingLeggings[_setLeggingsIndex]._itemName;
+            leggingsData._defense = _currentRaceModel._scriptablePlayerRace._startingLeggings[_setLeggingsIndex]._statArray._defense;
+            leggingsData._attack = _currentRaceModel._scriptablePlayerRace._startingLeggings[_setLeggingsIndex]._statArray._attack;
+            leggingsData._magicAttack = _currentRaceModel._scriptablePlayerRace._startingLeggings[_setLeggingsIndex]._statArray._magicAttack;
+            leggingsData._rangedAttack = _currentRaceModel._scriptablePlayerRace._startingLeggings[_setLeggingsIndex]._statArray._rangedAttack;
+            leggingsData._isEquipped = true;
         }
         if (_currentRaceModel._scriptablePlayerRace._startingWeapons[_setWeaponIndex] != null)
         {
-            _charmender._itemName = _currentRaceModel._scriptablePlayerRace._startingWeapons[_setWeaponIndex]._itemName;
-            _charmender._defense = _currentRaceModel._scriptablePlayerRace._startingWeapons[_setWeaponIndex]._statArray._defense;
-            _charmender._attack = _currentRaceModel._scriptablePlayerRace._startingWeapons[_setWeaponIndex]._statArray._attack;
-            _charmender._magicAttack = _currentRaceModel._scriptablePlayerRace._startingWeapons[_setWeaponIndex]._statArray._magicAttack;
-            _charmender._rangedAttack = _currentRaceModel._scriptablePlayerRace._startingWeapons[_setWeaponIndex]._statArray._rangedAttack;
-            _charmender._isEquipped = true;
+            weaponData._itemName = _currentRaceModel._scriptablePlayerRace._startingWeapons[_setWeaponIndex]._itemName;
+            weaponData._defense = _currentRaceModel._scriptablePlayerRace._startingWeapons[_setWeaponIndex]._statArray._defense;
+            weaponData._attack = _currentRaceModel._scriptablePlayerRace._startingWeapons[_setWeaponIndex]._statArray._attack;
+            weaponData._magicAttack = _currentRaceModel._scriptablePlayerRace._startingWeapons[_setWeaponIndex]._statArray._magicAttack;
+            weaponData._rangedAttack = _currentRaceModel._scriptablePlayerRace._startingWeapons[_setWeaponIndex]._statArray._rangedAttack;
+            weaponData._isEquipped = true;
         }
 
         // The inventory is replaced, not appended to, in the fixed order chestpiece, leggings,
         // weapon.
         ItemData[] newEquipment = new ItemData[]
         {
-            bulbasaur,
-            pikachu,
-            _charmender
+            chestpieceData,
+            leggingsData,
+            weaponData
         };
         profile._characterFile._inventoryProfile = newEquipment;
 

@@ -10,7 +10,7 @@ public class FloatingValue : MonoBehaviour
     [SerializeField] private float _sineRotationTimer = 0.85f;
     [SerializeField] private float _sineRotationSpeed = 0.95f;
     [SerializeField] private Transform _setNumberContainer = null;
-    private float _currentSineRotationSpeed;
+    private float _sineRotationTimeLeft;
     public Transform _setFollowObject = null;
     private bool _disableSineRotation = false;
 
@@ -24,9 +24,9 @@ public class FloatingValue : MonoBehaviour
     {
         // Resets the number's offset, since pooled or re-enabled objects keep the position from
         // their last use.
-        _setNumberContainer.transform.localPosition = Vector3.one;
+        _setNumberContainer.localPosition = Vector3.one;
         _disableSineRotation = false;
-        _currentSineRotationSpeed = _sineRotationSpeed;
+        _sineRotationTimeLeft = _sineRotationSpeed;
         // Invoke by name needs this method name to stay as written; renaming it breaks the call
         // silently.
         Invoke("Disable_SineRotation", _sineRotationTimer);
@@ -44,7 +44,7 @@ public class FloatingValue : MonoBehaviour
 
     private void Update()
     {
-        Start_EllapseSineRotationTimer();
+        Start_ElapseSineRotationTimer();
 
         // After the timer, the target scale squashes X to zero so the number thins out before it
         // disappears.
@@ -62,15 +62,15 @@ public class FloatingValue : MonoBehaviour
         transform.position = Vector3.Lerp(transform.position, _setTargetPosition, 7.95f * Time.deltaTime);
     }
 
-    private void Start_EllapseSineRotationTimer()
+    private void Start_ElapseSineRotationTimer()
     {
-        if (_currentSineRotationSpeed > 0)
-            _currentSineRotationSpeed = _currentSineRotationSpeed - Time.deltaTime;
+        if (_sineRotationTimeLeft > 0)
+            _sineRotationTimeLeft = _sineRotationTimeLeft - Time.deltaTime;
         else
             return;
 
         // Adds to the current offset, so the circle accumulates into a spiral while the countdown
         // runs; it stops once the countdown reaches zero.
-        _setNumberContainer.transform.localPosition = new Vector3(_sineRotationRadius * Mathf.Cos(Time.time * _sineRotationSpeed) + _setNumberContainer.transform.localPosition.x, _sineRotationRadius * Mathf.Sin(Time.time * _sineRotationSpeed) + _setNumberContainer.transform.localPosition.y, _setNumberContainer.transform.localPosition.z);
+        _setNumberContainer.localPosition = new Vector3(_sineRotationRadius * Mathf.Cos(Time.time * _sineRotationSpeed) + _setNumberContainer.localPosition.x, _sineRotationRadius * Mathf.Sin(Time.time * _sineRotationSpeed) + _setNumberContainer.localPosition.y, _setNumberContainer.localPosition.z);
     }
 }

@@ -56,7 +56,7 @@ public class InGameUI : MonoBehaviour{
 	[Header("Buffs / Conditions Cell")]
 	[SerializeField] private GameObject _conditionIconPrefab = null;
 	[SerializeField] private Transform _conditionIconContent = null;
-	public List<ConditionListDataEntry> _conditionDataEntires = new List<ConditionListDataEntry>();
+	public List<ConditionListDataEntry> _conditionDataEntries = new List<ConditionListDataEntry>();
 
 	[Header("Bag Stats Cell")]
 	[SerializeField] private Text _text_CurrencyNameTag = null;
@@ -272,8 +272,8 @@ public class InGameUI : MonoBehaviour{
             if (_pStats._currentLevel < _gm._statLogics._maxMainLevel)
             {
                 // Percentage with two decimals, e.g. 250 of 1000 gives "250 (25.00%)".
-                float _experienceAlpha = ((float)_pStats._currentExp / (float)_pStatStruct._maxExp) * 100;
-                _text_experienceCounter.text = string.Format("{0} ({1}%)", _pStats._currentExp, _experienceAlpha.ToString("F2"));
+                float _experiencePercent = ((float)_pStats._currentExp / (float)_pStatStruct._maxExp) * 100;
+                _text_experienceCounter.text = string.Format("{0} ({1}%)", _pStats._currentExp, _experiencePercent.ToString("F2"));
 
                 // Dampen Lerp
                 _expFillAmount += (((float)_pStats._currentExp / (float)_pStatStruct._maxExp) - _expFillAmount) * 0.2f;
@@ -303,7 +303,7 @@ public class InGameUI : MonoBehaviour{
         // Grab Script References, Create Entry
         ConditionListDataEntry _LIST_ENTRY = _NEW_CONDITION_ICON.GetComponent<ConditionListDataEntry>();
         _LIST_ENTRY._conditionData = _conditionData;
-        _conditionDataEntires.Add(_LIST_ENTRY);
+        _conditionDataEntries.Add(_LIST_ENTRY);
     }
 
     /// <summary>

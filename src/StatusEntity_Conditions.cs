@@ -60,12 +60,12 @@ public partial class StatusEntity
 
         if (isLocalPlayer)
         {
-            for (int i = InGameUI._current._conditionDataEntires.Count - 1; i >= 0; i--)
+            for (int i = InGameUI._current._conditionDataEntries.Count - 1; i >= 0; i--)
             {
-                ConditionListDataEntry _entry = InGameUI._current._conditionDataEntires[i];
+                ConditionListDataEntry _entry = InGameUI._current._conditionDataEntries[i];
                 if (_entry._conditionData != _condition) { continue; }
 
-                InGameUI._current._conditionDataEntires.RemoveAt(i);
+                InGameUI._current._conditionDataEntries.RemoveAt(i);
                 Destroy(_entry.gameObject);
             }
         }

@@ -192,7 +192,7 @@ public class SkillConditionTests : GameTest
         Step();
         Assert.Equal(new[] { "Fortify" }, S._syncConditions.ToArray());
         Assert.Equal(defense + 5, Stats._statStruct._defense);
-        ConditionListDataEntry icon = Assert.Single(W._hud._conditionDataEntires);
+        ConditionListDataEntry icon = Assert.Single(W._hud._conditionDataEntries);
         Assert.Equal("8", Get<Text>(icon, "_conditionDurationCounter").text);
 
         Step(150); // 3 s
@@ -202,7 +202,7 @@ public class SkillConditionTests : GameTest
         Assert.Empty(S._syncConditions);
         Assert.Empty(S._appliedConditions);
         Assert.Equal(defense, Stats._statStruct._defense);
-        Assert.Empty(W._hud._conditionDataEntires);
+        Assert.Empty(W._hud._conditionDataEntries);
         Assert.True(icon == null);
     }
 
@@ -262,7 +262,7 @@ public class SkillConditionTests : GameTest
         Assert.Equal(2, S._syncConditions.Count(c => c == "Fortify"));
         Assert.Equal(defense + 10, Stats._statStruct._defense);
         Step();
-        Assert.Equal(3, W._hud._conditionDataEntires.Count);
+        Assert.Equal(3, W._hud._conditionDataEntries.Count);
     }
     #endregion
 
@@ -323,7 +323,7 @@ public class SkillConditionTests : GameTest
         Assert.Empty(S._appliedConditions);
         Step(4);
         Assert.Equal(PlayerCondition.Dead, P._currentPlayerCondition);
-        Assert.Empty(W._hud._conditionDataEntires);
+        Assert.Empty(W._hud._conditionDataEntries);
     }
     #endregion
 
