@@ -63,8 +63,7 @@ public class ItemListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerEx
     {
         _isHighlighted = true;
 
-        bool isEquipment = _scriptableItem._isEquipmentItem;
-        if (isEquipment)
+        if (_scriptableItem._isEquipmentItem)
         {
             ToolTipManager._current._equipToolTip.Enable_ToolTip();
             // Equipment tooltips take the item as equipment and also receive the item instance.

@@ -29,7 +29,6 @@ public class TooltipElement : MonoBehaviour
     public virtual void Update()
     {
         // a simple "tooltip" function
-        Vector3 _tempMousePos = new Vector3(Input.mousePosition.x, Input.mousePosition.y, Input.mousePosition.z) + _toolTipAnchorCursor;
-        transform.position = _tempMousePos;
+        transform.position = Input.mousePosition + _toolTipAnchorCursor;
     }
 }
