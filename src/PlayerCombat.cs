@@ -586,8 +586,7 @@ public class PlayerCombat : NetworkBehaviour
         // Another weapon than the last one first drops the last one's particle projectiles.
         ScriptableWeapon _activeWeapon = (ScriptableWeapon)(_isUsingAltWeapon ? _foundAltWeaponEquip : _foundWeaponEquip)._scriptableEquip;
         if (_equippedWeapon && _equippedWeapon != _activeWeapon) { UnEquipping(); }
-        if (_isUsingAltWeapon) { _equippedWeapon = (ScriptableWeapon)_foundAltWeaponEquip._scriptableEquip; }
-        else _equippedWeapon = (ScriptableWeapon)_foundWeaponEquip._scriptableEquip;
+        _equippedWeapon = _activeWeapon;
         _attackSwingCooldown = _equippedWeapon.weaponType._attackSwingCooldown;
         _maxComboResetBuffer = _equippedWeapon.weaponType._maxComboResetBuffer;
         _scriptableWeaponType = _equippedWeapon.weaponType;
